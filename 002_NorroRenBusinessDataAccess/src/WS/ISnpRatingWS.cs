@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using NorroRen.Business.Resources;
+using NorroRen.BusinessModel.Model;
+using NorroRen.BusinessModel.Security.Rating;
+using NorroRen.BusinessModel.Security;
+using NorroRen.Business.Utility;
+using NorroRen.Business.DataAccess.DAO;
+using NorroRen.Business.DataAccess.SnpDataProxy;
+using SecurityMaster.Contracts.Snp;
+
+namespace NorroRen.Business.DataAccess.WS
+{
+    public interface ISnpRatingWS
+    {
+        /// <summary>
+        /// Returns one entry per S&amp;P rating found for the security.
+        /// </summary>
+        List<SnpDetailRating> GetDetailRatings(string securityId);
+    }
+}

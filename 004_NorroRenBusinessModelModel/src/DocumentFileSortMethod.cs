@@ -1,0 +1,14 @@
+namespace NorroRen.BusinessModel.Model
+{
+	/// <summary>
+	/// How document files are ordered for display.
+	/// </summary>
+	public enum DocumentFileSortMethod
+	{
+		Original,
+		DisplayOrderDesc,
+		DisplayOrderAsc,
+		PostingDateDesc,
+		PostingDateAsc
+	}
+}

@@ -1,0 +1,9 @@
+namespace NorroRen.BusinessModel.Model
+{
+    /// <summary>
+    /// Empty placeholder type with no members.
+    /// </summary>
+    public class HighChartsStatistics
+    {
+    }
+}
