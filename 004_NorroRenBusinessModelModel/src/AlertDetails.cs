@@ -1,4 +1,3 @@
-using Emma.Common;
 using System;
 
 namespace NorroRen.BusinessModel.Model

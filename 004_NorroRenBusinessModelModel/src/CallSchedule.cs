@@ -1,5 +1,4 @@
 using System;
-using Emma.Common.Logging;
 using System.Diagnostics.CodeAnalysis;
 
 namespace NorroRen.BusinessModel.Model

@@ -1,5 +1,4 @@
 using System;
-using NorroRen.BusinessModel.Model.Cd;
 
 // ReSharper disable CheckNamespace
 namespace NorroRen.BusinessModel.Model

@@ -248,9 +248,9 @@ namespace NorroRen.BusinessModel.Model
                 {
                     return SecurityTypes.CUSIP6;
                 }
-                if (Issues[0].SecurityType == SecurityTypes.NONCUSIP) 
+                if (Issues[0].SecurityType == SecurityTypes.NonCusip) 
                 {
-                    return SecurityTypes.NONCUSIP;
+                    return SecurityTypes.NonCusip;
                 }
             }
 
@@ -268,7 +268,7 @@ namespace NorroRen.BusinessModel.Model
                 && this.Issuers[0].IssueList.Count > 0
                 && this.Issuers[0].IssueList[0].SubmitterSecurities.Count > 0
             ) {
-                return SecurityTypes.CUSIP9;
+                return SecurityTypes.Cusip9;
             }
 
             return null;
@@ -282,7 +282,7 @@ namespace NorroRen.BusinessModel.Model
                 && UserAddedSubmitterSecurities[0].Security != null 
                 && !string.IsNullOrEmpty(UserAddedSubmitterSecurities[0].Security.Cusip9)
              ) { 
-                return SecurityTypes.CUSIP9;           
+                return SecurityTypes.Cusip9;           
             }
 
             return null;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using NorroRen.BusinessModel.Model.Cd;
 
 namespace NorroRen.BusinessModel.Model
 {

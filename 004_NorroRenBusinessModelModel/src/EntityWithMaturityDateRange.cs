@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using System.Xml.Serialization;
-using NorroRen.BusinessModel.Model.EMMA_Search_Api_Results;
 
 namespace NorroRen.BusinessModel.Model
 {

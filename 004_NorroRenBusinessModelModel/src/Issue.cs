@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Xml.Serialization;
-using NorroRen.BusinessModel.Model.Native;
 using NorroRen.BusinessModel.Model.ROP;
-using NorroRen.BusinessModel.Model.SystemAdmin;
 using NorroRen.Business.Utility;
 
 #endregion

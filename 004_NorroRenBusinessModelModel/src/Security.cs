@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Emma.Common.Logging;
 using Emma.Config;
 using NorroRen.BusinessModel.Model.ROP;
 using NorroRen.BusinessModel.Validation;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Emma.Common.Logging;
-using NorroRen.BusinessModel.Utility;
 using System.Diagnostics.CodeAnalysis;
 
 namespace NorroRen.BusinessModel.Model

@@ -1,8 +1,6 @@
 using System;
 
 using System.Xml.Serialization;
-using NorroRen.BusinessModel.Service;
-using NorroRen.BusinessModel.Security;
 using System.IO;
 
 namespace NorroRen.BusinessModel.Model

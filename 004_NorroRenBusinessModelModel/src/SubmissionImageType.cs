@@ -1,4 +1,3 @@
-using Emma.Common.Logging;
 using System.Diagnostics.CodeAnalysis;
 
 namespace NorroRen.BusinessModel.Model

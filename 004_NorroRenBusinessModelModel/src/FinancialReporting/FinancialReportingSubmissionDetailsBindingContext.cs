@@ -23,7 +23,7 @@ namespace NorroRen.BusinessModel.Model.FinancialReporting
 
             // A null security type also falls through to NonCusip9Based, so only an exact CUSIP9
             // match picks the CUSIP9 context.
-            if (submission.DetermineSecurityType() == SecurityTypes.CUSIP9)
+            if (submission.DetermineSecurityType() == SecurityTypes.Cusip9)
             {
                 SubmissionTypeContext = SubmissionTypeContext.Cusip9Based;
             }

@@ -1,7 +1,6 @@
 #region
 using System;
 
-using NorroRen.BusinessModel.ViewModel;
 #endregion
 
 namespace NorroRen.BusinessModel.Model.G37

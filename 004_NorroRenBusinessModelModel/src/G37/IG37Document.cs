@@ -1,6 +1,5 @@
 #region
 using System;
-using NorroRen.BusinessModel.ViewModel;
 using NorroRen.Business.Utility;
 #endregion
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Emma.Common.Logging;
 using NorroRen.BusinessModel.Validation;
 using Emma.Config;
 using System.Diagnostics.CodeAnalysis;

@@ -1,5 +1,4 @@
 using System;
-using Emma.Common.Logging;
 using NorroRen.BusinessModel.Validation;
 
 namespace NorroRen.BusinessModel.Model.Search

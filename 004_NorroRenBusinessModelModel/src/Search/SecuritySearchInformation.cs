@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Emma.Common.Logging;
 using NorroRen.Business.Utility;
 using System.Web;
 
