@@ -4,7 +4,6 @@ using System.Linq;
 using log4net;
 using System.Diagnostics.CodeAnalysis;
 using NorroRen.BusinessModel.Model;
-using Emma.NonSubmissionCommon.Utility;
 using NorroRen.Business.DataAccess.GatewayWS2Proxy;
 using Emma.Config;
 using NorroRen.Business.DataAccess.Authentication;

@@ -4,8 +4,6 @@ using System.Linq;
 using NorroRen.BusinessModel.Model;
 using System.Data;
 using Emma.Config;
-using Emma.Common.Log;
-using NorroRen.BusinessModel.IInput;
 
 namespace NorroRen.Business.DataAccess.DAO
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using NorroRen.BusinessModel.Model;
-using Document = Emma.Contracts.Document;
 
 namespace NorroRen.Business.DataAccess.DAO
 {
@@ -10,7 +9,7 @@ namespace NorroRen.Business.DataAccess.DAO
     public interface IShortDocumentDAO
     {
       /// <summary>
-      /// Returns the portal model Document, not the Emma.Contracts type the alias names.
+      /// Returns the portal model Document, not the Emma.Contracts type.
       /// </summary>
       List<NorroRen.BusinessModel.Model.Document> GetDocumentsByTransactionId(string transactionId);
       List<NorroRen.BusinessModel.Model.Document> GetShortDocumentsByCusip9(string cusip9, string instrumentType);

@@ -3,7 +3,6 @@ using System.Linq;
 using NorroRen.Business.DataAccess.GatewayWS2Proxy;
 using NorroRen.Business.DataAccess.Authentication;
 using NorroRen.BusinessModel.Model;
-using Emma.NonSubmissionCommon.Utility;
 using Emma.Config;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,10 +1,6 @@
-using NorroRen.Business.DataAccess.Interfaces;
-using NorroRen.Business.DataAccess.Mapper;
 using NorroRen.Business.Utility;
-using NorroRen.BusinessModel.Application;
 using NorroRen.BusinessModel.Model;
 using NorroRen.BusinessModel.Model.Search;
-using NorroRen.BusinessModel.Web;
 using Emma.Config;
 using System;
 using System.Collections.Generic;
@@ -12,9 +8,7 @@ using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using NorroRen.BusinessModel.Model.PreSale;
-using NorroRen.BusinessModel.Model.Subscriptions;
 using System.Data.Common;
-using Emma.Contracts.Models.PreSale;
 
 namespace NorroRen.Business.DataAccess.DAO
 {

@@ -1,31 +1,10 @@
 using NorroRen.BusinessModel.Model;
-using NorroRen.BusinessModel.Model.Preference;
-using NorroRen.BusinessModel.Model.Preference.IssueInformation;
 using NorroRen.BusinessModel.Model.PreSale;
 using NorroRen.BusinessModel.Model.Search;
-using NorroRen.BusinessModel.Model.Security;
 using NorroRen.BusinessModel.Model.UserManagement;
 using Emma.Common;
-using Emma.Common.Collections;
 using NorroRen.Business.DataAccess.DAO;
-using NorroRen.Business.DataAccess.DAO.Agency;
-using NorroRen.Business.DataAccess.DAO.POS;
-using SecurityMaster.Business.Service;
-using NorroRen.Business.Exceptions;
 using System.Collections.Generic;
-using NorroRen.Business.DataAccess.DAO.UserManagement;
-using NorroRen.BusinessModel.Model.Convert;
-using NorroRen.BusinessModel.Model.SubmitterAuthorization;
-using NorroRen.BusinessModel.Model.SubmitterAuthorization.CurrentAuth;
-using NorroRen.BusinessModel.Model.Security.Portfolio;
-using NorroRen.Business.DataAccess.DAO.CusipServices;
-using NorroRen.BusinessModel.Model.Security.CusipInfoService;
-using NorroRen.Business.Api;
-using NorroRen.BusinessModel.Model.Relationships;
-using NorroRen.BusinessModel.Security.Rating;
-using NorroRen.BusinessModel.Miscellaneous;
-using NorroRen.BusinessModel.Model.Statistics.WebLog;
-using CslaUserData = Emma.Logging.SPI.CslaUserData;
 using SecurityMaster.Contracts.Nic;
 
 namespace NorroRen.Business.DataAccess.Domain

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Emma.Config;
 using NorroRen.Business.DataAccess.DAO;
-using NorroRen.Business.DataAccess.Support;
 using NorroRen.Business.Utility;
 using log4net;
 using SecurityMaster.Contracts.Nic;

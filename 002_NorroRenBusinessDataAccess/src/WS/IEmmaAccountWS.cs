@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NorroRen.Business.DataAccess.DAO;
-using NorroRen.Business.DataAccess.EmmaAccountWSProxy;
 using NorroRen.Business.Utility;
 using NorroRen.BusinessModel.Model.EmmaAccount;
 using SearchCriteria = NorroRen.BusinessModel.Model.UserManagement.SearchCriteria;

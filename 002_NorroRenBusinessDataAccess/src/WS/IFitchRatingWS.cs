@@ -1,9 +1,4 @@
-using NorroRen.BusinessModel.Security.Rating;
-using NorroRen.BusinessModel.Security;
 using SecurityMaster.Contracts.Fitch;
-using Emma.Common.Collections;
-using NorroRen.Business.BusinessObject;
-using NorroRen.Business.DataAccess.FitchRatingWSProxy;
 using NorroRen.Business.DataAccess.DAO;
 
 namespace NorroRen.Business.DataAccess.WS

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using NorroRen.Business.DataAccess.DAO;
 using SecurityMaster.Contracts.Kroll;
 using NorroRen.Business.Utility;
-using NorroRen.Business.DataAccess.KrollRatingWSProxy;
-using NorroRen.BusinessModel.Security.Rating;
 
 namespace NorroRen.Business.DataAccess.WS
 {

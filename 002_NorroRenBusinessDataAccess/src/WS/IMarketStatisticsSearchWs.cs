@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NorroRen.Business.DataAccess.EmmaSearchProxy;
 using NorroRen.BusinessModel.Model;
 using NorroRen.BusinessModel.Model.MarketStatistics;
 

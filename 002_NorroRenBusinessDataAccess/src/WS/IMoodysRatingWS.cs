@@ -1,7 +1,4 @@
 using NorroRen.Business.DataAccess.DAO;
-using NorroRen.Business.DataAccess.MoodysDataProxy;
-using NorroRen.BusinessModel.Security;
-using NorroRen.BusinessModel.Security.Rating;
 using SecurityMaster.Contracts.Moodys;
 
 namespace NorroRen.Business.DataAccess.WS

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using Emma.Common;
 
 using NorroRen.Business.Utility;
-using NorroRen.Business.DataAccess.MyEmmaDataProxy;
 
 using NorroRen.Business.DataAccess.DAO;
-using GatewayContracts.EmmaAccountWS.Model.AlertRegistration;
-using GatewayContracts.EmmaAccountWS.Model.SavedSearch;
 using System;
 using NorroRen.BusinessModel.Model;
 

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using NorroRen.Business.Resources;
 using NorroRen.BusinessModel.Model;
-using NorroRen.BusinessModel.Security.Rating;
-using NorroRen.BusinessModel.Security;
 using NorroRen.Business.Utility;
 using NorroRen.Business.DataAccess.DAO;
-using NorroRen.Business.DataAccess.SnpDataProxy;
 using SecurityMaster.Contracts.Snp;
 
 namespace NorroRen.Business.DataAccess.WS
