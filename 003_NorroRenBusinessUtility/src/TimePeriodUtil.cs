@@ -119,6 +119,13 @@ namespace NorroRen.Business.Utility
                     {
                         return GetLastYearDateRange(DateTime.Now);
                     }
+                // The new-issue dashboard covers the past week, so its period starts where
+                // PAST_ONE_WEEK does.
+                case TimePeriod.PAST_ONE_WEEK:
+                case TimePeriod.StartOfDashboardPeriod:
+                    {
+                        return GetPastOneWeekDateRange(DateTime.Now);
+                    }
                 default:
                     {
                         throw new Exception("Invalid Time Period");
@@ -209,6 +216,14 @@ namespace NorroRen.Business.Utility
                 EndDate = now.Date.AddDays(1) };
         }
 
+        public static DateRange GetPastOneWeekDateRange(DateTime now)
+        {
+            // Rolling week up to and including today, e.g. on the 15th: the 8th to the 16th.
+            return new DateRange {
+                BeginDate = now.Date.AddDays(-7),
+                EndDate = now.Date.AddDays(1) };
+        }
+
         public static DateRange GetLastMonthDateRange(DateTime now)
         {
             return new DateRange { BeginDate = GetFirstDayOfLastMonth(now), EndDate = GetLastDayOfLastMonth(now) };
@@ -255,6 +270,8 @@ namespace NorroRen.Business.Utility
         LastMonth,
         LastMonthUntillTomorrow,
         LastYear,
+        PAST_ONE_WEEK,
+        StartOfDashboardPeriod,
     }
 
     #endregion TimePeriod enum

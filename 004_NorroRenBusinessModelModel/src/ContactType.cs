@@ -19,6 +19,10 @@ namespace NorroRen.BusinessModel.Model
 		VOSAgent,
 		FRAgent,
 		PreSaleAgent,
-		MunicipalAdvisor
+		MunicipalAdvisor,
+		underwriter,
+		indenture,
+		fiduciary,
+		dissemination
 	}
 }

@@ -305,7 +305,7 @@ namespace NorroRen.BusinessModel.Model
 		/// <param name="assignFileOrder">determines whether the order of the file should be calculated.
 		/// When editing a document the file order may already be set, but the files will be assigned 0 
 		/// file order by default, and will need to be populated.</param>
-		public void AddUniqueSubmissionFile(SubmissionFile file, bool assignFileOrder)
+		public void AddUniqueSubmissionFile(SubmissionFile file, bool assignFileOrder = false)
 		{
 			// Contains uses SubmissionFile equality, which is reference equality unless
 			// SubmissionFile overrides Equals. A second copy with the same data could still be
@@ -321,7 +321,7 @@ namespace NorroRen.BusinessModel.Model
 		/// <param name="assignFileOrder">determines whether the order of the file should be calculated.
 		/// When editing a document the file order may already be set, but the files will be assigned 0 
 		/// file order by default, and will need to be populated.</param>
-		public void AddSubmissionFile(SubmissionFile file, bool assignFileOrder)
+		public void AddSubmissionFile(SubmissionFile file, bool assignFileOrder = false)
 		{
 			//Set the parent to this document
 			file.Parent = this;

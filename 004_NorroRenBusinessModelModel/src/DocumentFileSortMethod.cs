@@ -9,6 +9,9 @@ namespace NorroRen.BusinessModel.Model
 		DisplayOrderDesc,
 		DisplayOrderAsc,
 		PostingDateDesc,
-		PostingDateAsc
+		PostingDateAsc,
+		DOCUMENT_ORDER_DATE,
+		VERSION_NUMBER,
+		ReceiveDateFromIssuerAscending
 	}
 }

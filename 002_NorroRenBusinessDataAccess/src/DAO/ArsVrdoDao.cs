@@ -56,7 +56,7 @@ namespace NorroRen.Business.DataAccess.DAO
                 // The two procedures take different parameter lists, and the column set read back
                 // below differs the same way.
                 string storedProcedure;
-                if (criteria.SearchType == ArsVrdoSearchType.ARSSearch)
+                if (criteria.SearchType == ArsVrdoSearchType.ARS)
                     storedProcedure = "pkg_avts.sp_ars_search";
                 else
                     storedProcedure = "pkg_avts.sp_vrdo_search_v2";
@@ -73,7 +73,7 @@ namespace NorroRen.Business.DataAccess.DAO
                     command.AddParameter("p_cusip", ODT.String, criteria.Cusip);
                     command.AddParameter("p_state", ODT.String, criteria.State);
 
-                    if (criteria.SearchType == ArsVrdoSearchType.ARSSearch)
+                    if (criteria.SearchType == ArsVrdoSearchType.ARS)
                     {
                         command.AddParameter("p_set_by_auction_type", ODT.String, criteria.SetByAuctionRateType);
                         command.AddParameter("p_all_hold_rate_type", ODT.String, criteria.AllHoldRateRateType);
@@ -123,7 +123,7 @@ namespace NorroRen.Business.DataAccess.DAO
 
                     command.AddParameter("p_row_max", ODT.Float, _maxRows);
                     // Only the ARS procedure takes a starting row, for paging.
-                    if (criteria.SearchType == ArsVrdoSearchType.ARSSearch)
+                    if (criteria.SearchType == ArsVrdoSearchType.ARS)
                         command.AddParameter("p_row_min", ODT.Float, criteria.MinRowNum);
 
                     command.AddParameter("p_sort_field", ODT.String, criteria.SortExpression);
@@ -163,7 +163,7 @@ namespace NorroRen.Business.DataAccess.DAO
 
                             // These columns come only from the matching procedure, so reading them
                             // for the other search type would fail.
-                            if (criteria.SearchType == ArsVrdoSearchType.ARSSearch)
+                            if (criteria.SearchType == ArsVrdoSearchType.ARS)
                             {
                                 rateActivity.ParAmount = reader["par_amount_auc"].ToString().ParseInteger();
                                 rateActivity.BidToCoverRatio = reader["ars_bid_to_cover_ratio"].ToString().ParseFloat();

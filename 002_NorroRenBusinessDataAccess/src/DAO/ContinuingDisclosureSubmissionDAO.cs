@@ -64,7 +64,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                 Type = rdr["submission_type"].ToString(),
                                 Status = rdr["submission_status"].ToString(),
                                 SubmissionMethod = rdr["transaction_method"].ToString(),
-                                DisclosureType = rdr["continuing_disclosure_type"] == DBNull.Value ? ContinuingDisclosureType.UNTYPED : ContinuingDisclosureTextMapper.MapDatabaseTextToDisclosureType(rdr["continuing_disclosure_type"].ToString()),
+                                DisclosureType = rdr["continuing_disclosure_type"] == DBNull.Value ? ContinuingDisclosureType.None : ContinuingDisclosureTextMapper.MapDatabaseTextToDisclosureType(rdr["continuing_disclosure_type"].ToString()),
                                 SubmittingPrincipalTorrotoId = rdr["principal_torroto_id"].ToString(),
                                 UpdateDate = DateTime.Parse(rdr["update_date_time"].ToString()),
                                 AssociatedSecurityType = rdr["cd_associated_security_type"].ToString(),

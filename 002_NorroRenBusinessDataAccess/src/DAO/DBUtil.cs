@@ -16,7 +16,7 @@ namespace NorroRen.Business.DataAccess.DAO
         /// Linear scan over every column on each call, so the cost grows with the column count.
         /// Matching ignores case, so "FILE_ID" finds "file_id".
         /// </summary>
-        public static bool ReaderContainsFieldName(IDataRecord reader, string fieldToFind)
+        public static bool ReaderContainsFieldName(this IDataRecord reader, string fieldToFind)
         {
             for (int i = 0; i < reader.FieldCount; i++)
             {
@@ -27,7 +27,7 @@ namespace NorroRen.Business.DataAccess.DAO
             return false;
         }
 
-        public static int? GetIntIfFieldPresent(IDataRecord reader, string field)
+        public static int? GetIntIfFieldPresent(this IDataRecord reader, string field)
         {
             // Returns null for a missing column as well as for DBNull, so callers cannot tell the
             // two cases apart.
@@ -41,20 +41,20 @@ namespace NorroRen.Business.DataAccess.DAO
             return null;
         }
 
-        public static bool GetYElseNIfFieldPresent(IDataRecord reader, string field)
+        public static bool GetYElseNIfFieldPresent(this IDataRecord reader, string field)
         {
             // The match is case-sensitive. Only "Y" gives true; "y", "N", DBNull or a missing
             // column all give false.
             return ReaderContainsFieldName(reader, field) && reader[field].ToString() == "Y";
         }
 
-        public static decimal? GetDecimalIfFieldPresent(IDataRecord reader, string field)
+        public static decimal? GetDecimalIfFieldPresent(this IDataRecord reader, string field)
         {
             if (!ReaderContainsFieldName(reader, field)) return null;
             return ValueParser.ParseDecimal((reader[field]).ToString());
         }
 
-        public static DateTime? GetDateIfFieldPresent(IDataRecord reader, string field)
+        public static DateTime? GetDateIfFieldPresent(this IDataRecord reader, string field)
         {
             // DateTime.Parse uses the current culture, so the same stored text can parse
             // differently, or fail, under another thread culture.
@@ -65,7 +65,7 @@ namespace NorroRen.Business.DataAccess.DAO
         /// Three-state read: true for "Y", false for "N", and null for a missing column, DBNull or
         /// any other text.
         /// </summary>
-        public static bool? GetYNOrNullIfFieldPresent(IDataRecord reader, string field)
+        public static bool? GetYNOrNullIfFieldPresent(this IDataRecord reader, string field)
         {
             if (!ReaderContainsFieldName(reader, field)) return null;
             

@@ -43,7 +43,7 @@ namespace NorroRen.Business.DataAccess.DAO
     private static void AddSubmissionFileToDocument(IDataRecord reader, Document document)
         {
             var submissionFile = new SubmissionFile(ValueParser.ParseDate(reader["file_posting_date_time"]));
-            DocumentDAOHelper.SetCommonSubmissionFileProperties(reader, document, submissionFile, saveRelation: false);
+            DocumentDAOHelper.SetCommonSubmissionFileProperties(reader, document, submissionFile, cdAuditEnabled: false);
             document.AddUniqueSubmissionFile(submissionFile, false);
         }
 
@@ -173,7 +173,7 @@ namespace NorroRen.Business.DataAccess.DAO
                         var submissionFile = new SubmissionFile(ValueParser.ParseDate(reader["file_posting_date_time"]));
 
                         DocumentDAOHelper.SetCommonSubmissionFileProperties(reader, document, submissionFile,
-                            saveRelation: false);
+                            cdAuditEnabled: false);
                         // Both the document and each file are set to date ordering here, unlike
                         // GetDocumentsByCusip, which sets only the file to version-number
                         // ordering.
@@ -390,7 +390,7 @@ namespace NorroRen.Business.DataAccess.DAO
                 var sortedFiles = files.OrderByDescending(f => f.PostingDate).ToList();
                 foreach (var file in sortedFiles)
                 {
-                    document.AddSubmissionFile(file, saveRelation: false);
+                    document.AddSubmissionFile(file, assignFileOrder: false);
                 }
             }
 
@@ -474,7 +474,7 @@ namespace NorroRen.Business.DataAccess.DAO
                 var sortedVersions = docVersions.OrderByDescending(f => f.PostingDate).ToList();
                 foreach (var version in sortedVersions)
                 {
-                    document.AddSubmissionFile(version, saveRelation: false);
+                    document.AddSubmissionFile(version, assignFileOrder: false);
                 }
             }
 
@@ -553,7 +553,7 @@ namespace NorroRen.Business.DataAccess.DAO
                             // including archived, is attached.
                             foreach (var f in docsSubFiles.Where(f => f.Status != "REMOVED"))
                             {
-                                document.AddSubmissionFile(f, saveRelation: false);
+                                document.AddSubmissionFile(f, assignFileOrder: false);
                             }
 
                             documents.Add(document);
@@ -606,7 +606,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                     document.DocumentId, document.TransactionId);
                             foreach (var f in docsSubFiles.Where(f => f.Status != "REMOVED"))
                             {
-                                document.AddSubmissionFile(f, saveRelation: false);
+                                document.AddSubmissionFile(f, assignFileOrder: false);
                             }
 
                             documents.Add(document);
@@ -716,7 +716,7 @@ namespace NorroRen.Business.DataAccess.DAO
                     {
                         var submissionFile = new SubmissionFile(ValueParser.ParseDate(reader["file_posting_date_time"]));
                         DocumentDAOHelper.SetCommonSubmissionFileProperties(reader, document, submissionFile,
-                            saveRelation: false);
+                            cdAuditEnabled: false);
                         // Only the file's sort method is set here; the document keeps whatever
                         // sort method SetDocumentProperties gave it.
                         submissionFile.SortMethod = DocumentFileSortMethod.VERSION_NUMBER;

@@ -217,7 +217,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                 OrganizationUrlAdditionalInformation = reader["organization_addl_information"].ToString(),
                                 ReportingAdditionalInformation = reader["reporting_addl_information"].ToString(),
                                 SubmissionStatus = reader["submission_status"].ToString(),
-                                ProviderType = (reader["provider_type"].ToString() == "OBLIGOR") ? CDUndertakingProviderType.Obligated : CDUndertakingProviderType.Issuer,
+                                ProviderType = (reader["provider_type"].ToString() == "OBLIGOR") ? CDUndertakingProviderType.PERSON : CDUndertakingProviderType.ISSUER,
                                 PrincipalTorrotoId = reader["principal_torroto_id"].ToString(),
                             };
 
@@ -445,7 +445,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                 OrganizationUrlAdditionalInformation = reader["organization_addl_information"].ToString(),
                                 ReportingAdditionalInformation = reader["reporting_addl_information"].ToString(),
                                 SubmissionStatus = reader["submission_status"].ToString(),
-                                ProviderType = (reader["provider_type"].ToString() == "OBLIGOR") ? CDUndertakingProviderType.Obligated : CDUndertakingProviderType.Issuer,
+                                ProviderType = (reader["provider_type"].ToString() == "OBLIGOR") ? CDUndertakingProviderType.PERSON : CDUndertakingProviderType.ISSUER,
                                 PrincipalTorrotoId = reader["principal_torroto_id"].ToString(),
                             };
 
@@ -483,7 +483,7 @@ namespace NorroRen.Business.DataAccess.DAO
                 if (detail.G32IssuerCdUndertakingInfo == null)
                 {
                     CDUndertakingInfo issuerInfo = new CDUndertakingInfo();
-                    issuerInfo.ProviderType = CDUndertakingProviderType.Issuer;
+                    issuerInfo.ProviderType = CDUndertakingProviderType.ISSUER;
 
                     BuildG32ScheduleFromReader(reader, issuerInfo);
 
@@ -495,7 +495,7 @@ namespace NorroRen.Business.DataAccess.DAO
                 // Each PERSON row adds a new obligated entry, with no check for duplicates. If the
                 // cursor returns the same person twice, the list holds two entries.
                 CDUndertakingInfo obligorInfo = new CDUndertakingInfo();
-                obligorInfo.ProviderType = CDUndertakingProviderType.Obligated;
+                obligorInfo.ProviderType = CDUndertakingProviderType.PERSON;
 
                 BuildG32ScheduleFromReader(reader, obligorInfo);
 

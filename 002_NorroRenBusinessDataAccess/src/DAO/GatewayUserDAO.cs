@@ -143,13 +143,13 @@ namespace NorroRen.Business.DataAccess.DAO
         {
             switch (contactType)
             {
-                case ContactType.issuer:
+                case ContactType.Issuer:
                     return RoleType.Issuer;
-                case ContactType.agent:
+                case ContactType.Agent:
                     return RoleType.Agent;
-                case ContactType.dealer:
+                case ContactType.Dealer:
                     return RoleType.Dealer;
-                case ContactType.obligor:
+                case ContactType.Obligor:
                     return RoleType.Obligor;
                 case ContactType.underwriter:
                     return RoleType.SMAgent;

@@ -48,7 +48,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                 Type = reader["submission_type"].ToString(),
                                 Status = reader["submission_status"].ToString(),
                                 DisclosureType = (reader["continuing_disclosure_type"] == DBNull.Value
-                                ? ContinuingDisclosureType.OtherFilingType
+                                ? ContinuingDisclosureType.None
                                 : ContinuingDisclosureTextMapper.MapDatabaseTextToDisclosureType(reader["continuing_disclosure_type"].ToString())),
                                 SubmittingPrincipalTorrotoId = reader["principal_torroto_id"].ToString(),
                                 UpdateDate = ValueParser.ParseDate(reader["update_date_time"]).Value,

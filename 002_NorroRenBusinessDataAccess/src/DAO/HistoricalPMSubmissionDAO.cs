@@ -442,11 +442,11 @@ namespace NorroRen.Business.DataAccess.DAO
                 // When several Issuer rows come back, the last one read overwrites the earlier
                 // ones. Obligated-person rows accumulate instead. Any other provider type is
                 // silently dropped.
-                if (cdUndertakingInfo.ProviderType == CDUndertakingProviderType.Issuer)
+                if (cdUndertakingInfo.ProviderType == CDUndertakingProviderType.ISSUER)
                 {
                     issue.IssuerCDUndertakingInfo = cdUndertakingInfo;
                 }
-                else if (cdUndertakingInfo.ProviderType == CDUndertakingProviderType.ObligatedPerson)
+                else if (cdUndertakingInfo.ProviderType == CDUndertakingProviderType.PERSON)
                 {
                     // This adds to the existing list, so calling the method twice for the same
                     // issue duplicates obligated-person entries.

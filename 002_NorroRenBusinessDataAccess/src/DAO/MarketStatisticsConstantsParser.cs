@@ -49,7 +49,7 @@ namespace NorroRen.Business.DataAccess.DAO
                     dataPeriod = NorroRen.BusinessModel.Enum.TradeDatePeriod.Monthly;
                     break;
                 case "QUARTERLY":
-                    dataPeriod = NorroRen.BusinessModel.Enum.TradeDatePeriod.Quarterly;
+                    dataPeriod = NorroRen.BusinessModel.Enum.TradeDatePeriod.Quaterly;
                     break;
                 case "YEARLY":
                     dataPeriod = NorroRen.BusinessModel.Enum.TradeDatePeriod.Yearly;

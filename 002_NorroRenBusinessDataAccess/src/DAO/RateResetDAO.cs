@@ -240,7 +240,7 @@ namespace NorroRen.Business.DataAccess.DAO
             using (var conn = Database.Instance.ReadConnection)
             {
                 conn.Open();
-                var sql = (criteria.SearchType == ArsVrdoSearchType.Ars) ?
+                var sql = (criteria.SearchType == ArsVrdoSearchType.ARS) ?
                     "pkg_avts.sp_ars_search" : "pkg_avts.sp_vrdo_search";
 
                 using (var cmd = conn.CreateCommand())
@@ -254,7 +254,7 @@ namespace NorroRen.Business.DataAccess.DAO
                     cmd.AddParameter("p_state", ODT.VARCHAR2, criteria.State);
                     
 
-                    if (criteria.SearchType == ArsVrdoSearchType.Ars)
+                    if (criteria.SearchType == ArsVrdoSearchType.ARS)
                     {
                         cmd.AddParameter("p_set_by_auction_type", ODT.VARCHAR2, criteria.SetByAuctionRateType);
                         cmd.AddParameter("p_all_hold_rate_type", ODT.VARCHAR2, criteria.AllHoldRateRateType);
@@ -360,7 +360,7 @@ namespace NorroRen.Business.DataAccess.DAO
                             };
 
 
-                            if (criteria.SearchType == ArsVrdoSearchType.Ars) {
+                            if (criteria.SearchType == ArsVrdoSearchType.ARS) {
                                 rateResetMarketActivity.ParAmount = ValueParser.ParseInteger(reader["par_amount_auc"].ToString());
                                 rateResetMarketActivity.BidToCoverRatio  = ValueParser.ParseFloat(reader["ars_bid_to_cover_ratio"].ToString());
                             } else {

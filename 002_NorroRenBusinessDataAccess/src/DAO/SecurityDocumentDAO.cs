@@ -83,7 +83,7 @@ namespace NorroRen.Business.DataAccess.DAO
                 {
                     var submissionFile = new SubmissionFile(ValueParser.ParseDate(reader["file_posting_date_time"]));
                     DocumentDAOHelper.SetCommonSubmissionFileProperties(reader, document, submissionFile, _cdAuditEnabled);
-                    submissionFile.SortMethod = DocumentFileSortMethod.InverseChronological;
+                    submissionFile.SortMethod = DocumentFileSortMethod.PostingDateDesc;
                     document.AddSubmissionFile(submissionFile);
                 }, null, false);
             // Each NextResult moves to the next ref cursor, in the order the output parameters
@@ -106,8 +106,8 @@ namespace NorroRen.Business.DataAccess.DAO
                     var submissionFile = new SubmissionFile(ValueParser.ParseDate(reader["file_posting_date_time"]));
                     DocumentDAOHelper.SetCommonSubmissionFileProperties(reader, document, submissionFile, _cdAuditEnabled);
                     // Both documents and their files are sorted by posting date, newest first.
-                    document.SortMethod = DocumentFileSortMethod.PostingDateInverseChronological;
-                    submissionFile.SortMethod = DocumentFileSortMethod.PostingDateInverseChronological;
+                    document.SortMethod = DocumentFileSortMethod.PostingDateDesc;
+                    submissionFile.SortMethod = DocumentFileSortMethod.PostingDateDesc;
                     document.AddSubmissionFile(submissionFile);
                 }, cusip, true);
 
@@ -153,8 +153,8 @@ namespace NorroRen.Business.DataAccess.DAO
                 {
                     var submissionFile = new SubmissionFile(ValueParser.ParseDate(reader["file_posting_date_time"]));
                     DocumentDAOHelper.SetCommonSubmissionFileProperties(reader, document, submissionFile, _cdAuditEnabled);
-                    document.SortMethod = DocumentFileSortMethod.PostingDateInverseChronological;
-                    submissionFile.SortMethod = DocumentFileSortMethod.PostingDateInverseChronological;
+                    document.SortMethod = DocumentFileSortMethod.PostingDateDesc;
+                    submissionFile.SortMethod = DocumentFileSortMethod.PostingDateDesc;
                     document.AddSubmissionFile(submissionFile);
                 }, cusip, true);
             }
@@ -240,7 +240,7 @@ namespace NorroRen.Business.DataAccess.DAO
             
                 var submissionFile = new SubmissionFile(ValueParser.ParseDate(allDataReader["file_posting_date_time"]));
                 SetCommonSubmissionFileProperties(allDataReader, document, submissionFile);
-                submissionFile.SortMethod = DocumentFileSortMethod.InverseChronological;
+                submissionFile.SortMethod = DocumentFileSortMethod.PostingDateDesc;
                 document.AddSubmissionFile(submissionFile);
             }
         }

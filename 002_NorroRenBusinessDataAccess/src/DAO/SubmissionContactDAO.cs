@@ -99,7 +99,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                                         Email = reader["user_email_address"].ToString(),
                                                         TorrotoId = Convert.ToString(reader["user_torroto_id"]),
                                                         TransactionId = transactionId,
-                                                        SubmissionContactType = ContactType.TORROTOSubmitter
+                                                        SubmissionContactType = ContactType.Submitter
                                                     };
                         }
                     }

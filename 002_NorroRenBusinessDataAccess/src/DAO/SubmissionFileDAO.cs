@@ -650,7 +650,7 @@ namespace NorroRen.Business.DataAccess.DAO
                     Status = (reader["file_status"] != System.DBNull.Value) ? reader["file_status"].ToString() : "CURRENT",
                     ReceiveDateFromIssuer = ValueParser.ParseDate(reader["received_from_issuer_date"].ToString()),
                     UserDefinedDescription = reader["document_desc"].ToString(),
-                    SortMethod = DocumentFileSortMethod.OriginalDisplayOrder
+                    SortMethod = DocumentFileSortMethod.Original
                 };
 
                 // The file is linked both ways: Parent points to doc, and doc receives the file.

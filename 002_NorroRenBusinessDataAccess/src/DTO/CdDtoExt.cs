@@ -8,7 +8,7 @@ namespace NorroRen.Business.DataAccess.DTO
         /// </summary>
         public static bool IsExpiredAndNotBankLoan(this ContinuingDisclosureSubTypeFilesDTO cdSubTypeFilesDto)
         {
-            return cdSubTypeFilesDto.Expired && (cdSubTypeFilesDto.DisclosureSubType != ContinuingDisclosureSubType.BANK_LOAN_FINANCIAL);
+            return cdSubTypeFilesDto.Expired && (cdSubTypeFilesDto.DisclosureSubType != ContinuingDisclosureSubType.BankLoanPre);
         }
     }
 }

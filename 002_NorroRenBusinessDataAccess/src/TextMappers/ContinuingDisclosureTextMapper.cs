@@ -35,101 +35,101 @@ namespace NorroRen.Business.DataAccess.TextMappers
         {
             switch (disclosureSubType)
             {
-                case ContinuingDisclosureSubType.ADVERSE_TAX_OPINION:
+                case ContinuingDisclosureSubType.Adverse_Tax_Opinion:
                     return "ADVERSE_TAX_OPINION";
-                case ContinuingDisclosureSubType.ANNUAL:
+                case ContinuingDisclosureSubType.Annual:
                     return "ANNUAL";
-                case ContinuingDisclosureSubType.AUDITED:
+                case ContinuingDisclosureSubType.Audited:
                     return "AUDITED";
-                case ContinuingDisclosureSubType.BOND_CALL:
+                case ContinuingDisclosureSubType.Bond_Call:
                     return "BOND_CALL";
-                case ContinuingDisclosureSubType.CREDIT_ENHANCE_DRAW:
+                case ContinuingDisclosureSubType.Credit_Enhancement_Draw:
                     return "CREDIT_ENHANCE_DRAW";
-                case ContinuingDisclosureSubType.DEBT_SVC_RSRV_DRAW:
+                case ContinuingDisclosureSubType.Debt_Service_Reserve_Draw:
                     return "DEBT_SVC_RSRV_DRAW";
-                case ContinuingDisclosureSubType.DEFEASANCE:
+                case ContinuingDisclosureSubType.Defeasance:
                     return "DEFEASANCE";
-                case ContinuingDisclosureSubType.DISCLOSURE_FAILURE:
+                case ContinuingDisclosureSubType.Disclosure_Failure:
                     return "DISCLOSURE_FAILURE";
-                case ContinuingDisclosureSubType.NONPAYMENT_DEFAULT:
+                case ContinuingDisclosureSubType.Nonpayment_Default:
                     return "NONPAYMENT_DEFAULT";
-                case ContinuingDisclosureSubType.OTHER_ANNUAL:
+                case ContinuingDisclosureSubType.PeriodicOther:
                     return "OTHER_ANNUAL";
-                case ContinuingDisclosureSubType.OTHER_EVENT:
+                case ContinuingDisclosureSubType.OtherEvent:
                     return "OTHER_EVENT";
-                case ContinuingDisclosureSubType.PI_DELINQUENCY:
+                case ContinuingDisclosureSubType.PI_Delinquency:
                     return "PI_DELINQUENCY";
-                case ContinuingDisclosureSubType.AMENDMENT:
+                case ContinuingDisclosureSubType.Amendment:
                     return "AMENDMENT";
-                case ContinuingDisclosureSubType.OBLIGATED_PERSON:
+                case ContinuingDisclosureSubType.ObligatedPerson:
                     return "OBLIGATED_PERSON";
-                case ContinuingDisclosureSubType.INVESTOR_NOTICE:
+                case ContinuingDisclosureSubType.InvestorNotice:
                     return "INVESTOR_NOTICE";
-                case ContinuingDisclosureSubType.IRS_COMMUNICATION:
+                case ContinuingDisclosureSubType.IRSCommunication:
                     return "IRS_COMMUNICATION";
-                case ContinuingDisclosureSubType.BID:
+                case ContinuingDisclosureSubType.Bid:
                     return "BID";
-                case ContinuingDisclosureSubType.CAPITAL:
+                case ContinuingDisclosureSubType.Capital:
                     return "CAPITAL";
-                case ContinuingDisclosureSubType.LITIGATION:
+                case ContinuingDisclosureSubType.Litigation:
                     return "LITIGATION";
-                case ContinuingDisclosureSubType.TENDER_CHANGE:
+                case ContinuingDisclosureSubType.PartyChangeTender:
                     return "TENDER_CHANGE";
-                case ContinuingDisclosureSubType.PARTY_CHANGE:
+                case ContinuingDisclosureSubType.PartyChange:
                     return "PARTY_CHANGE";
-                case ContinuingDisclosureSubType.MERGER:
+                case ContinuingDisclosureSubType.Merger:
                     return "MERGER";
-                case ContinuingDisclosureSubType.DERIVATIVE:
+                case ContinuingDisclosureSubType.Derivative:
                     return "DERIVATIVE";
-                case ContinuingDisclosureSubType.TRUSTEE_CHANGE:
+                case ContinuingDisclosureSubType.TrusteeChange:
                     return "TRUSTEE_CHANGE";
-                case ContinuingDisclosureSubType.QUARTERLY:
+                case ContinuingDisclosureSubType.Quarterly:
                     return "QUARTERLY";
-                case ContinuingDisclosureSubType.RATING_CHANGE:
+                case ContinuingDisclosureSubType.Rating_Change:
                     return "RATING_CHANGE";
-                case ContinuingDisclosureSubType.TENDER_OFFER:
+                case ContinuingDisclosureSubType.TenderOffer:
                     return "TENDER_OFFER";
-                case ContinuingDisclosureSubType.CONSOLIDATION:
+                case ContinuingDisclosureSubType.MergerAcquisition:
                     return "CONSOLIDATION";
-                case ContinuingDisclosureSubType.BANKRUPTCY:
+                case ContinuingDisclosureSubType.Bankruptcy:
                     return "BANKRUPTCY";
-                case ContinuingDisclosureSubType.EVENT_FAILURE:
+                case ContinuingDisclosureSubType.FailureToProvideEventFilingInformation:
                     return "EVENT_FAILURE";
-                case ContinuingDisclosureSubType.RELEASE_OF_PROPERTY:
+                case ContinuingDisclosureSubType.Release_Substitution_Or_Sale:
                     return "RELEASE_OF_PROPERTY";
-                case ContinuingDisclosureSubType.RIGHTS_MODIFICATIONS:
+                case ContinuingDisclosureSubType.Rights_Modification:
                     return "RIGHTS_MODIFICATIONS";
-                case ContinuingDisclosureSubType.SUBSTITUTION:
+                case ContinuingDisclosureSubType.Substitution:
                     return "SUBSTITUTION";
-                case ContinuingDisclosureSubType.YEAR_TIMING_CHANGE:
+                case ContinuingDisclosureSubType.ChangeFiscalYear:
                     return "YEAR_TIMING_CHANGE";
-                case ContinuingDisclosureSubType.ACCT_STANDARD_CHANGE:
+                case ContinuingDisclosureSubType.ChangeAccountingStandard:
                     return "ACCT_STANDARD_CHANGE";
-                case ContinuingDisclosureSubType.INTERIM:
+                case ContinuingDisclosureSubType.Interim:
                     return "INTERIM";
-                case ContinuingDisclosureSubType.BUDGET:
+                case ContinuingDisclosureSubType.Budget:
                     return "BUDGET";
-                case ContinuingDisclosureSubType.POLICY:
+                case ContinuingDisclosureSubType.InvestmentPolicy:
                     return "POLICY";
-                case ContinuingDisclosureSubType.MATERIAL_PROVIDED:
+                case ContinuingDisclosureSubType.MaterialProvided:
                     return "MATERIAL_PROVIDED";
-                case ContinuingDisclosureSubType.CONSULTANT_REPORTS:
+                case ContinuingDisclosureSubType.ConsultantReports:
                     return "CONSULTANT_REPORTS";
-                case ContinuingDisclosureSubType.INITIAL_ABS:
+                case ContinuingDisclosureSubType.InitialAbs:
                     return "INITIAL_ABS";
-                case ContinuingDisclosureSubType.QUARTERLY_ABS:
+                case ContinuingDisclosureSubType.QuarterlyAbs:
                     return "QUARTERLY_ABS";
-                case ContinuingDisclosureSubType.ANNUAL_ABS:
+                case ContinuingDisclosureSubType.AnnualAbs:
                     return "ANNUAL_ABS";
-                case ContinuingDisclosureSubType.OTHER_ABS:
+                case ContinuingDisclosureSubType.OtherAbs:
                     return "OTHER_ABS";
-                case ContinuingDisclosureSubType.BANK_LOAN:
+                case ContinuingDisclosureSubType.BankLoan:
                     return "BANK_LOAN";
-                case ContinuingDisclosureSubType.FIN_OBLIG_INCURRENCE:
+                case ContinuingDisclosureSubType.FinObligIncurrence:
                     return "FIN_OBLIG_INCURRENCE";
-                case ContinuingDisclosureSubType.FIN_OBLIG_DIFF:
+                case ContinuingDisclosureSubType.FinObligDiff:
                     return "FIN_OBLIG_DIFF";
-                case ContinuingDisclosureSubType.BANK_LOAN_PRE:
+                case ContinuingDisclosureSubType.BankLoanPre:
                     return "BANK_LOAN_PRE";
                 default:
                     return null;
@@ -140,15 +140,15 @@ namespace NorroRen.Business.DataAccess.TextMappers
         {
             switch (periodType)
             {
-                case ContinuingDisclosurePeriodType.MONTH_BEGIN:
+                case ContinuingDisclosurePeriodType.monthBeginning:
                     return "MONTH_BEGIN";
-                case ContinuingDisclosurePeriodType.YEAR_END:
+                case ContinuingDisclosurePeriodType.yearEnded:
                     return "YEAR_END";
-                case ContinuingDisclosurePeriodType.QUARTERLY:
+                case ContinuingDisclosurePeriodType.quarterly:
                     return "QUARTERLY";
-                case ContinuingDisclosurePeriodType.AS_OF:
+                case ContinuingDisclosurePeriodType.asOf:
                     return "AS_OF";
-                case ContinuingDisclosurePeriodType.OTHER_PERIOD_BEGIN:
+                case ContinuingDisclosurePeriodType.otherPeriodBeginning:
                     return "OTHER_PERIOD_BEGIN";
                 default:
                     return null;
@@ -163,15 +163,15 @@ namespace NorroRen.Business.DataAccess.TextMappers
         {
             switch (periodType.Value)
             {
-                case ContinuingDisclosurePeriodType.MONTH_BEGIN:
+                case ContinuingDisclosurePeriodType.monthBeginning:
                     return "month beginning";
-                case ContinuingDisclosurePeriodType.YEAR_END:
+                case ContinuingDisclosurePeriodType.yearEnded:
                     return "year";
-                case ContinuingDisclosurePeriodType.QUARTERLY:
+                case ContinuingDisclosurePeriodType.quarterly:
                     return "quarter";
-                case ContinuingDisclosurePeriodType.AS_OF:
+                case ContinuingDisclosurePeriodType.asOf:
                     return "as of";
-                case ContinuingDisclosurePeriodType.OTHER_PERIOD_BEGIN:
+                case ContinuingDisclosurePeriodType.otherPeriodBeginning:
                     return "other period beginning";
                 default:
                     return null;
@@ -187,15 +187,15 @@ namespace NorroRen.Business.DataAccess.TextMappers
             switch (databaseValue)
             {
                 case "MONTH_BEGIN":
-                    return ContinuingDisclosurePeriodType.MONTH_BEGIN;
+                    return ContinuingDisclosurePeriodType.monthBeginning;
                 case "YEAR_END":
-                    return ContinuingDisclosurePeriodType.YEAR_END;
+                    return ContinuingDisclosurePeriodType.yearEnded;
                 case "QUARTERLY":
-                    return ContinuingDisclosurePeriodType.QUARTERLY;
+                    return ContinuingDisclosurePeriodType.quarterly;
                 case "AS_OF":
-                    return ContinuingDisclosurePeriodType.AS_OF;
+                    return ContinuingDisclosurePeriodType.asOf;
                 case "OTHER_PERIOD_BEGIN":
-                    return ContinuingDisclosurePeriodType.OTHER_PERIOD_BEGIN;
+                    return ContinuingDisclosurePeriodType.otherPeriodBeginning;
                 default:
                     return null;
             }
@@ -205,11 +205,11 @@ namespace NorroRen.Business.DataAccess.TextMappers
         {
             switch (cdType)
             {
-                case ContinuingDisclosureType.FINANCIALOPERATING:
+                case ContinuingDisclosureType.Annual:
                     return "FINANCIAL/OPERATING FILING";
-                case ContinuingDisclosureType.EVENT:
+                case ContinuingDisclosureType.Event:
                     return "EVENT FILING";
-                case ContinuingDisclosureType.UNDISCLOSED:
+                case ContinuingDisclosureType.Undisclosed:
                     return "DISCLOSURE TYPE OR CATEGORY NOT REPORTED";
                 case ContinuingDisclosureType.ABS:
                     return "ASSET-BACKED SECURITIES FILING";
@@ -228,11 +228,11 @@ namespace NorroRen.Business.DataAccess.TextMappers
         {
             switch (cdType)
             {
-                case ContinuingDisclosureType.FINANCIALOPERATING:
+                case ContinuingDisclosureType.Annual:
                     return "Financial Operating Filing";
-                case ContinuingDisclosureType.EVENT:
+                case ContinuingDisclosureType.Event:
                     return "Event Filing";
-                case ContinuingDisclosureType.UNDISCLOSED:
+                case ContinuingDisclosureType.Undisclosed:
                     return "Disclosure type or category not reported";
                 case ContinuingDisclosureType.ABS:
                     return "Asset-Backed Securities Filing";
@@ -251,7 +251,7 @@ namespace NorroRen.Business.DataAccess.TextMappers
             StringBuilder disclosureDescription = new StringBuilder();
             // An empty option list and the UNDISCLOSED type are both treated as unindexed and get
             // the long notice, whatever includeAllSubTypes is.
-            if (disclosureDataList.Count > 0 && currentDisclosureType != ContinuingDisclosureType.UNDISCLOSED)
+            if (disclosureDataList.Count > 0 && currentDisclosureType != ContinuingDisclosureType.Undisclosed)
             {
                 if (includeAllSubTypes == true)
                 {
@@ -311,15 +311,15 @@ namespace NorroRen.Business.DataAccess.TextMappers
                 // partial text.
                 switch (disclosureData.PeriodType)
                 {
-                    case ContinuingDisclosurePeriodType.YEAR_END:
-                    case ContinuingDisclosurePeriodType.QUARTERLY:
+                    case ContinuingDisclosurePeriodType.yearEnded:
+                    case ContinuingDisclosurePeriodType.quarterly:
                         // The label comes from MapPeriodEnumValueToStringValue. For example,
                         // YEAR_END with an end date of 30 June 2020 gives " for the year ended
                         // 06/30/2020".
                         return string.Format(" for the {0} ended {1:MM/dd/yyyy}", MapPeriodEnumValueToStringValue(disclosureData.PeriodType), disclosureData.EndDate.Value);
-                    case ContinuingDisclosurePeriodType.MONTH_BEGIN:
+                    case ContinuingDisclosurePeriodType.monthBeginning:
                         return string.Format(" for the month beginning {0:MM/dd/yyyy}", disclosureData.BeginDate.Value);
-                    case ContinuingDisclosurePeriodType.OTHER_PERIOD_BEGIN:
+                    case ContinuingDisclosurePeriodType.otherPeriodBeginning:
                         return string.Format(" for the period from {0:MM/dd/yyyy} to {1:MM/dd/yyyy}", disclosureData.BeginDate.Value, disclosureData.EndDate.Value);
                     // AS_OF, and any period type not listed above, is rendered from AsOfDate. That
                     // date must then be set.
@@ -351,13 +351,13 @@ namespace NorroRen.Business.DataAccess.TextMappers
             {
                 switch (disclosureData.PeriodType)
                 {
-                    case ContinuingDisclosurePeriodType.YEAR_END:
-                    case ContinuingDisclosurePeriodType.QUARTERLY:
+                    case ContinuingDisclosurePeriodType.yearEnded:
+                    case ContinuingDisclosurePeriodType.quarterly:
                     // A bounded period is represented by its end date. MONTH_BEGIN is represented
                     // by its start date.
-                    case ContinuingDisclosurePeriodType.OTHER_PERIOD_BEGIN:
+                    case ContinuingDisclosurePeriodType.otherPeriodBeginning:
                         return disclosureData.EndDate;
-                    case ContinuingDisclosurePeriodType.MONTH_BEGIN:
+                    case ContinuingDisclosurePeriodType.monthBeginning:
                         return disclosureData.BeginDate;
                     default:
                         return disclosureData.AsOfDate;
@@ -388,15 +388,15 @@ namespace NorroRen.Business.DataAccess.TextMappers
             switch (disclosureText)
             {
                 case "FINANCIAL":
-                    return ContinuingDisclosureType.FINANCIALOPERATING;
+                    return ContinuingDisclosureType.Annual;
                 case "EVENT":
-                    return ContinuingDisclosureType.EVENT;
+                    return ContinuingDisclosureType.Event;
                 case "ABS":
                     return ContinuingDisclosureType.ABS;
                 case "BANKLOAN":
                     return ContinuingDisclosureType.BANKLOAN;
                 default:
-                    return ContinuingDisclosureType.UNDISCLOSED;
+                    return ContinuingDisclosureType.Undisclosed;
             }
         }
 
@@ -409,17 +409,17 @@ namespace NorroRen.Business.DataAccess.TextMappers
             switch (periodText)
             {
                 case "MONTH_BEGIN":
-                    return ContinuingDisclosurePeriodType.MONTH_BEGIN;
+                    return ContinuingDisclosurePeriodType.monthBeginning;
                 case "YEAR_END":
-                    return ContinuingDisclosurePeriodType.YEAR_END;
+                    return ContinuingDisclosurePeriodType.yearEnded;
                 case "QUARTERLY":
-                    return ContinuingDisclosurePeriodType.QUARTERLY;
+                    return ContinuingDisclosurePeriodType.quarterly;
                 case "OTHER_PERIOD_BEGIN":
-                    return ContinuingDisclosurePeriodType.OTHER_PERIOD_BEGIN;
+                    return ContinuingDisclosurePeriodType.otherPeriodBeginning;
                 case "AS_OF":
-                    return ContinuingDisclosurePeriodType.AS_OF;
+                    return ContinuingDisclosurePeriodType.asOf;
                 default:
-                    return ContinuingDisclosurePeriodType.OTHER_PERIOD_BEGIN;
+                    return ContinuingDisclosurePeriodType.otherPeriodBeginning;
             }
         }
 
@@ -429,54 +429,54 @@ namespace NorroRen.Business.DataAccess.TextMappers
             // Keys must equal the strings returned by MapEnumValueToDatabaseString so that a round
             // trip preserves the subtype. A duplicate key would throw when this initializer runs.
             SubTypeLookup = new Dictionary<string, ContinuingDisclosureSubType>() {
-                { "ANNUAL" , ContinuingDisclosureSubType.ANNUAL },
-                { "AUDITED" , ContinuingDisclosureSubType.AUDITED },
-                { "DISCLOSURE_FAILURE" , ContinuingDisclosureSubType.DISCLOSURE_FAILURE },
-                { "QUARTERLY" , ContinuingDisclosureSubType.QUARTERLY },
-                { "OTHER_ANNUAL" , ContinuingDisclosureSubType.OTHER_ANNUAL },
-                { "PI_DELINQUENCY" , ContinuingDisclosureSubType.PI_DELINQUENCY },
-                { "NONPAYMENT_DEFAULT" , ContinuingDisclosureSubType.NONPAYMENT_DEFAULT },
-                { "DEBT_SVC_RSRV_DRAW" , ContinuingDisclosureSubType.DEBT_SVC_RSRV_DRAW },
-                { "CREDIT_ENHANCE_DRAW" , ContinuingDisclosureSubType.CREDIT_ENHANCE_DRAW },
-                { "SUBSTITUTION" , ContinuingDisclosureSubType.SUBSTITUTION },
-                { "ADVERSE_TAX_OPINION" , ContinuingDisclosureSubType.ADVERSE_TAX_OPINION },
-                { "RIGHTS_MODIFICATIONS" , ContinuingDisclosureSubType.RIGHTS_MODIFICATIONS },
-                { "BOND_CALL" , ContinuingDisclosureSubType.BOND_CALL },
-                { "DEFEASANCE" , ContinuingDisclosureSubType.DEFEASANCE },
-                { "RELEASE_OF_PROPERTY" , ContinuingDisclosureSubType.RELEASE_OF_PROPERTY },
-                { "RATING_CHANGE" , ContinuingDisclosureSubType.RATING_CHANGE },
-                { "EVENT_FAILURE" , ContinuingDisclosureSubType.EVENT_FAILURE },
-                { "OTHER_EVENT" , ContinuingDisclosureSubType.OTHER_EVENT },
-                { "YEAR_TIMING_CHANGE" , ContinuingDisclosureSubType.YEAR_TIMING_CHANGE },
-                { "ACCT_STANDARD_CHANGE" , ContinuingDisclosureSubType.ACCT_STANDARD_CHANGE },
-                { "INTERIM" , ContinuingDisclosureSubType.INTERIM },
-                { "BUDGET" , ContinuingDisclosureSubType.BUDGET },
-                { "POLICY" , ContinuingDisclosureSubType.POLICY },
-                { "MATERIAL_PROVIDED" , ContinuingDisclosureSubType.MATERIAL_PROVIDED },
-                { "CONSULTANT_REPORTS" , ContinuingDisclosureSubType.CONSULTANT_REPORTS },
-                { "AMENDMENT" , ContinuingDisclosureSubType.AMENDMENT },
-                { "OBLIGATED_PERSON" , ContinuingDisclosureSubType.OBLIGATED_PERSON },
-                { "INVESTOR_NOTICE" , ContinuingDisclosureSubType.INVESTOR_NOTICE },
-                { "IRS_COMMUNICATION" , ContinuingDisclosureSubType.IRS_COMMUNICATION },
-                { "TENDER_OFFER" , ContinuingDisclosureSubType.TENDER_OFFER },
-                { "BID" , ContinuingDisclosureSubType.BID },
-                { "CAPITAL" , ContinuingDisclosureSubType.CAPITAL },
-                { "LITIGATION" , ContinuingDisclosureSubType.LITIGATION },
-                { "MERGER" , ContinuingDisclosureSubType.MERGER },
-                { "CONSOLIDATION" , ContinuingDisclosureSubType.CONSOLIDATION },
-                { "PARTY_CHANGE" , ContinuingDisclosureSubType.PARTY_CHANGE },
-                { "TENDER_CHANGE" , ContinuingDisclosureSubType.TENDER_CHANGE },
-                { "DERIVATIVE" , ContinuingDisclosureSubType.DERIVATIVE },
-                { "BANKRUPTCY" , ContinuingDisclosureSubType.BANKRUPTCY },
-                { "TRUSTEE_CHANGE" , ContinuingDisclosureSubType.TRUSTEE_CHANGE },
-                { "INITIAL_ABS" , ContinuingDisclosureSubType.INITIAL_ABS },
-                { "QUARTERLY_ABS" , ContinuingDisclosureSubType.QUARTERLY_ABS },
-                { "ANNUAL_ABS" , ContinuingDisclosureSubType.ANNUAL_ABS },
-                { "OTHER_ABS" , ContinuingDisclosureSubType.OTHER_ABS },
-                { "BANK_LOAN" , ContinuingDisclosureSubType.BANK_LOAN },
-                { "FIN_OBLIG_INCURRENCE" , ContinuingDisclosureSubType.FIN_OBLIG_INCURRENCE },
-                { "FIN_OBLIG_DIFF" , ContinuingDisclosureSubType.FIN_OBLIG_DIFF },
-                { "BANK_LOAN_PRE" , ContinuingDisclosureSubType.BANK_LOAN_PRE }
+                { "ANNUAL" , ContinuingDisclosureSubType.Annual },
+                { "AUDITED" , ContinuingDisclosureSubType.Audited },
+                { "DISCLOSURE_FAILURE" , ContinuingDisclosureSubType.Disclosure_Failure },
+                { "QUARTERLY" , ContinuingDisclosureSubType.Quarterly },
+                { "OTHER_ANNUAL" , ContinuingDisclosureSubType.PeriodicOther },
+                { "PI_DELINQUENCY" , ContinuingDisclosureSubType.PI_Delinquency },
+                { "NONPAYMENT_DEFAULT" , ContinuingDisclosureSubType.Nonpayment_Default },
+                { "DEBT_SVC_RSRV_DRAW" , ContinuingDisclosureSubType.Debt_Service_Reserve_Draw },
+                { "CREDIT_ENHANCE_DRAW" , ContinuingDisclosureSubType.Credit_Enhancement_Draw },
+                { "SUBSTITUTION" , ContinuingDisclosureSubType.Substitution },
+                { "ADVERSE_TAX_OPINION" , ContinuingDisclosureSubType.Adverse_Tax_Opinion },
+                { "RIGHTS_MODIFICATIONS" , ContinuingDisclosureSubType.Rights_Modification },
+                { "BOND_CALL" , ContinuingDisclosureSubType.Bond_Call },
+                { "DEFEASANCE" , ContinuingDisclosureSubType.Defeasance },
+                { "RELEASE_OF_PROPERTY" , ContinuingDisclosureSubType.Release_Substitution_Or_Sale },
+                { "RATING_CHANGE" , ContinuingDisclosureSubType.Rating_Change },
+                { "EVENT_FAILURE" , ContinuingDisclosureSubType.FailureToProvideEventFilingInformation },
+                { "OTHER_EVENT" , ContinuingDisclosureSubType.OtherEvent },
+                { "YEAR_TIMING_CHANGE" , ContinuingDisclosureSubType.ChangeFiscalYear },
+                { "ACCT_STANDARD_CHANGE" , ContinuingDisclosureSubType.ChangeAccountingStandard },
+                { "INTERIM" , ContinuingDisclosureSubType.Interim },
+                { "BUDGET" , ContinuingDisclosureSubType.Budget },
+                { "POLICY" , ContinuingDisclosureSubType.InvestmentPolicy },
+                { "MATERIAL_PROVIDED" , ContinuingDisclosureSubType.MaterialProvided },
+                { "CONSULTANT_REPORTS" , ContinuingDisclosureSubType.ConsultantReports },
+                { "AMENDMENT" , ContinuingDisclosureSubType.Amendment },
+                { "OBLIGATED_PERSON" , ContinuingDisclosureSubType.ObligatedPerson },
+                { "INVESTOR_NOTICE" , ContinuingDisclosureSubType.InvestorNotice },
+                { "IRS_COMMUNICATION" , ContinuingDisclosureSubType.IRSCommunication },
+                { "TENDER_OFFER" , ContinuingDisclosureSubType.TenderOffer },
+                { "BID" , ContinuingDisclosureSubType.Bid },
+                { "CAPITAL" , ContinuingDisclosureSubType.Capital },
+                { "LITIGATION" , ContinuingDisclosureSubType.Litigation },
+                { "MERGER" , ContinuingDisclosureSubType.Merger },
+                { "CONSOLIDATION" , ContinuingDisclosureSubType.MergerAcquisition },
+                { "PARTY_CHANGE" , ContinuingDisclosureSubType.PartyChange },
+                { "TENDER_CHANGE" , ContinuingDisclosureSubType.PartyChangeTender },
+                { "DERIVATIVE" , ContinuingDisclosureSubType.Derivative },
+                { "BANKRUPTCY" , ContinuingDisclosureSubType.Bankruptcy },
+                { "TRUSTEE_CHANGE" , ContinuingDisclosureSubType.TrusteeChange },
+                { "INITIAL_ABS" , ContinuingDisclosureSubType.InitialAbs },
+                { "QUARTERLY_ABS" , ContinuingDisclosureSubType.QuarterlyAbs },
+                { "ANNUAL_ABS" , ContinuingDisclosureSubType.AnnualAbs },
+                { "OTHER_ABS" , ContinuingDisclosureSubType.OtherAbs },
+                { "BANK_LOAN" , ContinuingDisclosureSubType.BankLoan },
+                { "FIN_OBLIG_INCURRENCE" , ContinuingDisclosureSubType.FinObligIncurrence },
+                { "FIN_OBLIG_DIFF" , ContinuingDisclosureSubType.FinObligDiff },
+                { "BANK_LOAN_PRE" , ContinuingDisclosureSubType.BankLoanPre }
             };
         }
 
@@ -495,7 +495,7 @@ namespace NorroRen.Business.DataAccess.TextMappers
             if (SubTypeLookup.ContainsKey(subTypeText))
                 return SubTypeLookup[subTypeText];
             else
-                return ContinuingDisclosureSubType.UNDISCLOSED;
+                return ContinuingDisclosureSubType.CategoryUnreported;
         }
 
         ///<summary>
@@ -525,9 +525,9 @@ namespace NorroRen.Business.DataAccess.TextMappers
         {
             switch (disclosureType)
             {
-                case ContinuingDisclosureType.FINANCIALOPERATING:
+                case ContinuingDisclosureType.Annual:
                     return "FINANCIAL";
-                case ContinuingDisclosureType.EVENT:
+                case ContinuingDisclosureType.Event:
                     return "EVENT";
                 case ContinuingDisclosureType.ABS:
                     return "ABS";
@@ -543,12 +543,12 @@ namespace NorroRen.Business.DataAccess.TextMappers
             // For bank loans, OtherText is placed directly after "for", with no separator. An
             // empty OtherText yields "Bank Loan Disclosure for" followed straight by the date
             // phrase.
-            if (data.DisclosureSubType == ContinuingDisclosureSubType.BANK_LOAN)
+            if (data.DisclosureSubType == ContinuingDisclosureSubType.BankLoan)
                 return string.Format("Bank Loan Disclosure for {0}{1}", data.OtherText, MapDateStringFromDisclosureDataToStringValue(data));
 
             // Both financial obligation subtypes take the subcategory-aware layout built by
             // FormatFinOblig.
-            if (data.DisclosureSubType == ContinuingDisclosureSubType.FIN_OBLIG_INCURRENCE || data.DisclosureSubType == ContinuingDisclosureSubType.FIN_OBLIG_DIFF)
+            if (data.DisclosureSubType == ContinuingDisclosureSubType.FinObligIncurrence || data.DisclosureSubType == ContinuingDisclosureSubType.FinObligDiff)
                 return FormatFinOblig(data);
 
             // The disclaimer is computed against the current clock, so the same data can render
@@ -598,12 +598,12 @@ namespace NorroRen.Business.DataAccess.TextMappers
             string documentName;
             // This uses the same unindexed test as MapDisclosureOptionsToStringValue: no options,
             // or the UNDISCLOSED type, gives the short notice.
-            if (submission.DisclosureOptions.Count > 0 && submission.DisclosureType != ContinuingDisclosureType.UNDISCLOSED)
+            if (submission.DisclosureOptions.Count > 0 && submission.DisclosureType != ContinuingDisclosureType.Undisclosed)
             {
                 string documentDesc = MapDisclosureTypeToFileNameValue(submission.DisclosureType);
                 // Only event filings carry a date in the document name, and that date is taken
                 // from the first option.
-                if (submission.DisclosureType == ContinuingDisclosureType.EVENT)
+                if (submission.DisclosureType == ContinuingDisclosureType.Event)
                 {
                     documentName = string.Format("{0}{1}", documentDesc, MapDateStringFromDisclosureDataToStringValue(submission.DisclosureOptions[0]));
                 }

@@ -9,6 +9,7 @@ namespace NorroRen.BusinessModel.Enum
 		Weekly,
 		Monthly,
 		Quaterly,
-		Yearly
+		Yearly,
+		None
 	}
 }
