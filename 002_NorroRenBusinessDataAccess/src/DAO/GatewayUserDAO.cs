@@ -4,7 +4,6 @@ using System.Linq;
 using log4net;
 using System.Diagnostics.CodeAnalysis;
 using NorroRen.BusinessModel.Model;
-using Emma.NonSubmissionCommon.Utility;
 using NorroRen.Business.DataAccess.GatewayWS2Proxy;
 using Emma.Config;
 using NorroRen.Business.DataAccess.Authentication;
@@ -144,13 +143,13 @@ namespace NorroRen.Business.DataAccess.DAO
         {
             switch (contactType)
             {
-                case ContactType.issuer:
+                case ContactType.Issuer:
                     return RoleType.Issuer;
-                case ContactType.agent:
+                case ContactType.Agent:
                     return RoleType.Agent;
-                case ContactType.dealer:
+                case ContactType.Dealer:
                     return RoleType.Dealer;
-                case ContactType.obligor:
+                case ContactType.Obligor:
                     return RoleType.Obligor;
                 case ContactType.underwriter:
                     return RoleType.SMAgent;
