@@ -171,6 +171,7 @@ namespace NorroRen.Business.Utility
         private static DateRange GetQuarterlyRange(DateTime enteredDate)
         {
             var year = enteredDate.Year;
+            enteredDate = enteredDate.Date;
             if (enteredDate <= new DateTime(year, 3, 31))
             {
                 return new DateRange(new DateTime?(new DateTime(year, 1, 1)), new DateTime?(new DateTime(year, 3, 31)));

@@ -216,8 +216,7 @@ namespace NorroRen.Business.Utility
 
         public static DateRange GetDateRangeLastMonthUntilTomorrow(DateTime now)
         {
-            // Uses the system clock for the end rather than the passed value.
-            return new DateRange { BeginDate = GetFirstDayOfLastMonth(now), EndDate = DateTime.Today.AddDays(1) };
+            return new DateRange { BeginDate = GetFirstDayOfLastMonth(now), EndDate = now.Date.AddDays(1) };
         }
 
         public static DateTime GetFirstDayOfLastMonth(DateTime now)

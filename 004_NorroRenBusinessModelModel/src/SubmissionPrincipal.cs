@@ -49,9 +49,7 @@ namespace NorroRen.BusinessModel.Model
 		/// </summary>
 		public int CompareTo(SubmissionPrincipal obj)
 		{
-			// With a null name this compares an empty string against obj's TorrotoId rather than
-			// its name.
-			if (OrganizationName == null) { return string.Empty.CompareTo(obj.TorrotoId); } else { return OrganizationName.CompareTo(obj.OrganizationName); }
+			if (OrganizationName == null) { return string.Empty.CompareTo(obj.OrganizationName); } else { return OrganizationName.CompareTo(obj.OrganizationName); }
 		}
 	}
 }

@@ -133,9 +133,7 @@ namespace NorroRen.BusinessModel.Validation
 
         private static bool IsNumeric(char c)
         {
-            // char.IsNumber also accepts non-ASCII digits, which the character map lacks, so
-            // CheckDigit would then fail.
-            return char.IsNumber(c);
+            return c >= '0' && c <= '9';
         }
 
         public bool ValidateLastDigit()
