@@ -10,7 +10,7 @@ using Xunit.Sdk;
 
 namespace NorroRen.Tests
 {
-    /// <summary>Runs a test under en-US, whatever the machine's culture.</summary>
+    /// <summary>Runs a test under en-US, whatever the machine's culture (formats, parsing, casing).</summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
     public sealed class EnUsAttribute : BeforeAfterTestAttribute
     {

@@ -9,6 +9,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Model
 {
+    [EnUs]
     public class CodeLookupTests
     {
         // M19
@@ -185,6 +186,7 @@ namespace NorroRen.Tests.Model
         }
     }
 
+    [EnUs]
     public class TextComposerTests
     {
         // M22

@@ -74,6 +74,8 @@ namespace NorroRen.Tests.Model
         [InlineData(ContinuingDisclosureSubType.Rating_Change, false, true, false)]
         [InlineData(ContinuingDisclosureSubType.InitialAbs, false, false, true)]
         [InlineData(ContinuingDisclosureSubType.QuarterlyAbs, false, false, true)]
+        [InlineData(ContinuingDisclosureSubType.AnnualAbs, false, false, true)]
+        [InlineData(ContinuingDisclosureSubType.OtherAbs, false, false, true)]
         public void SubTypeClassification(ContinuingDisclosureSubType subType, bool voluntary, bool rule15c212, bool rule15Ga1)
         {
             Assert.Equal(voluntary, ContinuingDisclosureData.IsVoluntaryDisclosureSubType(subType));

@@ -348,6 +348,7 @@ namespace NorroRen.Tests.Model
         }
     }
 
+    [EnUs]
     public class SelectionTreeTests
     {
         private static Issue IssueWith(params SubmitterSecurity[] securities)
@@ -397,6 +398,10 @@ namespace NorroRen.Tests.Model
             issuer.IssueList[0].AllSelectedForFinancialReport = false;
             Assert.False(issuer.IssueList[0].SubmitterSecurities[0].SelectedForFinancialReport);
             Assert.False(issuer.AllSelectedForFinancialReport);
+            Assert.True(issuer.IssueList[1].AllSelectedForFinancialReport);
+
+            issuer.AllSelectedForFinancialReport = false;
+            Assert.False(issuer.IssueList[1].SubmitterSecurities[0].SelectedForFinancialReport);
         }
     }
 

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Model
 {
+    [EnUs]
     public class CusipValidatorTests
     {
         // M1: normalised, checked and completed CUSIPs.

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Model
 {
+    [EnUs]
     public class UserRightsTests
     {
         private static readonly string[] Flags =
@@ -105,6 +106,7 @@ namespace NorroRen.Tests.Model
         }
     }
 
+    [EnUs]
     public class ContactAndAlertTests
     {
         // M17
@@ -177,6 +179,9 @@ namespace NorroRen.Tests.Model
             Assert.False(old.AreAllAlertFlagsWithSubtypesEqual(otherSubcategory));
             otherSubcategory.SubscribedFinSubcategories = new List<int> { 3, 4 };
             Assert.False(old.AreAllAlertFlagsWithSubtypesEqual(otherSubcategory));
+            var repeated = registration();
+            repeated.SubscribedEventSubcategories = new List<int> { 1, 1 };
+            Assert.False(repeated.AreAllAlertFlagsWithSubtypesEqual(old));
         }
     }
 }

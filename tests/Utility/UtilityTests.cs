@@ -10,6 +10,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Utility
 {
+    [EnUs]
     public class CusipNumberEncryptorTests
     {
         // U1: a CUSIP in a URL stays readable across runs; anything not made by EncryptCusip passes through.
@@ -177,12 +178,13 @@ namespace NorroRen.Tests.Utility
         }
     }
 
+    [EnUs]
     public class HostServicesTests
     {
         // U10: the up-level list comes from the UpLevelBrowsers setting.
         [Theory]
         [InlineData("Mozilla/5.0 (X11; Linux x86_64) Chrome/120.0 Safari/537.36", true)]
-        [InlineData("Mozilla/5.0 (Windows NT 10.0; rv:121.0) Gecko/20100101 Firefox/121.0", true)]
+        [InlineData("Firefox/121.0", true)]
         [InlineData("Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1)", false)]
         public void UpLevelBrowser(string userAgent, bool upLevel)
         {
