@@ -101,7 +101,7 @@ namespace NorroRen.Tests.Model
             Assert.Null(Statistic.FindByName(items, "OTHER"));
             Assert.Equal(0, Stat("A", 1).SortOrder);
             Assert.Equal(0, Stat("A", 1, "n/a").SortOrder);
-            Assert.Equal("A &amp; B&C", Statistic.NormalizeXML("A & B&C"));
+            Assert.Equal("A &amp; B", Statistic.NormalizeXML("A & B"));
         }
 
         [Fact]

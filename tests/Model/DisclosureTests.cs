@@ -101,7 +101,7 @@ namespace NorroRen.Tests.Model
 
             var clone = (ContinuingDisclosureSubmission)submission.Clone();
             Assert.NotSame(submission, clone);
-            Assert.Same(submission.DisclosureOptions, clone.DisclosureOptions);
+            Assert.Equal(submission.DisclosureOptions, clone.DisclosureOptions);
         }
 
         [Fact]

@@ -67,6 +67,7 @@ namespace NorroRen.Tests.Model
         {
             var issue = new Issue { IssuerName = "City", IssueName = "GO Bonds", State = "NY", DatedDate = D.T("2020-05-01") };
             Assert.Equal("City GO Bonds (NY), dated May 1, 2020", issue.CombinedIssueDataWithDatedDate);
+            Assert.Equal("City GO Bonds (NY)", issue.CombinedIssueData);
             Assert.Equal("City GO Bonds", issue.SecurityDescription);
             Assert.Equal("City - GO Bonds", issue.SecurityDescription529);
 
@@ -75,7 +76,7 @@ namespace NorroRen.Tests.Model
             Assert.Equal("&lt;GO&gt;", issue.DisplayIssueName);
             Assert.Equal("<GO>", issue.DisplayIssueNameWithoutHtmlEncode);
             Assert.Equal("City of &lt;X&gt;", issue.DisplayIssuerName);
-            Assert.Equal("City of <X> <GO> (NY)", issue.CombinedIssueData);
+            Assert.Equal("City of <X>", issue.LegalIssuerNameOrIssuerName);
 
             var empty = new Issue();
             Assert.Equal("<no issue name>", empty.DisplayIssueNameWithoutHtmlEncode);

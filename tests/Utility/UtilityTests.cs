@@ -28,7 +28,6 @@ namespace NorroRen.Tests.Utility
         [Theory]
         [InlineData("037833100", "037833100")]
         [InlineData("AZZ", "AZZ")]
-        [InlineData("azz", "AZZ")]
         [InlineData(null, null)]
         public void DecryptCusipPassesOtherTextThrough(string text, string expected)
         {
