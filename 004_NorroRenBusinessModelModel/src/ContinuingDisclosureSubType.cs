@@ -60,6 +60,7 @@ namespace NorroRen.BusinessModel.Model
 		BankLoan=46,
 		FinObligIncurrence = 47,
 		FinObligDiff = 48,
-		BankLoanPre = 49 // ABS and Bank loan	
+		BankLoanPre = 49, // ABS and Bank loan	
+		EventsEnableAssetRepresentationsReview = 50
 	}
 }

@@ -12,6 +12,7 @@ namespace NorroRen.BusinessModel.Model
 		PostingDateAsc,
 		DOCUMENT_ORDER_DATE,
 		VERSION_NUMBER,
-		ReceiveDateFromIssuerAscending
+		ReceiveDateFromIssuerAscending,
+		DefaultDescending
 	}
 }

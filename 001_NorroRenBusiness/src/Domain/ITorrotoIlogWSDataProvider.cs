@@ -1,4 +1,4 @@
-using NorroRen.Business.TorrotoIlogWSProxy;
+using NorroRen.Business.DataAccess.TorrotoIlogWSProxy;
 using System.Collections.Generic;
 
 namespace NorroRen.Business.Domain

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Emma.Config;
-using NorroRen.Business.TorrotoIlogWSProxy;
+using NorroRen.Business.DataAccess.TorrotoIlogWSProxy;
 
 namespace NorroRen.Business.Domain {
     public class TorrotoIlogWSDataProvider : ITorrotoIlogWSDataProvider {

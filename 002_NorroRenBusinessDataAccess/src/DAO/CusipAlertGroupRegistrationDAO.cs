@@ -10,6 +10,7 @@ using Emma.UtilityCommon;
 using NorroRen.BusinessModel.Model;
 using NorroRen.BusinessModel.Model.Alerts;
 using NorroRen.BusinessModel.Validation;
+using CusipValidator = NorroRen.BusinessModel.Validation.CusipValidator;
 
 namespace NorroRen.Business.DataAccess.DAO
 {

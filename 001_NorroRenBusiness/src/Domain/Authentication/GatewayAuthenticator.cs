@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Emma.Config;
 using GatewayAuthClientLib;
-using GatewayAuthClientLib.Services;
 using GatewayAuthDataModel.DTO;
 using StackExchange.Profiling;
 

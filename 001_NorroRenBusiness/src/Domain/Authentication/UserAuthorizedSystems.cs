@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GatewayAuthClientLib.Helpers;
 using log4net;
 
 namespace NorroRen.Business.Domain.Authentication

@@ -1,7 +1,6 @@
 using NorroRen.Business.Domain.GatewayMyEmmaMerge;
 using NorroRen.Business.Utility;
 using GMEMergeClientLib;
-using GMEMergeClientLib.Services;
 using GMEMergeDataModel.DTO;
 using System;
 using System.Collections.Generic;

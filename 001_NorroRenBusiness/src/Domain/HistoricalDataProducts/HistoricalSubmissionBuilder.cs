@@ -87,7 +87,7 @@ namespace NorroRen.Business.Domain.HistoricalDataProducts
             if (submission != null)
             {
                 // Flags the submission as an existing transaction rather than a new one.
-                submission.SubmissionInitializationResult = SubmissionInitializationResult.ExistingTransaction;
+                submission.SubmissionInitializationResult = SubmissionInitializationResult.ExistingSubmission;
                 submission.Issues = _submissionDao.GetSubmissionIssuesByTransactionId(submission.TransactionId);
                 submission.ListOfCusip9OfLatestMaturityWhenNotUnderwritten = _historySubmissionDao.GetNotUnderwrittenCusipsByTransactionId(submission.TransactionId);
 

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using NorroRen.Business.DataAccess.WS;
 using NorroRen.Business.DTO;
-using NorroRen.Business.Interfaces;
 
 namespace NorroRen.Business.Domain.Ratings
 {

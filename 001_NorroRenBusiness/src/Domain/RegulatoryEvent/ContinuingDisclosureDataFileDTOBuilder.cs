@@ -106,7 +106,7 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
         docDefs.PostedDate = "N/A";
       }
 
-      // Set on every path, including "N/A". It uses only Ensuing filings, so it can name a
+      // Set on every path, including "N/A". It uses only yearEnded filings, so it can name a
       // different year-end than FYE.
       docDefs.BlueFYE = GetLatestYearEndCdEndDate(latestAnnualAndAuditedCds);
       return docDefs;
@@ -115,21 +115,21 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
     private List<ContinuingDisclosureSubmissionFileDTO> GetLatestAnnualAndAuditedCds(string cusip)
     {
       var currentDate = DateTime.Today;
-      // Keeps only Annual and Audited filings for Ensuing or RelevantPeriod periods whose end date
+      // Keeps only Annual and Audited filings for yearEnded or otherPeriodBeginning periods whose end date
       // is not after today. A null EndDate compares false and drops the row.
       var cdSubmissionFilesAnnualAndAudited = _submissionFileDao.GetCDSubmissionFileDTOsByCusip(cusip).ToList().FindAll(s =>
         s.DisclosureData.DisclosureSubType == ContinuingDisclosureSubType.Annual ||
         s.DisclosureData.DisclosureSubType == ContinuingDisclosureSubType.Audited)
-        .Where(s => s.DisclosureData.EndDate <= currentDate && (s.DisclosureData.PeriodType == ContinuingDisclosurePeriodType.Ensuing ||
+        .Where(s => s.DisclosureData.EndDate <= currentDate && (s.DisclosureData.PeriodType == ContinuingDisclosurePeriodType.yearEnded ||
                                                                 s.DisclosureData.PeriodType ==
-                                                                ContinuingDisclosurePeriodType.RelevantPeriod))
+                                                                ContinuingDisclosurePeriodType.otherPeriodBeginning))
         .ToList();
       return cdSubmissionFilesAnnualAndAudited;
     }
 
     private string GetLatestYearEndCdEndDate(List<ContinuingDisclosureSubmissionFileDTO> latestAnnualAndAuditedCds)
     {
-      var latestCd = latestAnnualAndAuditedCds.Where(s => s.DisclosureData.PeriodType == ContinuingDisclosurePeriodType.Ensuing)
+      var latestCd = latestAnnualAndAuditedCds.Where(s => s.DisclosureData.PeriodType == ContinuingDisclosurePeriodType.yearEnded)
         .OrderByDescending(x => x.DisclosureData.EndDate)
         .FirstOrDefault();
       // "-" covers both an empty list and a latest row with no end date.

@@ -53,8 +53,8 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
                 cdSubmission.SubmitterContact = submissionContactDao.GetSubmitterContactRecordFromTransactionTable(cdSubmission.TransactionId);
                 var submissionContacts = submissionContactDao.GetSubmissionContacts(cdSubmission.TransactionId);
 
-                cdSubmission.IssuerContact = FindContact(submissionContacts, ContactType.IssuerRelationship);
-                cdSubmission.ObligorContact = FindContact(submissionContacts, ContactType.ObligatedPersonRelationship);
+                cdSubmission.IssuerContact = FindContact(submissionContacts, ContactType.Issuer);
+                cdSubmission.ObligorContact = FindContact(submissionContacts, ContactType.Obligor);
                 // AddRange assumes Issues is already non-null on the loaded submission.
                 cdSubmission.Issues.AddRange(new SubmissionDAO().GetSubmissionIssuesByTransactionId(cdSubmission.TransactionId));
             }
@@ -86,8 +86,8 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
 
                 var submissionContacts = submissionContactDao.GetSubmissionContacts(cdSubmission.TransactionId);
 
-                cdSubmission.IssuerContact = FindContact(submissionContacts, ContactType.IssuerRelationship);
-                cdSubmission.ObligorContact = FindContact(submissionContacts, ContactType.ObligatedPersonRelationship);
+                cdSubmission.IssuerContact = FindContact(submissionContacts, ContactType.Issuer);
+                cdSubmission.ObligorContact = FindContact(submissionContacts, ContactType.Obligor);
                 cdSubmission.Issues.AddRange(new SubmissionDAO().GetSubmissionIssuesByTransactionId(cdSubmission.TransactionId));
             }
             return cdSubmission;
@@ -452,7 +452,7 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
                 // same subtype; when several saved options match, the last one wins. The options
                 // passed in are changed in place.
                 if (data.Type == type && data.Rule15c212Flag == rule15c2cIndicator && data.DisclosureSubType != ContinuingDisclosureSubType.EventsEnableAssetRepresentationsReview
-                    && data.DisclosureSubType != ContinuingDisclosureSubType.EventsFailureToProvideAnnualFinancialInformation)
+                    && data.DisclosureSubType != ContinuingDisclosureSubType.Disclosure_Failure)
                 {
                     foreach (var existing in savedOptions)
                     {
@@ -506,18 +506,18 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
                 // Types not listed here are skipped silently.
                 switch (option.Type)
                 {
-                    case ContinuingDisclosureType.Financial:
+                    case ContinuingDisclosureType.Annual:
                         // SortedList.Add throws on a duplicate short text within one category.
                         // Entries are ordered by short text, and the value is the code.
                         categories["FINANCIAL"].Add(option.DisclosureSubTypeShortText, option.DisclosureSubTypeCode);
                         break;
-                    case ContinuingDisclosureType.Events:
+                    case ContinuingDisclosureType.Event:
                         categories["EVENT"].Add(option.DisclosureSubTypeShortText, option.DisclosureSubTypeCode);
                         break;
                     case ContinuingDisclosureType.ABS:
                         categories["ABS"].Add(option.DisclosureSubTypeShortText, option.DisclosureSubTypeCode);
                         break;
-                    case ContinuingDisclosureType.BankLoan:
+                    case ContinuingDisclosureType.BANKLOAN:
                         categories["BANKLOAN"].Add(option.DisclosureSubTypeShortText, option.DisclosureSubTypeCode);
                         break;
                 }

@@ -28,9 +28,9 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
             if (cdFileDtOs != null && cdFileDtOs.Count > 0)
             {
                 // The starting subtype works only as a sentinel for change detection. When the
-                // first item is UndisclosedEvents, it goes into the initial DTO without its header
+                // first item is CategoryUnreported, it goes into the initial DTO without its header
                 // fields being set.
-                var disclosureSubType = ContinuingDisclosureSubType.UndisclosedEvents;
+                var disclosureSubType = ContinuingDisclosureSubType.CategoryUnreported;
                 foreach (var item in cdFileDtOs)
                 {
                     // Items are grouped by runs of consecutive equal subtypes, so the input has to

@@ -6,8 +6,8 @@ namespace NorroRen.Business.Domain.Search
     public class KeywordType
     {
         /// <summary>
-        /// A value the CUSIP validator rejects is OTHER. A valid result of nine characters is
-        /// CUSIP, and any other valid length is treated as CUSIP6.
+        /// A value the CUSIP validator rejects is Keyword. A valid result of nine characters is
+        /// Cusip9, and any other valid length is treated as Cusip6.
         /// </summary>
         public static Keyword GetKeywordType(string keyword)
         {
@@ -16,14 +16,14 @@ namespace NorroRen.Business.Domain.Search
             switch (cusipType)
             {
                 case null:
-                    return Keyword.OTHER;
+                    return Keyword.Keyword;
                 default:
                     switch (cusipType.Length)
                     {
                         case 9:
-                            return Keyword.CUSIP;
+                            return Keyword.Cusip9;
                         default:
-                            return Keyword.CUSIP6;
+                            return Keyword.Cusip6;
                     }
             }
         }

@@ -12,21 +12,21 @@ namespace NorroRen.Business.Domain.SecurityDetails {
             List<SubmissionFile> sorted;
 
             switch (sortMethod) {
-                case DocumentFileSortMethod.DateDescending:
+                case DocumentFileSortMethod.PostingDateDesc:
                     // OrderBy is stable, so files with equal dates keep their prior relative
                     // order.
                     sorted = files.OrderByDescending(f => f.PostingDate).ToList();
                     break;
-                case DocumentFileSortMethod.DateAscending:
+                case DocumentFileSortMethod.PostingDateAsc:
                     sorted = files.OrderBy(f => f.PostingDate).ToList();
                     break;
                 case DocumentFileSortMethod.DefaultDescending:
-                case DocumentFileSortMethod.IdentifierDescending:
+                case DocumentFileSortMethod.DisplayOrderDesc:
                     // DefaultDescending shares this branch, so the default order is display order,
                     // highest first.
                     sorted = files.OrderByDescending(f => f.DisplayOrder).ToList();
                     break;
-                case DocumentFileSortMethod.IdentifierAscending:
+                case DocumentFileSortMethod.DisplayOrderAsc:
                     sorted = files.OrderBy(f => f.DisplayOrder).ToList();
                     break;
                 default:
