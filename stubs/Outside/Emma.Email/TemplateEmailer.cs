@@ -4,7 +4,9 @@
 // each [KEY] in a subject or body is replaced by the value given for KEY.
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Xml.Linq;
 
@@ -50,12 +52,28 @@ namespace Emma.Email
                 }
                 using (var client = new SmtpClient())
                 {
+                    ApplyPickupDirectorySettings(client);
                     if (client.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
                     {
                         Directory.CreateDirectory(client.PickupDirectoryLocation);
                     }
                     client.Send(message);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Mono's SmtpClient takes only the network part of system.net/mailSettings/smtp and accepts only
+        /// an absolute pickup folder: this applies a configured pickup-folder delivery, a relative folder
+        /// being under the program's directory.
+        /// </summary>
+        private static void ApplyPickupDirectorySettings(SmtpClient client)
+        {
+            var smtp = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).GetSection("system.net/mailSettings/smtp") as SmtpSection;
+            if (smtp != null && smtp.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            {
+                client.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                client.PickupDirectoryLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, smtp.SpecifiedPickupDirectory.PickupDirectoryLocation);
             }
         }
 
