@@ -15,6 +15,11 @@ namespace Emma.Config
     {
         private static readonly IConfiguration _instance = new Configuration();
 
+        static Configuration()
+        {
+            ProgramConfiguration.Keep();
+        }
+
         public static IConfiguration Instance
         {
             get { return _instance; }

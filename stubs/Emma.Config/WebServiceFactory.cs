@@ -15,6 +15,7 @@ namespace Emma.Config
             where TClient : ClientBase<TContract>, new()
             where TContract : class
         {
+            ProgramConfiguration.Keep();
             var client = new TClient();
             if (!string.IsNullOrEmpty(addressPrefix))
             {

@@ -1,15 +1,15 @@
 // Stand-in for the hosts of the remote services: hosts a stand-in service with ServiceHost and
 // BasicHttpBinding on the address the program's configuration gives the client endpoint of its contract
-// (system.serviceModel/client; the shipped settings point them at 127.0.0.1). Under Mono it also keeps
-// the clients' configuration readable once System.Web has started (see KeepProgramConfiguration).
+// (system.serviceModel/client; the shipped settings point them at 127.0.0.1).
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.ServiceModel.Configuration;
+using System.Threading;
+using Emma.Config;
 
 namespace StandIns.Services
 {
@@ -20,7 +20,12 @@ namespace StandIns.Services
 
         static StandInHost()
         {
-            KeepProgramConfiguration();
+            ProgramConfiguration.Keep();
+            // The services answer on pool threads while the calling client waits on its own: start with
+            // enough of them that a call never waits for the pool to grow.
+            int workers, ports;
+            ThreadPool.GetMinThreads(out workers, out ports);
+            ThreadPool.SetMinThreads(Math.Max(workers, 32), Math.Max(ports, 32));
         }
 
         /// <summary>Hosts the service on the given address, or else on its contract's configured one.</summary>
@@ -76,24 +81,6 @@ namespace StandIns.Services
                 throw new InvalidOperationException("No client endpoint is configured for the contract " + name + ".");
             }
             return endpoint.Address.ToString();
-        }
-
-        /// <summary>
-        /// Under Mono, System.Web's HttpRuntime (started by HttpContext, HttpRequest, ...) swaps the
-        /// configuration system for its web one, which outside a web host looks for "entry assembly.config"
-        /// and no longer sees the program's own .config file: WCF clients then find no endpoint. This lets
-        /// System.Web make its one-time swap now and puts the program's configuration system back.
-        /// </summary>
-        private static void KeepProgramConfiguration()
-        {
-            if (Type.GetType("Mono.Runtime") == null)
-            {
-                return;
-            }
-            RuntimeHelpers.RunClassConstructor(typeof(System.Web.HttpRuntime).TypeHandle);
-            var manager = typeof(ConfigurationManager);
-            var programSystem = Activator.CreateInstance(manager.Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
-            manager.GetMethod("ChangeConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { programSystem });
         }
 
         private static Type ContractOf(Type serviceType)
