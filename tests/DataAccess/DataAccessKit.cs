@@ -1,0 +1,78 @@
+// Small helpers for the DataAccess tests of jobs J20-J34: a fresh stand-in database with a fixed
+// culture, rows named by column, and feature switches given in the test.
+using System;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using Emma.Config;
+
+namespace NorroRen.Tests.DataAccess
+{
+    internal static class Kit
+    {
+        /// <summary>Forgets every answer and record, and sets the culture to en-US.</summary>
+        public static Database Fresh()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            Database.Instance.Reset();
+            return Database.Instance;
+        }
+
+        /// <summary>
+        /// A table with the given comma-separated columns; each row gives name, value pairs and the
+        /// columns it leaves out are DBNull.
+        /// </summary>
+        public static DataTable Named(string columns, params object[][] rows)
+        {
+            var table = Database.Table(columns);
+            foreach (var pairs in rows)
+            {
+                var row = table.NewRow();
+                foreach (DataColumn column in table.Columns)
+                {
+                    row[column] = DBNull.Value;
+                }
+                for (var i = 0; i < pairs.Length; i += 2)
+                {
+                    row[(string)pairs[i]] = pairs[i + 1] ?? DBNull.Value;
+                }
+                table.Rows.Add(row);
+            }
+            return table;
+        }
+
+        public static object[] R(params object[] values)
+        {
+            return values;
+        }
+
+        /// <summary>The one command sent to the procedure (fails when there were more or none).</summary>
+        public static SentCommand Sent(string procedure)
+        {
+            return Assert1(Database.Instance.SentTo(procedure));
+        }
+
+        private static SentCommand Assert1(System.Collections.Generic.List<SentCommand> sent)
+        {
+            Xunit.Assert.Single(sent);
+            return sent[0];
+        }
+    }
+
+    /// <summary>Feature switches for a test: the named features are on, all others off.</summary>
+    internal sealed class FeaturesOn : IFeatureSetSwitch
+    {
+        private readonly string[] _on;
+
+        public FeaturesOn(params string[] on)
+        {
+            _on = on;
+        }
+
+        public bool IsEnabled(string featureName)
+        {
+            return _on.Contains(featureName);
+        }
+    }
+}
