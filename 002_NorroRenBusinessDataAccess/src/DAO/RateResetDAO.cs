@@ -135,7 +135,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                 MinimumDenomination = ValueParser.ParseInteger(reader["min_denom"].ToString()),
                                 NotificationPeriod = ValueParser.ParseInteger(reader["notification_period"].ToString()),
                                 ResetPeriod = ValueParser.ParseInteger(reader["reset_period"].ToString()),
-                                InterestRate = reader["interest_rate"] as float?,
+                                InterestRate = ValueParser.ParseFloat(reader["interest_rate"].ToString()),
                                 RtrsControlNumber = reader["rtrs_control_num"].ToString(),
                                 Dealers = new List<string>(),
                                 LiquidityFacilities = new List<LiquidityFacility>(),
