@@ -18,6 +18,11 @@ namespace NorroRen.Tests.DataAccess
         private const string G32Columns = "ISSUE_DESC, ISSUER_NAME, FORMAL_AWARD_DATE, STATE, AMOUNT, MIN_MATURITY_DATE, MAX_MATURITY_DATE, ISSUE_ID, FINAL_SCALE, OFF_TYPE, CUSIP_LIST, TAX_STATUS_TYPE, WIN_LEAD_MANAGER";
         private const string IpreoColumns = "ISSUE_KEY_NO, SERIES_ID, ISSUE_DESCRIPTION, SALE_DATE_TIME, ISSUER_NAME, ISSUER_STATE, SERIES_AMOUNT, OFFERING_TYPE, FA_NAME, BANK_QUALIFIED_TYPE, BB_BOND_TYPE, TAX_STATUS_TYPE, SERIES_MIN_MAT_DATE, SERIES_MAX_MAT_DATE, SERIES_WIN_LEAD_MANAGER, ISSUE_STATUS_TYPE, FREQUENCY, SECURITY_TYPE, DEAL_TYPE, COUPON_TYPE, CALL_TYPE_DESC, PROCEEDS_TYPE, INSURED_BY_ISSUER_FLAG, DATED_DATE, CUSIP9, MULTIPLE_SERIES";
 
+        private static DateTime? DashboardStart()
+        {
+            return TimePeriodUtil.GetRangeForTimePeriod(TimePeriod.StartOfDashboardPeriod).BeginDate;
+        }
+
         private static object[] G32Row(string issueId, int day, string cusips, string tax = "N")
         {
             return R("Series " + issueId, "Ames", new DateTime(2024, 5, day), "IA", 1000000m, new DateTime(2025, 1, 1), new DateTime(2044, 1, 1), issueId, "YES", "C", cusips, tax, "Lead Bank");
@@ -38,6 +43,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Fresh();
             db.Answer(G32, Database.Table(G32Columns, G32Row("I2", 9, "A1,A2", "Y"), G32Row("I1", 3, null)));
+            var start = DashboardStart();
 
             var series = new NewIssueCalendarDao().GetRecentG32SeriesInformation().ToList();
 
@@ -52,7 +58,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.False(s2.HasMultipleSeries);
             Assert.Empty(series[0].Cusip9s);
             Assert.Equal("Tax Exempt", series[0].TaxStatus);
-            Assert.Equal(TimePeriodUtil.GetRangeForTimePeriod(TimePeriod.StartOfDashboardPeriod).BeginDate, Sent(G32)["p_settle_date_begin"]);
+            Assert.Contains(Sent(G32)["p_settle_date_begin"], new object[] { start, DashboardStart() });
         }
 
         [Fact]
@@ -91,6 +97,7 @@ namespace NorroRen.Tests.DataAccess
             var db = Fresh();
             db.Answer(Nic, Ipreo(IpreoRow("K2", 9, "X"), IpreoRow("K1", 2, "Y")));
             var dao = new NewIssueCalendarDao();
+            var start = DashboardStart();
 
             var series = which == "competitive" ? dao.GetUpcomingCompetitiveIpreoSeriesInformation()
                 : which == "negotiated" ? dao.GetUpcomingNegotiatedIpreoSeriesInformation()
@@ -102,7 +109,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(status ?? (object)DBNull.Value, sent["p_issue_status_type"]);
             var saleDate = sent["p_sale_date_begin"];
             if (sinceDashboardStart)
-                Assert.Equal(TimePeriodUtil.GetRangeForTimePeriod(TimePeriod.StartOfDashboardPeriod).BeginDate, saleDate);
+                Assert.Contains(saleDate, new object[] { start, DashboardStart() });
             else
                 Assert.Equal(which == "all" ? new DateTime(1900, 1, 1) : (object)DBNull.Value, saleDate);
         }

@@ -114,14 +114,22 @@ namespace NorroRen.Tests.DataAccess
         }
 
         [Fact]
-        public void FinancialReportSearchByDates_FiltersOnTheUpdateDateFromThePostingDates()
+        public void SearchesByDatesOnly_FinancialReportsFilterOnTheUpdateDateFromThePostingDates()
         {
             var db = Fresh();
+            db.Answer("pkg_cd_submission.sp_cd_search_dates_nm", Database.Table(CdColumns, CdRow("ABS", "ANNUAL_ABS")));
             db.Answer("pkg_financial_report.sp_fnclrpt_search", Database.Table(FrColumns, R(new DateTime(2024, 3, 6), "S2", "T2", "Boone", "Budget", 1m, "099999")));
+            var criteria = new CDSearchCriteriaForm { PostingDateEndString = "03/31/2024", PeriodDateBeginString = "01/01/2023", DisclosureCategory = "BUDGET" };
+            var dao = new RecentCDDAO();
 
-            var result = new RecentCDDAO().GetFRSByDatesOnly(new CDSearchCriteriaForm { PostingDateEndString = "03/31/2024", DisclosureCategory = "BUDGET" });
+            var cd = dao.GetCDSByDatesOnly(criteria).Single();
+            var fr = dao.GetFRSByDatesOnly(criteria).Single();
 
-            Assert.Equal("S2", result.Single().SubmissionId);
+            Assert.Equal(ContinuingDisclosureType.ABS, cd.DisclosureType);
+            Assert.Equal("S2/FR", fr.SubmissionId + "/" + fr.SecondaryMarketType);
+            var sentCd = Sent("pkg_cd_submission.sp_cd_search_dates_nm");
+            Assert.Equal(new object[] { new DateTime(2023, 1, 1), new DateTime(2023, 1, 1), new DateTime(2024, 3, 31) },
+                new[] { sentCd["p_from_date"], sentCd["p_to_date"], sentCd["p_posting_from_date"] });
             var sent = Sent("pkg_financial_report.sp_fnclrpt_search");
             Assert.Equal(new DateTime(2024, 3, 31), sent["p_update_from_date"]);
             Assert.Equal("BUDGET", sent["p_fnclrpt_category"]);

@@ -201,6 +201,25 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal("T7", Sent("pkg_submission.sp_get_submission_contacts")["p_transaction_id"]);
         }
 
+        [Theory]
+        [InlineData("Y", true)]
+        [InlineData("N", false)]
+        public void PriorTransactionIssuesAndArdAvailability(string hasArd, bool expected)
+        {
+            var db = Fresh();
+            db.Answer("pkg_issue.sp_get_prior_transaction_info", Database.Table("issue_id, submission_id", R("I1", "E1"), R("I2", "E1")));
+            db.Answer("pkg_issue.sp_get_has_ard", Database.Table("has_ard", R(hasArd)));
+            var dao = new IssueDAO();
+
+            var issues = dao.GetSubmissionIssuesFromPreviousTransaction("T7");
+            var ard = dao.GetHasArd("I1", "T7");
+
+            Assert.Equal(new[] { "I1/E1", "I2/E1" }, issues.Select(i => i.IssueId + "/" + i.SubmissionId));
+            Assert.Equal(expected, ard.HasArd);
+            Assert.Equal("T7", Sent("pkg_issue.sp_get_prior_transaction_info")["p_transaction_id"]);
+            Assert.Equal("I1/T7", Sent("pkg_issue.sp_get_has_ard")["p_issue_id"] + "/" + Sent("pkg_issue.sp_get_has_ard")["p_transaction_id"]);
+        }
+
         [Fact]
         public void HistoricalSubmissionIssues_LoadPeriodDatesOnlyWhereAPeriodExists_ThenNiidsDataPerIssue()
         {
