@@ -50,13 +50,7 @@ namespace NorroRen.Tests.DataAccess
         /// <summary>The one command sent to the procedure (fails when there were more or none).</summary>
         public static SentCommand Sent(string procedure)
         {
-            return Assert1(Database.Instance.SentTo(procedure));
-        }
-
-        private static SentCommand Assert1(System.Collections.Generic.List<SentCommand> sent)
-        {
-            Xunit.Assert.Single(sent);
-            return sent[0];
+            return Xunit.Assert.Single(Database.Instance.SentTo(procedure));
         }
     }
 
