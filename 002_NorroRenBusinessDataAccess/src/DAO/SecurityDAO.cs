@@ -182,7 +182,7 @@ namespace NorroRen.Business.DataAccess.DAO
                             securityIssueDto.TransactionId = reader["transaction_id"].ToString();
                             securityIssueDto.SubmissionId = reader["submission_id"].ToString();
                             securityIssueDto.SettledDate = ValueParser.ParseDate(reader["settlement_date"].ToString());
-                            securityIssueDto.CusipStatus = reader["underwritten_status"].ToString();
+                            securityIssueDto.UnderWrittenStatus = reader["underwritten_status"].ToString();
                             securityIssueDto.OriginalDatedDate = ValueParser.ParseDate(reader["original_dated_date"].ToString());
                             securityIssueDto.IssueType = reader["issue_type"].ToString();
                             // Only the exact string "Y" counts as true. Null, lowercase and any

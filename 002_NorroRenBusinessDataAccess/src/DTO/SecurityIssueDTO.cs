@@ -14,7 +14,6 @@ namespace NorroRen.Business.DataAccess.DTO
         public string Cusip6 { get; set; }
         public string CusipIssue { get; set; }
         public string CheckDigit { get; set; }
-        public string CusipStatus { get; set; }
         public string UnderWrittenStatus { get; set; }
         public string IssueId { get; set; }
         public string IssueHash { get; set; }
