@@ -238,10 +238,7 @@ namespace NorroRen.Business.DataAccess.DAO
                                 ReofferingYield = ValueParser.ParseDouble(dataReader["reoffering_yield"].ToString()),
                                 PricedToCallPrice = ValueParser.ParseDouble(dataReader["priced_to_call_price"].ToString())
                             };
-                            // This overwrites the ReofferingYield set just above with the
-                            // priced-to-call yield, so the reoffering_yield column never reaches
-                            // the mapper.
-                            securityIssue.ReofferingYield = ValueParser.ParseDouble(dataReader["priced_to_call_yield"].ToString());
+                            securityIssue.PricedToCallYield = ValueParser.ParseDouble(dataReader["priced_to_call_yield"].ToString());
                             // The offering price comes from security master data through the
                             // mapper, not from the submission, so InitialOfferingPriceFromSub is
                             // not set.
