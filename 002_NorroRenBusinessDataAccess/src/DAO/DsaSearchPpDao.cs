@@ -184,7 +184,7 @@ namespace NorroRen.Business.DataAccess.DAO
                 IssuerName = reader["issuer_name"] as string,
                 IssueDescription = reader["issue_desc"] as string,
                 DatedDate = reader["dated_date"] as DateTime?,
-                InterestRate = (decimal?)(reader["interest_rate"] as float?),
+                InterestRate = reader["interest_rate"] as decimal?,
                 MaturityDate = reader["maturity_date"] as DateTime?,
                 CompletelyCalledDate = reader["compl_call_date"] as DateTime?,
                 IssueType = reader["issue_type"] as string,
