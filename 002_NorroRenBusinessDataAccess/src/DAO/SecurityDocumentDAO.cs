@@ -52,7 +52,7 @@ namespace NorroRen.Business.DataAccess.DAO
                     DbExt.AddOutputParameter(command, "p_cusip_docs_list", ODT.RefCursor);
                     DbExt.AddOutputParameter(command, "p_short_docs_vrdo_list", ODT.RefCursor);
                     DbExt.AddOutputParameter(command, "p_short_docs_ars_list", ODT.RefCursor);
-                    DbExt.AddOutputParameter(command, "p_cusip_cd_docs_list ", ODT.RefCursor);
+                    DbExt.AddOutputParameter(command, "p_cusip_cd_docs_list", ODT.RefCursor);
                     DbExt.AddOutputParameter(command, "p_cusip_ards_list", ODT.RefCursor);
                     DbExt.AddOutputParameter(command, "p_presale_docs_list", ODT.RefCursor);
                     DbExt.AddOutputParameter(command, "p_archived_docs_list", ODT.RefCursor);
