@@ -23,9 +23,9 @@ namespace NorroRen.Tests.DataAccess
                 .Concat(more).ToArray();
         }
 
-        private static DataTable Docs(params object[][] rows)
+        internal static DataTable Docs(params object[][] rows)
         {
-            return RowKit.Named(DocColumns + ", short_document_type", rows);
+            return RowKit.Named(DocColumns + ", short_document_type, status", rows);
         }
 
         [Fact]
