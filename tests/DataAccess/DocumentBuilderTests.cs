@@ -91,6 +91,30 @@ namespace NorroRen.Tests.DataAccess
         }
 
         [Fact]
+        public void ArchivesByCusipRefundingDocumentsByIssueAndPlanDocumentsWithArchivedFiles()
+        {
+            var db = Database.Instance;
+            db.Reset();
+            db.Answer("pkg_cusip.sp_get_cusip_archived_docs", S.Docs(S.Doc("A1", "F1"), S.Doc("A1", "F2")));
+            db.Answer("pkg_cusip.sp_get_cusip_archived_ards", S.Docs(S.Doc("A2", "F3", "ARD", "cusip_type", "REFUNDED_NEW")));
+            db.Answer("pkg_issue.sp_get_issue_ard_docs", S.Docs(S.Doc("R1", null, "ARD")));
+            db.Answer("pkg_529_plan.sp_get_archive_529_mfs_docs", S.Docs(S.Doc("M1", null, "MFSDD")));
+            db.Answer("pkg_529_plan.sp_get_primary_document", S.Docs(S.Doc("P1", null, "MFSDD")));
+            db.Answer("pkg_529_plan.sp_get_supplemental_documents", S.Docs(S.Doc("P2", null, "SUPP"), S.Doc("P2", null, "SUPP")));
+            db.Answer("pkg_submission.sp_get_document_files", RowKit.Named(S.DocumentFileColumns, File("X", "F8"), File("X", "F9", "NOTCURRENT")));
+            var dao = new DocumentDAO();
+
+            Assert.Equal(new[] { "F1", "F2" }, dao.GetArchivedOSDocumentsByCusip(Cusip).Single().SubmissionFiles.Select(f => f.FileId));
+            Assert.Empty(dao.GetArchivedARDDocumentsByCusip(Cusip).Single().NewCUSIP9OfRefundedSecurities);
+            Assert.Equal(new[] { "F8", "F9" }, new DocumentBuilder().GetARDDocumentListByIssueIDAndTransactionID("E1", "TR1").Single().SubmissionFiles.Select(f => f.FileId));
+            Assert.Equal("M1", dao.GetArchived529MSFDocumentsByIssueId("E1").Single().DocumentId);
+            var plan = new DocumentBuilder().GetActiveOSDocumentsByIssueTypeWithArchivedFiles(new Issue { IssueId = "E1", IssueType = "OTHERMFS" });
+            Assert.Equal(new[] { "P1", "P2" }, plan.Select(d => d.DocumentId));
+            Assert.All(plan, d => Assert.Equal(2, d.SubmissionFiles.Count));
+            Assert.Empty(new DocumentBuilder().GetActiveOSDocumentsByIssueTypeWithArchivedFiles(new Issue { IssueType = "NEWISSUE" }));
+        }
+
+        [Fact]
         public void FileListsSkipRemovedFilesOptionallyArchivedOnesAndKeepTheLatestCopy()
         {
             var older = new SubmissionFile(RowKit.D(2024, 1, 1)) { FileId = "F1" };

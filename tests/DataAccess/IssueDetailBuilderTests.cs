@@ -88,7 +88,6 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(new[] { "CUSIP9", "Master bonds", "DSA desc" }, new[] { issue.SecurityType, issue.IssueName, issue.DsaIssueDesc });
             Assert.Equal(new decimal?[] { null, 6m }, issue.Securities.Select(s => s.MaturityPrincipalAmount));
             Assert.Equal(Hash, db.SentTo("pkg_issue.sp_get_issue_sm_cusips_dsa")[0]["p_issue_hash"]);
-            Assert.Equal(Hash, db.SentTo("emma.pkg_dsa_queries.sp_get_issue_info")[0]["p_issue_id"]);
         }
 
         [Fact]

@@ -141,6 +141,25 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal("037833100", db.SentTo(Package + "sp_get_issuer_urls_cusip")[0]["p_CUSIP9"]);
         }
 
+        [Fact]
+        public void DsaIssuesOfAnIssuerAndTheDescriptionOfASecurity()
+        {
+            var db = Database.Instance;
+            db.Reset();
+            db.Answer("emma.pkg_dsa_queries.sp_get_ihome_issuer_issues", Database.Table("issue_id, dated_date, issue_desc, max_maturity_date, min_maturity_date, issue_type",
+                new object[] { "E1", RowKit.D(2020, 1, 1), "Bonds", null, null, "GO" }));
+            db.Answer("emma.pkg_dsa_queries.sp_get_security_info", Database.Table("issue_desc, secondary_issue_desc, issue_type, state, compl_call_date",
+                new object[] { "Bonds", null, "GO", "NY", RowKit.D(2026, 1, 1) }));
+            var dao = new DsaSearchPpDao();
+
+            var issue = dao.GetIssuerIssues("I1", "ORG").Single();
+            var info = dao.GetDsaDescForSecurity("037833100");
+
+            Assert.Equal(new object[] { "E1", "Bonds", "GO", RowKit.D(2020, 1, 1) }, new object[] { issue.IssueId, issue.IssueDesc, issue.IssueType, issue.DatedDate });
+            Assert.Equal(new object[] { "Bonds", null, "NY", RowKit.D(2026, 1, 1) }, new object[] { info.IssueDesc, info.SecondaryIssueDesc, info.State, info.CompletelyCalledDate });
+            Assert.Equal("037833100", db.SentTo("emma.pkg_dsa_queries.sp_get_security_info")[0]["p_security_id"]);
+        }
+
         [Theory]
         [InlineData(2.5f)]
         [InlineData(2.5d)]

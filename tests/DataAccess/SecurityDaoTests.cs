@@ -176,6 +176,7 @@ namespace NorroRen.Tests.DataAccess
             db.Answer("pkg_niids.sp_get_niids_cusips_norollup", Database.Table(columns,
                 new object[] { "037833100", RowKit.D(2030, 1, 1), 99.5m, null, award.AddDays(-1), null },
                 new object[] { "594918104", RowKit.D(2035, 1, 1), null, 3.25m, award, award.AddHours(1) }));
+            db.Answer("pkg_niids.sp_get_niids_cusips_norollup", Database.Table(columns, new object[] { "594918104", null, null, 3.25m, null, null }));
             db.Answer("pkg_issue.sp_get_niids_data", Database.Table("issue_id, formal_award_date_time, first_trade_exec_date_time", new object[] { "E2", award, null }));
             var plain = new Security("037833100") { InitialOfferingPrice = 101 };
             var submitted = new Security("594918104") { InSubmission = true, InitialOfferingPrice = 100, InitialOfferingPriceFromSub = true };
@@ -195,6 +196,12 @@ namespace NorroRen.Tests.DataAccess
             merger.Merge(issues);
             Assert.Equal("E2|E3", db.SentTo("pkg_issue.sp_get_niids_data")[0]["p_issue_ids"]);
             Assert.Equal(new DateTime?[] { award, award, null }, issues.Select(i => i.FormalAwardDateTime));
+
+            var single = new Security("594918104");
+            merger.Merge(single);
+            merger.Merge(submitted);
+            Assert.Equal(3.25f, single.NiidsInitialOfferingYield);
+            Assert.Equal(2, db.SentTo("pkg_niids.sp_get_niids_cusips_norollup").Count);
         }
     }
 }
