@@ -67,7 +67,7 @@ namespace NorroRen.Tests.DataAccess
 
             var sent = db.SentTo("pkg_alert.sp_add_cusip_alert")[0];
             Assert.Equal("037833100", sent["p_cusip"]);
-            Assert.Equal("EA-LOCAL", sent["p_site_id"]);
+            Assert.Equal(Configuration.Instance.Properties["SiteDataPrefix", true], sent["p_site_id"]);
             Assert.Equal(new object[] { "Y", "N", "Y", DBNull.Value }, new[] { sent["p_trade_event_flag"], sent["p_pm_document_flag"], sent["p_av_document_flag"], sent["p_cd_abs_flag"] });
             Assert.Equal("G9", alert.GroupId);
             Assert.Equal(historyQueued ? new[] { "ROW1" } : new string[0], RowKit.HistoryIds());

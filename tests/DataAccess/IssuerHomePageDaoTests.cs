@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Emma.Config;
@@ -161,23 +162,19 @@ namespace NorroRen.Tests.DataAccess
         }
 
         [Theory]
-        [InlineData(2.5f)]
-        [InlineData(2.5d)]
-        [InlineData("2.5")]
-        public void NumericColumnsReadAsDoubleWhateverTheirType(object value)
+        [InlineData("float")]
+        [InlineData("double")]
+        [InlineData("decimal")]
+        [InlineData("text")]
+        public void NumericColumnsReadAsDoubleWhateverTheirType(string kind)
         {
             RowKit.EnUs();
-            var table = Database.Table("n, empty", new[] { value, null });
-            using (var reader = table.CreateDataReader())
+            var values = new Dictionary<string, object> { { "float", 2.5f }, { "double", 2.5d }, { "decimal", 2.5m }, { "text", "2.5" } };
+            using (var reader = Database.Table("n, empty", new[] { values[kind], null }).CreateDataReader())
             {
                 reader.Read();
                 Assert.Equal(2.5, IssuerHomePageDAO.AsDouble(reader, "n"));
                 Assert.Null(IssuerHomePageDAO.AsDouble(reader, "empty"));
-            }
-            using (var reader = Database.Table("n", new object[] { 2.5m }).CreateDataReader())
-            {
-                reader.Read();
-                Assert.Equal(2.5, IssuerHomePageDAO.AsDouble(reader, "n"));
             }
         }
     }

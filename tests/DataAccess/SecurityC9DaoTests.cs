@@ -38,22 +38,18 @@ namespace NorroRen.Tests.DataAccess
         [Theory]
         [InlineData(0)]
         [InlineData(-1)]
-        [InlineData(7)]
-        public void InsertingSendsTheRecordAndAcceptsZeroOrMinusOne(int rc)
+        public void InsertingSendsTheRecordAndAcceptsOnlyZeroOrMinusOne(int rc)
         {
             var db = Database.Instance;
             db.Reset();
             db.Answer("pkg_SECURITY_C9.sp_InsertData").WithOutput("p_db_result", (decimal)rc);
+            db.Answer("pkg_SECURITY_C9.sp_InsertData").WithOutput("p_db_result", 7m);
             var c9 = new SecurityC9 { SecurityId = "037833100", IssueId = "E1", InterestRate = 4.25, SnpLTRatingCode = 3, IssueHash = SecurityDaoTests.Hash };
 
-            if (rc == 7)
-            {
-                Assert.Throws<DAOException>(() => new SecurityC9DAO().InsertSecurityC9(c9));
-                return;
-            }
             Assert.Equal(rc, new SecurityC9DAO().InsertSecurityC9(c9));
             var sent = db.SentTo("pkg_SECURITY_C9.sp_InsertData")[0];
             Assert.Equal(new object[] { "037833100", "E1", 4.25, 3, SecurityDaoTests.Hash }, new[] { sent["p_SECURITY_ID"], sent["p_ISSUE_ID"], sent["p_INTEREST_RATE"], sent["P_SNP_LT_RATING_CODE"], sent["p_ISSUE_HASH"] });
+            Assert.Throws<DAOException>(() => new SecurityC9DAO().InsertSecurityC9(c9));
         }
 
         [Theory]

@@ -21,7 +21,7 @@ namespace NorroRen.Tests.DataAccess
             new UserFeedBackDAO().SaveFeedBack(feedback);
 
             var sent = db.SentTo("pkg_utility.sp_add_user_feedback").Single();
-            Assert.Equal(new object[] { "EA-LOCAL", "/home", "Ann", "ann@x.org", "Data", "Hi", "INV", "Y", "EMMA" },
+            Assert.Equal(new object[] { Configuration.Instance.Properties["SiteDataPrefix", true], "/home", "Ann", "ann@x.org", "Data", "Hi", "INV", "Y", "EMMA" },
                 new[] { sent["p_site_id"], sent["p_site_page"], sent["p_first_name"], sent["p_email_address"], sent["p_subject"], sent["p_message"], sent["p_feedback_role"], sent["p_contact_ok_flag"], sent["p_update_user"] });
             Assert.Equal(RowKit.D(2024, 7, 1), sent["p_feedback_date"]);
             var history = db.SentTo("pkg_site2site.sp_insert_site2site_history").Single();
