@@ -86,8 +86,8 @@ namespace NorroRen.Tests.DataAccess
         [InlineData(null, " as of 03/15/2020")]
         public void DatePhraseFollowsThePeriodType(ContinuingDisclosurePeriodType? period, string phrase)
         {
-            RowKit.EnUs();
-            var data = new ContinuingDisclosureData { PeriodType = period, BeginDate = RowKit.D(2020, 1, 1), EndDate = RowKit.D(2020, 6, 30), AsOfDate = RowKit.D(2020, 3, 15) };
+            Kit.EnUs();
+            var data = new ContinuingDisclosureData { PeriodType = period, BeginDate = Kit.D(2020, 1, 1), EndDate = Kit.D(2020, 6, 30), AsOfDate = Kit.D(2020, 3, 15) };
 
             Assert.Equal(phrase, M.MapDateStringFromDisclosureDataToStringValue(data));
         }
@@ -95,19 +95,19 @@ namespace NorroRen.Tests.DataAccess
         [Fact]
         public void DatePhraseFallsBackToTheDatedDateThenToNothing()
         {
-            RowKit.EnUs();
-            Assert.Equal(" dated 02/01/2021", M.MapDateStringFromDisclosureDataToStringValue(new ContinuingDisclosureData { DatedDate = RowKit.D(2021, 2, 1) }));
+            Kit.EnUs();
+            Assert.Equal(" dated 02/01/2021", M.MapDateStringFromDisclosureDataToStringValue(new ContinuingDisclosureData { DatedDate = Kit.D(2021, 2, 1) }));
             Assert.Equal("", M.MapDateStringFromDisclosureDataToStringValue(new ContinuingDisclosureData()));
-            Assert.Equal(RowKit.D(2021, 2, 1), M.MapDisclosureDataToPeriodDate(new ContinuingDisclosureData { DatedDate = RowKit.D(2021, 2, 1) }));
+            Assert.Equal(Kit.D(2021, 2, 1), M.MapDisclosureDataToPeriodDate(new ContinuingDisclosureData { DatedDate = Kit.D(2021, 2, 1) }));
         }
 
         [Fact]
         public void DisclosureOptionsTextShowsTheFirstOptionAllOptionsOrTheUnindexedNotice()
         {
-            RowKit.EnUs();
+            Kit.EnUs();
             var options = new List<ContinuingDisclosureData>
             {
-                new ContinuingDisclosureData { DisclosureSubTypeText = "Annual report", PeriodType = ContinuingDisclosurePeriodType.yearEnded, EndDate = RowKit.D(2020, 6, 30) },
+                new ContinuingDisclosureData { DisclosureSubTypeText = "Annual report", PeriodType = ContinuingDisclosurePeriodType.yearEnded, EndDate = Kit.D(2020, 6, 30) },
                 new ContinuingDisclosureData { DisclosureSubTypeText = "Other", OtherText = "Note" }
             };
 
@@ -125,8 +125,8 @@ namespace NorroRen.Tests.DataAccess
         [Fact]
         public void DocumentNamesAndShortStrings()
         {
-            RowKit.EnUs();
-            var eventOption = new ContinuingDisclosureData { AsOfDate = RowKit.D(2022, 5, 4) };
+            Kit.EnUs();
+            var eventOption = new ContinuingDisclosureData { AsOfDate = Kit.D(2022, 5, 4) };
             var submission = new ContinuingDisclosureSubmission { DisclosureType = ContinuingDisclosureType.Event, DisclosureOptions = new List<ContinuingDisclosureData> { eventOption } };
             Assert.Equal("Event Filing as of 05/04/2022", M.MapCDDocumentName(submission));
             submission.DisclosureOptions.Clear();

@@ -15,7 +15,7 @@ namespace NorroRen.Tests.DataAccess
 
         private static object[] OldAlert(string cusip, string groupId, string trade = "N")
         {
-            return RowKit.R("cusip", cusip, "ALERT_GROUP_ID", groupId, "ALERT_GROUP_NAME", "Mine", "TRADE_EVENT_FLAG", trade);
+            return Kit.R("cusip", cusip, "ALERT_GROUP_ID", groupId, "ALERT_GROUP_NAME", "Mine", "TRADE_EVENT_FLAG", trade);
         }
 
         private static AlertRegistration NewAlert(string cusip, bool trade = false)
@@ -28,8 +28,8 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
-            db.Answer("pkg_alert.sp_get_alerts", RowKit.Named(CusipAlertRegistrationDaoTests.AlertColumns,
+            Kit.HistoryAnswered();
+            db.Answer("pkg_alert.sp_get_alerts", Kit.Named(CusipAlertRegistrationDaoTests.AlertColumns,
                 OldAlert("037833100", "G1"), OldAlert("594918104", "G1"), OldAlert("38259P508", "G2")));
             db.Answer("pkg_alert.sp_delete_cusip_alert_v2").WithOutput("p_db_result", 0m).WithOutput("p_unique_row_id", "DEL");
             db.Answer("pkg_alert.sp_update_group_cusip_alert", Database.Table("unique_row_id", new object[] { "UPD" })).WithOutput("p_db_result", 0);
@@ -46,7 +46,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal("38259P508", add["p_cusip"]);
             Assert.Equal(0, added.SubscribeDate.Value.Millisecond);
             Assert.Equal(added.SubscribeDate, add["p_subscribe_date"]);
-            Assert.Equal(new[] { "DEL", "UPD", "ADD" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "DEL", "UPD", "ADD" }, Kit.HistoryIds());
         }
 
         [Fact]
@@ -54,7 +54,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_alert.sp_get_alerts", RowKit.Named(CusipAlertRegistrationDaoTests.AlertColumns, OldAlert("037833100", "G1", "Y")));
+            db.Answer("pkg_alert.sp_get_alerts", Kit.Named(CusipAlertRegistrationDaoTests.AlertColumns, OldAlert("037833100", "G1", "Y")));
 
             Assert.False(new CusipAlertGroupRegistrationDAO().SaveAlertsGroup(new List<AlertRegistration> { NewAlert("037833100", trade: true) }, "G1", "Mine", User));
             Assert.Single(db.Sent);
@@ -65,7 +65,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_add_cusip_alert").WithOutput("p_db_result", 0).WithOutput("p_new_unique_row_id", "N1").WithOutput("p_new_group_id", "NEWG");
             var first = NewAlert("037833100");
             var second = NewAlert("594918104");
@@ -85,8 +85,8 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
-            db.Answer("pkg_alert.sp_get_alerts_v2", RowKit.Named(CusipAlertRegistrationDaoTests.AlertColumns, OldAlert("037833100", "G1"), OldAlert("38259P508", "G2")));
+            Kit.HistoryAnswered();
+            db.Answer("pkg_alert.sp_get_alerts_v2", Kit.Named(CusipAlertRegistrationDaoTests.AlertColumns, OldAlert("037833100", "G1"), OldAlert("38259P508", "G2")));
             db.Answer("pkg_alert.sp_get_user_cusip_limit", Database.Table("l_cusip_limit", new object[] { "594918104" }))
                 .WithOutput("p_user_cusip_limit", (decimal)limit).WithOutput("p_user_cusip_count", 0m).WithOutput("p_user_cusip_limit_reason", reason).WithOutput("p_db_result", 0m);
             db.Answer("pkg_alert.sp_add_cusip_alert_v2", Database.Table("unique_row_id", new object[] { "V1" })).WithOutput("p_db_result", 0);
@@ -104,7 +104,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_add_cusip_alert_v2", Database.Table("unique_row_id", new object[] { "B" })).WithOutput("p_db_result", 0).WithOutput("p_new_group_id", "NG");
             var alerts = Enumerable.Range(0, 301)
                 .Select(i => new AlertRegistration(new NorroRen.BusinessModel.Validation.CusipValidator("0378" + i.ToString("D4")).GetValidCusip()) { UserAccountId = User })
@@ -117,7 +117,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(new[] { 300, 1 }, batches.Select(b => ((string)b["p_cusip"]).Split(',').Length));
             Assert.Equal(new object[] { DBNull.Value, "NG" }, batches.Select(b => b["p_alert_group_id"]));
             Assert.Equal("8", batches[0]["p_disclosure_subtype_str"]);
-            Assert.Equal(new[] { "B", "B" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "B", "B" }, Kit.HistoryIds());
 
             alerts[5].Cusip9 = "03783310X";
             Assert.Throws<Exception>(() => new CusipAlertGroupRegistrationDAO().AddGroupCusipAlertWithSubtypes_Transactional(alerts, "EA"));
@@ -128,13 +128,13 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_delete_alert_group_v2", Database.Table("unique_row_id", new object[] { "R1" }, new object[] { "R2" })).WithOutput("p_db_result", 0);
 
-            new CusipAlertGroupRegistrationDAO().DeleteGroupTransactional(User, "G1", RowKit.D(2024, 1, 1), "EMMA");
+            new CusipAlertGroupRegistrationDAO().DeleteGroupTransactional(User, "G1", Kit.D(2024, 1, 1), "EMMA");
 
             Assert.Equal("G1", db.SentTo("pkg_alert.sp_delete_alert_group_v2")[0]["p_alert_group_id"]);
-            Assert.Equal(new[] { "R1", "R2" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "R1", "R2" }, Kit.HistoryIds());
             Assert.All(db.SentTo("pkg_site2site.sp_insert_site2site_history"), h => Assert.Equal("Y", h["p_physical_delete_flag"]));
         }
     }

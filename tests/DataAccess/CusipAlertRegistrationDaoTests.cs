@@ -19,13 +19,13 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_alert.sp_get_alerts", RowKit.Named(AlertColumns, RowKit.R("cusip", "037833100", "SUBSCRIBE_DATE", RowKit.D(2023, 4, 5),
+            db.Answer("pkg_alert.sp_get_alerts", Kit.Named(AlertColumns, Kit.R("cusip", "037833100", "SUBSCRIBE_DATE", Kit.D(2023, 4, 5),
                 "ALERT_GROUP_ID", "G1", "ALERT_GROUP_NAME", "Mine", "TRADE_EVENT_FLAG", "Y", "PM_DOCUMENT_FLAG", "N", "CD_ABS_FILING_FLAG", "N", "STATE", "NY")));
 
             var alert = new CusipAlertRegistrationDAO().GetCurrentCUSIPAlertRegistrations(User).Single();
 
             Assert.Equal(new object[] { "037833100", "G1", "Mine", "NY", "", User }, new object[] { alert.Cusip9, alert.GroupId, alert.GroupName, alert.State, alert.IssuerName, alert.UserAccountId });
-            Assert.Equal(RowKit.D(2023, 4, 5), alert.SubscribeDate);
+            Assert.Equal(Kit.D(2023, 4, 5), alert.SubscribeDate);
             Assert.Null(alert.LastEmailSentDate);
             Assert.True(alert.TradeAlertFlag);
             Assert.False(alert.PMDocAlertFlag);
@@ -40,7 +40,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_alert.sp_get_alerts_v2", RowKit.Named(AlertColumns, RowKit.R("cusip", "037833100", "CD_BANKLOAN_FILING_FLAG", "Y",
+            db.Answer("pkg_alert.sp_get_alerts_v2", Kit.Named(AlertColumns, Kit.R("cusip", "037833100", "CD_BANKLOAN_FILING_FLAG", "Y",
                 "EVENT_DISCLOSURE_TYPES", "3,14", "ABS_DISCLOSURE_TYPES", "42")));
 
             var alert = new CusipAlertRegistrationDAO().GetCurrentCUSIPAlertsWithSubtypes(User).Single();
@@ -59,7 +59,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_add_cusip_alert").WithOutput("p_db_result", (decimal)rc).WithOutput("p_new_unique_row_id", "ROW1").WithOutput("p_new_group_id", "G9");
             var alert = new AlertRegistration("03783310") { UserAccountId = User, GroupName = "NONE", TradeAlertFlag = true, ShortDocAlertFlag = true };
 
@@ -70,7 +70,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(Configuration.Instance.Properties["SiteDataPrefix", true], sent["p_site_id"]);
             Assert.Equal(new object[] { "Y", "N", "Y", DBNull.Value }, new[] { sent["p_trade_event_flag"], sent["p_pm_document_flag"], sent["p_av_document_flag"], sent["p_cd_abs_flag"] });
             Assert.Equal("G9", alert.GroupId);
-            Assert.Equal(historyQueued ? new[] { "ROW1" } : new string[0], RowKit.HistoryIds());
+            Assert.Equal(historyQueued ? new[] { "ROW1" } : new string[0], Kit.HistoryIds());
         }
 
         [Fact]
@@ -91,7 +91,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_add_cusip_alert_v2", Database.Table("unique_row_id", new object[] { "R7" }))
                 .WithOutput("p_db_result", 0m).WithOutput("p_new_group_id", "G2");
             var alert = new AlertRegistration("037833100") { UserAccountId = User, CDBLDocAlertFlag = false };
@@ -104,7 +104,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal("5,42,43", sent["p_disclosure_subtype_str"]);
             Assert.Equal("N", sent["p_cd_bankloan_flag"]);
             Assert.Equal("G2", alert.GroupId);
-            Assert.Equal(new[] { "R7" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "R7" }, Kit.HistoryIds());
         }
 
         [Fact]
@@ -112,7 +112,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_update_ind_cusip_alert").WithOutput("p_db_result", 0m).WithOutput("p_unique_row_id", "U1");
             db.Answer("pkg_alert.sp_update_ind_cusip_alert").WithOutput("p_db_result", 1m);
             db.Answer("pkg_alert.sp_update_ind_cusip_alert_v2").WithOutput("p_db_result", 0m).WithOutput("p_unique_row_id", "U2");
@@ -125,7 +125,7 @@ namespace NorroRen.Tests.DataAccess
 
             Assert.Equal("Y", db.SentTo("pkg_alert.sp_update_ind_cusip_alert")[0]["p_cd_event_flag"]);
             Assert.Equal("4", db.SentTo("pkg_alert.sp_update_ind_cusip_alert_v2")[0]["p_disclosure_subtype_str"]);
-            Assert.Equal(new[] { "U1", "U2" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "U1", "U2" }, Kit.HistoryIds());
 
             Assert.Throws<DAOException>(() => dao.UpdateIndividualAlertFlags_Transactional(alert));
         }
@@ -135,7 +135,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_delete_cusip_alert_v2").WithOutput("p_db_result", 0m).WithOutput("p_unique_row_id", "D1");
 
             new CusipAlertRegistrationDAO().DeleteCusipAlert_Transactional("037833100", User, "G5");
@@ -150,14 +150,14 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_set_alert_sent_date", Database.Table("unique_row_id", new object[] { "S1" }, new object[] { "S2" })).WithOutput("p_db_result", 0m);
             var sentAt = new DateTime(2024, 2, 3, 4, 5, 6);
 
             new CusipAlertRegistrationDAO().UpdateAlertSent_Transactional(User, new[] { "037833100", "594918104" }, sentAt);
 
             Assert.Equal(new[] { "037833100", "594918104" }, db.SentTo("pkg_alert.sp_set_alert_sent_date").Select(s => s["p_cusip"]));
-            Assert.Equal(new[] { "S1", "S2", "S1", "S2" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "S1", "S2", "S1", "S2" }, Kit.HistoryIds());
             Assert.All(db.SentTo("pkg_site2site.sp_insert_site2site_history"), h => Assert.Equal(sentAt, h["p_update_date_time"]));
         }
 
@@ -180,7 +180,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_is_cusip_alert_for_user").WithOutput("p_alert_exists_flag", "Y");
             db.Answer("pkg_alert.sp_add_alert_for_user_with_abs").WithOutput("p_db_result", 0m).WithOutput("p_unique_row_id", "A1");
             db.Answer("pkg_alert.sp_add_alert_for_user_with_abs").WithOutput("p_db_result", null);
@@ -188,16 +188,16 @@ namespace NorroRen.Tests.DataAccess
             var dao = new EmmaAccountDao();
 
             Assert.True(dao.CusipAlertExists(User, "037833100"));
-            dao.AddCusipAlert_Transactional(User, "037833100", "me", RowKit.D(2024, 1, 1));
+            dao.AddCusipAlert_Transactional(User, "037833100", "me", Kit.D(2024, 1, 1));
             dao.RemoveCusipAlert_Transactional(User, "037833100");
 
             Assert.Equal("me", db.SentTo("pkg_alert.sp_add_alert_for_user_with_abs")[0]["p_update_user"]);
             var history = db.SentTo("pkg_site2site.sp_insert_site2site_history");
-            Assert.Equal(new[] { "A1", "X1", "X2" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "A1", "X1", "X2" }, Kit.HistoryIds());
             Assert.Equal(new object[] { "N", "Y", "Y" }, history.Select(h => h["p_physical_delete_flag"]));
             Assert.All(history, h => Assert.Equal("PENDING", h["p_record_status"]));
 
-            Assert.Throws<DAOException>(() => dao.AddCusipAlert_Transactional(User, "037833100", "me", RowKit.D(2024, 1, 1)));
+            Assert.Throws<DAOException>(() => dao.AddCusipAlert_Transactional(User, "037833100", "me", Kit.D(2024, 1, 1)));
         }
     }
 }

@@ -1,5 +1,5 @@
-// Small helpers for the DataAccess tests of jobs J20-J34: a fresh stand-in database with a fixed
-// culture, rows named by column, and feature switches given in the test.
+// Small helpers for the DataAccess tests: a fresh stand-in database with a fixed culture, rows named
+// by column, the replication-history answer most writers need, and feature switches given in the test.
 using System;
 using System.Data;
 using System.Globalization;
@@ -45,6 +45,28 @@ namespace NorroRen.Tests.DataAccess
         public static object[] R(params object[] values)
         {
             return values;
+        }
+
+        /// <summary>The site-to-site history writer's procedure, answered with success.</summary>
+        public static void HistoryAnswered()
+        {
+            Database.Instance.Answer("pkg_site2site.sp_insert_site2site_history").WithOutput("p_db_result", 0m);
+        }
+
+        /// <summary>The unique row ids the history writer was sent, in order.</summary>
+        public static string[] HistoryIds()
+        {
+            return Database.Instance.SentTo("pkg_site2site.sp_insert_site2site_history").Select(s => (string)s["p_unique_row_id"]).ToArray();
+        }
+
+        public static void EnUs()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+        }
+
+        public static DateTime D(int year, int month, int day)
+        {
+            return new DateTime(year, month, day);
         }
 
         /// <summary>The one command sent to the procedure (fails when there were more or none).</summary>

@@ -19,8 +19,8 @@ namespace NorroRen.Tests.DataAccess
         [Fact]
         public void OptionalColumnsReadAsNullWhenMissingOrDbNull()
         {
-            RowKit.EnUs();
-            var reader = Row("N, Y_FLAG, n_flag, odd, amount, d, nothing", 7m, "Y", "N", "x", "12.5", RowKit.D(2024, 1, 2), null);
+            Kit.EnUs();
+            var reader = Row("N, Y_FLAG, n_flag, odd, amount, d, nothing", 7m, "Y", "N", "x", "12.5", Kit.D(2024, 1, 2), null);
 
             Assert.True(reader.ReaderContainsFieldName("y_flag"));
             Assert.Equal(7, reader.GetIntIfFieldPresent("n"));
@@ -30,7 +30,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.False(reader.GetYElseNIfFieldPresent("missing"));
             Assert.Equal(new bool?[] { true, false, null, null }, new[] { reader.GetYNOrNullIfFieldPresent("Y_FLAG"), reader.GetYNOrNullIfFieldPresent("n_flag"), reader.GetYNOrNullIfFieldPresent("odd"), reader.GetYNOrNullIfFieldPresent("missing") });
             Assert.Equal(12.5m, reader.GetDecimalIfFieldPresent("amount"));
-            Assert.Equal(RowKit.D(2024, 1, 2), reader.GetDateIfFieldPresent("d"));
+            Assert.Equal(Kit.D(2024, 1, 2), reader.GetDateIfFieldPresent("d"));
             Assert.Null(reader.GetDateIfFieldPresent("nothing"));
             Assert.Null(reader.AsString("nothing"));
             Assert.Equal(0, reader.AsDefaultInt("nothing"));

@@ -17,7 +17,7 @@ namespace NorroRen.Tests.DataAccess
 
         private static object[] File(string documentId, string fileId, string status = "CURRENT", int day = 1)
         {
-            return RowKit.R("document_id", documentId, "transaction_id", "T-" + documentId, "file_id", fileId, "file_status", status, "file_posting_date_time", RowKit.D(2024, 1, day));
+            return Kit.R("document_id", documentId, "transaction_id", "T-" + documentId, "file_id", fileId, "file_status", status, "file_posting_date_time", Kit.D(2024, 1, day));
         }
 
         [Fact]
@@ -51,7 +51,7 @@ namespace NorroRen.Tests.DataAccess
             db.Reset();
             db.Answer(procedure, S.Docs(S.Doc("D1", "F1", "OS", "status", "PUBLISHED", "file_status", "CURRENT")));
             db.Answer("pkg_529_plan.sp_get_supplemental_documents", S.Docs());
-            db.Answer("pkg_submission.sp_get_document_files", RowKit.Named(S.DocumentFileColumns, File("D1", "F1", day: 2), File("D1", "F0", "NOTCURRENT")));
+            db.Answer("pkg_submission.sp_get_document_files", Kit.Named(S.DocumentFileColumns, File("D1", "F1", day: 2), File("D1", "F0", "NOTCURRENT")));
             IDocumentBuilder builder = new DocumentBuilder();
 
             var document = builder.GetActiveOSDocumentsByIssueType(new Issue { IssueId = "E1", TransactionId = "TR1", IssueType = issueType, SecurityType = securityType }).Single();
@@ -74,7 +74,7 @@ namespace NorroRen.Tests.DataAccess
             {
                 db.Answer(procedure, S.Docs(S.Doc(procedure.Substring(procedure.Length - 8), "F1")));
             }
-            db.Answer("pkg_submission.sp_get_document_files", RowKit.Named(S.DocumentFileColumns, File("D", "F1"), File("D", "F2", "REMOVED")));
+            db.Answer("pkg_submission.sp_get_document_files", Kit.Named(S.DocumentFileColumns, File("D", "F1"), File("D", "F2", "REMOVED")));
             var issue = new Issue { IssueId = "E1", IssueHashId = SecurityDaoTests.Hash, TransactionId = "TR1", IssueType = issueType, SecurityType = securityType, Source = int.Parse(source) };
 
             var documents = new DocumentBuilder().GetAllArchivedDocumentsByIssueType(issue);
@@ -101,7 +101,7 @@ namespace NorroRen.Tests.DataAccess
             db.Answer("pkg_529_plan.sp_get_archive_529_mfs_docs", S.Docs(S.Doc("M1", null, "MFSDD")));
             db.Answer("pkg_529_plan.sp_get_primary_document", S.Docs(S.Doc("P1", null, "MFSDD")));
             db.Answer("pkg_529_plan.sp_get_supplemental_documents", S.Docs(S.Doc("P2", null, "SUPP"), S.Doc("P2", null, "SUPP")));
-            db.Answer("pkg_submission.sp_get_document_files", RowKit.Named(S.DocumentFileColumns, File("X", "F8"), File("X", "F9", "NOTCURRENT")));
+            db.Answer("pkg_submission.sp_get_document_files", Kit.Named(S.DocumentFileColumns, File("X", "F8"), File("X", "F9", "NOTCURRENT")));
             var dao = new DocumentDAO();
 
             Assert.Equal(new[] { "F1", "F2" }, dao.GetArchivedOSDocumentsByCusip(Cusip).Single().SubmissionFiles.Select(f => f.FileId));
@@ -117,9 +117,9 @@ namespace NorroRen.Tests.DataAccess
         [Fact]
         public void FileListsSkipRemovedFilesOptionallyArchivedOnesAndKeepTheLatestCopy()
         {
-            var older = new SubmissionFile(RowKit.D(2024, 1, 1)) { FileId = "F1" };
-            var newer = new SubmissionFile(RowKit.D(2024, 2, 1)) { FileId = "F1" };
-            var archived = new SubmissionFile(RowKit.D(2024, 1, 1)) { FileId = "F2", Status = "NOTCURRENT" };
+            var older = new SubmissionFile(Kit.D(2024, 1, 1)) { FileId = "F1" };
+            var newer = new SubmissionFile(Kit.D(2024, 2, 1)) { FileId = "F1" };
+            var archived = new SubmissionFile(Kit.D(2024, 1, 1)) { FileId = "F2", Status = "NOTCURRENT" };
             var removed = new SubmissionFile { FileId = "F3", Status = "REMOVED" };
             var doc = new Document { SubmissionFiles = new List<SubmissionFile> { older, archived, removed } };
             var other = new Document { SubmissionFiles = new List<SubmissionFile> { newer } };
@@ -142,7 +142,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var files = kinds.Split(',').Select((k, i) =>
             {
-                var file = new SubmissionFile(RowKit.D(2024, 1, 10 - i)) { FileId = k, IsIssuerSubmitted = k.EndsWith(":issuer") };
+                var file = new SubmissionFile(Kit.D(2024, 1, 10 - i)) { FileId = k, IsIssuerSubmitted = k.EndsWith(":issuer") };
                 new Document { DocType = k.Split(':')[0] }.AddSubmissionFile(file);
                 return file;
             }).ToList();
@@ -157,7 +157,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_submission.sp_get_doc_files_by_issue", RowKit.Named(S.DocumentFileColumns, File("P", "F1", day: 3), File("P", "F0", "NOTCURRENT"), File("A", "F9")));
+            db.Answer("pkg_submission.sp_get_doc_files_by_issue", Kit.Named(S.DocumentFileColumns, File("P", "F1", day: 3), File("P", "F0", "NOTCURRENT"), File("A", "F9")));
             db.Answer("pkg_529_plan.sp_get_primary_document", S.Docs(S.Doc("P", null, "MFSDD", "status", "PUBLISHED"), S.Doc("P", null, "MFSDD")));
             db.Answer("pkg_529_plan.sp_get_supplemental_documents", S.Docs());
             db.Answer("emma.pkg_mfs_plan.sp_get_archive_mfs_docs", S.Docs(S.Doc("P", null), S.Doc("A", null)));
@@ -196,11 +196,11 @@ namespace NorroRen.Tests.DataAccess
                 new ContinuingDisclosureSubmissionFileDTO { DisclosureType = type, SubmissionFile = new SubmissionFile(posted) { FileId = id } };
             var files = new List<ContinuingDisclosureSubmissionFileDTO>
             {
-                dto("E", ContinuingDisclosureType.Event, RowKit.D(2024, 3, 9)),
+                dto("E", ContinuingDisclosureType.Event, Kit.D(2024, 3, 9)),
                 dto("A", ContinuingDisclosureType.Annual, new DateTime(2024, 3, 5, 15, 0, 0)),
                 dto("B", ContinuingDisclosureType.Annual, new DateTime(2024, 3, 5, 9, 0, 0)),
                 dto("A", ContinuingDisclosureType.Annual, new DateTime(2024, 3, 5, 8, 0, 0)),
-                dto("C", ContinuingDisclosureType.Annual, RowKit.D(2024, 3, 4))
+                dto("C", ContinuingDisclosureType.Annual, Kit.D(2024, 3, 4))
             };
 
             var recent = new DocumentBuilder().GetMostRecentCDFileListByDisclosureType(files, ContinuingDisclosureType.Annual);
@@ -217,7 +217,7 @@ namespace NorroRen.Tests.DataAccess
             db.Answer("pkg_submission.sp_get_submission_docs", S.Docs(S.Doc("D1", null), S.Doc("D2", null)));
             db.Answer("pkg_issue.sp_get_issue_latest_os", S.Docs(S.Doc("P1", null, "POS"), S.Doc("O1", null, "OS"), S.Doc("O2", null, "OS")));
             db.Answer("pkg_issue.sp_get_issue_latest_os", S.Docs(S.Doc("N1", null, "NOTICE")));
-            db.Answer("pkg_submission.sp_get_document_files", RowKit.Named(S.DocumentFileColumns, File("D1", "F1")));
+            db.Answer("pkg_submission.sp_get_document_files", Kit.Named(S.DocumentFileColumns, File("D1", "F1")));
 
             var documents = DocumentBuilder.GetDocumentsByTransactionId("TR9");
 

@@ -23,7 +23,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_myemma.sp_get_saved_search_detail", exists ? Database.Table("saved_search_text", new object[] { "old" }) : Database.Table("saved_search_text"));
             db.Answer("pkg_myemma.sp_get_saved_search_count").WithOutput("p_count", (decimal)count);
             db.Answer("pkg_myemma.sp_delete_saved_search").WithOutput("p_db_result", 0m).WithOutput("p_unique_row_id", "OLD");
@@ -39,7 +39,7 @@ namespace NorroRen.Tests.DataAccess
             if (expected == 1)
             {
                 Assert.Equal("state=NY", db.SentTo("pkg_myemma.sp_insert_saved_search")[0]["p_saved_search_text"]);
-                Assert.Equal(exists ? new[] { "OLD", "NEW" } : new[] { "NEW" }, RowKit.HistoryIds());
+                Assert.Equal(exists ? new[] { "OLD", "NEW" } : new[] { "NEW" }, Kit.HistoryIds());
             }
             if (deletes.Count == 1)
             {
@@ -52,7 +52,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_myemma.sp_get_saved_search_detail", Database.Table("saved_search_text", new object[] { "a=1" }, new object[] { "b=2" }));
             db.Answer("pkg_myemma.sp_get_saved_search_list", Database.Table("saved_search_name", new object[] { "One" }, new object[] { "Two" }));
             db.Answer("pkg_myemma.sp_delete_saved_search").WithOutput("p_db_result", 0m).WithOutput("p_unique_row_id", "D1");
@@ -60,10 +60,10 @@ namespace NorroRen.Tests.DataAccess
 
             Assert.Equal("a=1", dao.GetSavedSearch(User, "One"));
             Assert.Equal(new[] { "One", "Two" }, dao.GetSavedSearchList(User));
-            dao.DeleteSavedSearch_Transactional(User, "One", "me", RowKit.D(2024, 1, 2));
+            dao.DeleteSavedSearch_Transactional(User, "One", "me", Kit.D(2024, 1, 2));
 
             Assert.Equal("One", db.SentTo("pkg_myemma.sp_delete_saved_search")[0]["p_saved_search_name"]);
-            Assert.Equal(new[] { "D1" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "D1" }, Kit.HistoryIds());
         }
 
         [Fact]
@@ -71,7 +71,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_myemma.sp_insert_search_export").WithOutput("p_db_result", 0m).WithOutput("p_search_unique_row_id", "S").WithOutput("p_export_unique_row_id", "E");
             db.Answer("pkg_myemma.sp_ins_search_export_cusips", Database.Table("UNIQUE_ROW_ID", new object[] { "C" }));
             var export = new SearchExport { AccountId = User, SearchName = "x", RowCount = 250, UpdateUser = "me", UniqueCusips = Enumerable.Range(0, 250).Select(i => "C" + i).ToList() };
@@ -81,7 +81,7 @@ namespace NorroRen.Tests.DataAccess
             var batches = db.SentTo("pkg_myemma.sp_ins_search_export_cusips");
             Assert.Equal(new[] { 100, 100, 50 }, batches.Select(b => ((string)b["p_cusip_list"]).Split('|').Length));
             Assert.All(batches, b => Assert.Equal("E", b["p_unique_export_id"]));
-            Assert.Equal(new[] { "S", "E", "C", "C", "C" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "S", "E", "C", "C", "C" }, Kit.HistoryIds());
             Assert.Equal(new object[] { "SAVED_SEARCH", "SAVED_SEARCH_EXPORT", "SAVED_SEARCH_EXPORT_CUSIP" },
                 db.SentTo("pkg_site2site.sp_insert_site2site_history").Select(h => h["p_table_name"]).Distinct());
 
@@ -96,8 +96,8 @@ namespace NorroRen.Tests.DataAccess
             db.Reset();
             db.Answer("pkg_myemma.sp_get_exported_cusips", Database.Table("cusip9", new object[] { "037833100" }));
 
-            Assert.Equal(new[] { "037833100" }, new EmmaAccountDao().GetPreviouslyExportedUniqueCusipList(User, RowKit.D(2024, 6, 1)));
-            Assert.Equal(RowKit.D(2024, 6, 1), db.SentTo("pkg_myemma.sp_get_exported_cusips")[0]["p_export_month"]);
+            Assert.Equal(new[] { "037833100" }, new EmmaAccountDao().GetPreviouslyExportedUniqueCusipList(User, Kit.D(2024, 6, 1)));
+            Assert.Equal(Kit.D(2024, 6, 1), db.SentTo("pkg_myemma.sp_get_exported_cusips")[0]["p_export_month"]);
         }
 
         [Fact]
@@ -105,7 +105,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            RowKit.HistoryAnswered();
+            Kit.HistoryAnswered();
             db.Answer("pkg_myemma.sp_merge_alert_user_profile").WithOutput("p_unique_row_id", "P1");
             db.Answer("pkg_myemma.sp_delete_alert_user_profile").WithOutput("p_unique_row_id", "P2");
             db.Answer("pkg_myemma.sp_get_email_domain_details").WithOutput("p_grouped_domain_ind", "Y");
@@ -117,7 +117,7 @@ namespace NorroRen.Tests.DataAccess
 
             var merge = db.SentTo("pkg_myemma.sp_merge_alert_user_profile")[0];
             Assert.Equal(new object[] { "a@b.org", "INVESTOR" }, new[] { merge["p_email_address"], merge["p_user_account_role"] });
-            Assert.Equal(new[] { "P1", "P2" }, RowKit.HistoryIds());
+            Assert.Equal(new[] { "P1", "P2" }, Kit.HistoryIds());
             Assert.Equal(new object[] { "N", "Y" }, db.SentTo("pkg_site2site.sp_insert_site2site_history").Select(h => h["p_physical_delete_flag"]));
             Assert.True(dao.IsDomainGrouped("a@b.org"));
             Assert.False(dao.IsMoveToLowerLimit("c@d.org", "INVESTOR", User));

@@ -24,12 +24,12 @@ namespace NorroRen.Tests.DataAccess
         private static void AnswerSubmittedIssue()
         {
             var db = Database.Instance;
-            db.Answer("pkg_issue.sp_get_submission_issue_detail", RowKit.Named(IssueColumns, RowKit.R("state", "", "security_type", "CUSIP9", "issue_desc", "Bonds", "issue_id", "IGNORED", "transaction_id", "TR1")));
-            db.Answer("emma.pkg_submission.sp_get_submission_cusips", RowKit.Named(SubmissionCusipColumns,
-                RowKit.R("cusip", "037833100", "cusip_issuer", "037833", "transaction_id", "TR1", "underwritten_status", "UW", "security_desc", "2030", "initial_offering_price", "99.5"),
-                RowKit.R("cusip", "594918104", "cusip_issuer", "594918", "transaction_id", "TR1", "maturity_principal_amt", "10")));
-            db.Answer("pkg_issue.sp_get_sm_cusip_detail", RowKit.Named(SecurityDaoTests.MasterColumns,
-                RowKit.R("cusip", "037833100", "maturity_principal_amt", "700", "reoffering_yield", "4.1", "issue_desc_csb", "2030 serial")));
+            db.Answer("pkg_issue.sp_get_submission_issue_detail", Kit.Named(IssueColumns, Kit.R("state", "", "security_type", "CUSIP9", "issue_desc", "Bonds", "issue_id", "IGNORED", "transaction_id", "TR1")));
+            db.Answer("emma.pkg_submission.sp_get_submission_cusips", Kit.Named(SubmissionCusipColumns,
+                Kit.R("cusip", "037833100", "cusip_issuer", "037833", "transaction_id", "TR1", "underwritten_status", "UW", "security_desc", "2030", "initial_offering_price", "99.5"),
+                Kit.R("cusip", "594918104", "cusip_issuer", "594918", "transaction_id", "TR1", "maturity_principal_amt", "10")));
+            db.Answer("pkg_issue.sp_get_sm_cusip_detail", Kit.Named(SecurityDaoTests.MasterColumns,
+                Kit.R("cusip", "037833100", "maturity_principal_amt", "700", "reoffering_yield", "4.1", "issue_desc_csb", "2030 serial")));
             db.Answer("pkg_issuer.sp_get_sm_issuer_detail", Database.Table("issuer_name, state, cusip6", new object[] { "City of X", "NY", "037833" }));
             AnswerDsa();
         }
@@ -37,7 +37,7 @@ namespace NorroRen.Tests.DataAccess
         [Fact]
         public void AnIssueByIdLoadsItsSubmittedSecuritiesMergesTheMasterAndAddsTheDsaDescription()
         {
-            RowKit.EnUs();
+            Kit.EnUs();
             var db = Database.Instance;
             db.Reset();
             AnswerSubmittedIssue();
@@ -78,9 +78,9 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_issue.sp_get_sm_issue_detail", RowKit.Named(IssueColumns, RowKit.R("state", "NY", "security_type", "", "issue_hash", Hash, "issue_desc", "Master bonds")));
-            db.Answer("pkg_issue.sp_get_issue_sm_cusips_dsa", RowKit.Named(SecurityDaoTests.MasterColumns,
-                RowKit.R("cusip", "037833100", "interest_type", "z", "maturity_principal_amt", "5"), RowKit.R("cusip", "594918104", "interest_type", "F", "maturity_principal_amt", "6")));
+            db.Answer("pkg_issue.sp_get_sm_issue_detail", Kit.Named(IssueColumns, Kit.R("state", "NY", "security_type", "", "issue_hash", Hash, "issue_desc", "Master bonds")));
+            db.Answer("pkg_issue.sp_get_issue_sm_cusips_dsa", Kit.Named(SecurityDaoTests.MasterColumns,
+                Kit.R("cusip", "037833100", "interest_type", "z", "maturity_principal_amt", "5"), Kit.R("cusip", "594918104", "interest_type", "F", "maturity_principal_amt", "6")));
             AnswerDsa();
 
             var issue = new IssueDetailBuilder().GetIssueDetailByIssueIdOrIssueHashId(Hash);
@@ -95,9 +95,9 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_cusip.sp_get_full_cusip_detail", RowKit.Named(SecurityDaoTests.FullDetailColumns, SecurityDaoTests.FullDetailRow()));
+            db.Answer("pkg_cusip.sp_get_full_cusip_detail", Kit.Named(SecurityDaoTests.FullDetailColumns, SecurityDaoTests.FullDetailRow()));
             db.Answer("pkg_issue.sp_get_submission_issue_detail", Database.Table(IssueColumns));
-            db.Answer("pkg_issue.sp_get_sm_issue_detail", RowKit.Named(IssueColumns, RowKit.R("state", "NY", "issue_hash", Hash)));
+            db.Answer("pkg_issue.sp_get_sm_issue_detail", Kit.Named(IssueColumns, Kit.R("state", "NY", "issue_hash", Hash)));
             db.Answer("pkg_issue.sp_get_issue_sm_cusips_dsa", Database.Table(SecurityDaoTests.MasterColumns));
             AnswerDsa();
             var builder = new IssueDetailBuilder();
@@ -113,9 +113,9 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_issue.sp_get_submission_issue_detail", RowKit.Named(IssueColumns, RowKit.R("state", "NY", "security_type", "CUSIP6", "transaction_id", "TR1")));
-            db.Answer("pkg_submission.sp_get_submission_sm_cusips", RowKit.Named(SmSubmissionCusipColumns,
-                RowKit.R("cusip", "037833100", "reoffering_yield", "4.1"), RowKit.R("cusip", "594918104", "priced_to_call_yield", "3.3")));
+            db.Answer("pkg_issue.sp_get_submission_issue_detail", Kit.Named(IssueColumns, Kit.R("state", "NY", "security_type", "CUSIP6", "transaction_id", "TR1")));
+            db.Answer("pkg_submission.sp_get_submission_sm_cusips", Kit.Named(SmSubmissionCusipColumns,
+                Kit.R("cusip", "037833100", "reoffering_yield", "4.1"), Kit.R("cusip", "594918104", "priced_to_call_yield", "3.3")));
 
             var issue = new IssueDetailBuilder().GetIssueDetailByIssueIdWithPartialSecurityMasterData("E1");
 
@@ -147,7 +147,7 @@ namespace NorroRen.Tests.DataAccess
             var descriptions = new[] { first, second, third };
             var issue = new Issue
             {
-                SubmitterSecurities = descriptions.Select((d, i) => new SubmitterSecurity(new Security { MaturityDescription = d, MaturityDate = RowKit.D(2040 - i, 1, 1) })).ToList()
+                SubmitterSecurities = descriptions.Select((d, i) => new SubmitterSecurity(new Security { MaturityDescription = d, MaturityDate = Kit.D(2040 - i, 1, 1) })).ToList()
             };
 
             Assert.Equal(expected, new IssueDetailBuilder().GetShortestSecurityDescFromAnyCusip(issue));

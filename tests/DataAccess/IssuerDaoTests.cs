@@ -49,36 +49,36 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_issuer.sp_get_issues_v1", RowKit.Named("source, issue_type, issue_desc, sm_issue_desc, legal_issue_desc, issue_id, issue_hash, security_type, closing_date, settle_date, dated_date, sm_dated_date, dated_date_user, pos_date, first_maturity_date, last_maturity_date, file_id, preview_exists, submission_id",
-                RowKit.R("source", 1m, "issue_id", "E1", "issue_desc", "Bonds", "closing_date", RowKit.D(2024, 1, 5), "file_id", "F1", "preview_exists", 1m),
-                RowKit.R("source", 2m, "issue_hash", SecurityDaoTests.Hash, "preview_exists", 0m)));
+            db.Answer("pkg_issuer.sp_get_issues_v1", Kit.Named("source, issue_type, issue_desc, sm_issue_desc, legal_issue_desc, issue_id, issue_hash, security_type, closing_date, settle_date, dated_date, sm_dated_date, dated_date_user, pos_date, first_maturity_date, last_maturity_date, file_id, preview_exists, submission_id",
+                Kit.R("source", 1m, "issue_id", "E1", "issue_desc", "Bonds", "closing_date", Kit.D(2024, 1, 5), "file_id", "F1", "preview_exists", 1m),
+                Kit.R("source", 2m, "issue_hash", SecurityDaoTests.Hash, "preview_exists", 0m)));
 
             var issues = IssueDAO.GetIssuerDetailsIssues("037833");
 
             Assert.Equal(new int?[] { 1, 2 }, issues.Select(i => i.Source));
             Assert.Equal(new[] { true, false }, issues.Select(i => i.PreviewAvailable));
-            Assert.Equal(new object[] { "E1", "Bonds", "F1", RowKit.D(2024, 1, 5) }, new object[] { issues[0].IssueId, issues[0].IssueDescription, issues[0].FileId, issues[0].ClosingDate });
+            Assert.Equal(new object[] { "E1", "Bonds", "F1", Kit.D(2024, 1, 5) }, new object[] { issues[0].IssueId, issues[0].IssueDescription, issues[0].FileId, issues[0].ClosingDate });
             Assert.Equal("037833", db.SentTo("pkg_issuer.sp_get_issues_v1")[0]["p_cusip6"]);
         }
 
         [Fact]
         public void IssuesByCusip6BuildIssuesAndFeedTheSearchInformation()
         {
-            RowKit.EnUs();
+            Kit.EnUs();
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_issuer.sp_get_issuer_issues", RowKit.Named("state, issue_type, security_type, sm_issuer_name, issuer_name, issue_desc, cusip6, issue_id, issue_hash, source, dated_date, settle_date, closing_date, POS_date",
-                RowKit.R("state", "NY", "security_type", "CUSIP9", "issuer_name", "City of X", "issue_desc", "Bonds", "cusip6", "037833", "issue_id", "E1", "source", 1m,
-                    "dated_date", RowKit.D(2020, 1, 1), "settle_date", RowKit.D(2020, 2, 1), "POS_date", RowKit.D(2020, 3, 1))));
+            db.Answer("pkg_issuer.sp_get_issuer_issues", Kit.Named("state, issue_type, security_type, sm_issuer_name, issuer_name, issue_desc, cusip6, issue_id, issue_hash, source, dated_date, settle_date, closing_date, POS_date",
+                Kit.R("state", "NY", "security_type", "CUSIP9", "issuer_name", "City of X", "issue_desc", "Bonds", "cusip6", "037833", "issue_id", "E1", "source", 1m,
+                    "dated_date", Kit.D(2020, 1, 1), "settle_date", Kit.D(2020, 2, 1), "POS_date", Kit.D(2020, 3, 1))));
 
             var issue = IssueDAO.GetIssuerIssuesByCusip6("037833").Single();
             var info = new SecuritySearchInformationDAO().GetSIByCusip6("037833").Single();
 
             Assert.Equal(new object[] { "City of X", "Bonds", "NY", "E1", 1 }, new object[] { issue.IssuerName, issue.IssueName, issue.State, issue.IssueId, issue.Source });
-            Assert.Equal(RowKit.D(2020, 1, 1), issue.DatedDate);
-            Assert.Equal(RowKit.D(2020, 2, 1), issue.ExpectedClosingDate);
-            Assert.Equal(RowKit.D(2020, 3, 1), issue.PosDate);
-            Assert.Equal(new object[] { "E1", "037833", "City of X", RowKit.D(2020, 1, 1) }, new object[] { info.IssueId, info.Cusip6, info.IssuerName, info.DatedDate });
+            Assert.Equal(Kit.D(2020, 1, 1), issue.DatedDate);
+            Assert.Equal(Kit.D(2020, 2, 1), issue.ExpectedClosingDate);
+            Assert.Equal(Kit.D(2020, 3, 1), issue.PosDate);
+            Assert.Equal(new object[] { "E1", "037833", "City of X", Kit.D(2020, 1, 1) }, new object[] { info.IssueId, info.Cusip6, info.IssuerName, info.DatedDate });
         }
 
         [Fact]
@@ -86,9 +86,9 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_issuer.sp_get_issuer_cusips", RowKit.Named(SecurityDaoTests.JoinColumns + ", cusip_check_digit, refunded_original_cusip, refunded_new_cusip, unrefunded_new_cusip",
-                RowKit.R("cusip_issuer", "037833", "cusip_issue", "10", "cusip_check_digit", "0", "refunded_new_cusip", "594918104"),
-                RowKit.R("sm_cusip_issuer", "037833", "sm_cusip_issue", "10", "cusip_check_digit", "9")));
+            db.Answer("pkg_issuer.sp_get_issuer_cusips", Kit.Named(SecurityDaoTests.JoinColumns + ", cusip_check_digit, refunded_original_cusip, refunded_new_cusip, unrefunded_new_cusip",
+                Kit.R("cusip_issuer", "037833", "cusip_issue", "10", "cusip_check_digit", "0", "refunded_new_cusip", "594918104"),
+                Kit.R("sm_cusip_issuer", "037833", "sm_cusip_issue", "10", "cusip_check_digit", "9")));
 
             var rows = SecurityDAO.GetSecurityIssueDTOsByCusip6("037833");
 
@@ -102,13 +102,13 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_cusip.sp_get_full_cusip_detail", RowKit.Named(SecurityDaoTests.FullDetailColumns, SecurityDaoTests.FullDetailRow()));
+            db.Answer("pkg_cusip.sp_get_full_cusip_detail", Kit.Named(SecurityDaoTests.FullDetailColumns, SecurityDaoTests.FullDetailRow()));
             db.Answer("pkg_cusip.sp_get_full_cusip_detail", Database.Table(SecurityDaoTests.FullDetailColumns));
             var dao = new SecuritySearchInformationDAO();
 
             var info = dao.GetSIByCusip9("037833100").Single();
 
-            Assert.Equal(new object[] { "037833100", "City of X", "GO Bonds", "E1", SecurityDaoTests.Hash, RowKit.D(2030, 6, 1) },
+            Assert.Equal(new object[] { "037833100", "City of X", "GO Bonds", "E1", SecurityDaoTests.Hash, Kit.D(2030, 6, 1) },
                 new object[] { info.Cusip9, info.IssuerName, info.IssueName, info.IssueId, info.IssueHash, info.MaturityDate });
             Assert.Empty(dao.GetSIByCusip9("594918104"));
         }

@@ -20,8 +20,8 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer(Package + "sp_get_issuer_contact", RowKit.Named("torroto_id, issuer_state, issuer_type, issuer_homepage_name, point_of_contact, contact_address, contact_city, contact_state, contact_zip_code, contact_phone_number, contact_phone_ext, contact_email_address, show_presale_flag, auto_assign_flag, addl_info_contact1, addl_info_contact1_url, addl_info_contact2, addl_info_contact2_url, addl_info_contact3, addl_info_contact3_url, paying_agent, paying_agent_url",
-                RowKit.R("torroto_id", "T1", "issuer_homepage_name", "City of X", "contact_city", "Xville", "show_presale_flag", "Y", "auto_assign_flag", "N", "paying_agent_url", "https://pay.example")));
+            db.Answer(Package + "sp_get_issuer_contact", Kit.Named("torroto_id, issuer_state, issuer_type, issuer_homepage_name, point_of_contact, contact_address, contact_city, contact_state, contact_zip_code, contact_phone_number, contact_phone_ext, contact_email_address, show_presale_flag, auto_assign_flag, addl_info_contact1, addl_info_contact1_url, addl_info_contact2, addl_info_contact2_url, addl_info_contact3, addl_info_contact3_url, paying_agent, paying_agent_url",
+                Kit.R("torroto_id", "T1", "issuer_homepage_name", "City of X", "contact_city", "Xville", "show_presale_flag", "Y", "auto_assign_flag", "N", "paying_agent_url", "https://pay.example")));
             db.Answer(Package + "sp_get_issuer_urls", Database.Table("issuer_url_num, url, url_display_text", new object[] { 2m, "https://x.example", "X" }));
             db.Answer(Package + "sp_get_state_issuers_nc", Database.Table("id, torroto_id, id_type, issuer_type, issuer_name", new object[] { "I1", "T1", "ORG", "CITY", "City of X" }));
             db.Answer(Package + "sp_get_issuer_by_ihome_id", Database.Table("issuer_name, issuer_state", new object[] { "City of X", "NY" }));
@@ -46,34 +46,34 @@ namespace NorroRen.Tests.DataAccess
         [Fact]
         public void IssuesTradesOfferingDocumentsRefundingsAndPresales()
         {
-            RowKit.EnUs();
+            Kit.EnUs();
             var db = Database.Instance;
             db.Reset();
             db.Answer(Package + "sp_get_issuer_issues_nc_v2", Database.Table("issue_id, dated_date, issue_desc, issue_matured_ind, min_maturity_date, max_maturity_date",
-                new object[] { "E1", RowKit.D(2020, 1, 1), "Bonds", "N", RowKit.D(2021, 1, 1), null }));
-            db.Answer(Package + "sp_get_trades_v1", RowKit.Named("issue_desc, security_id, trade_date_time, maturity_date, interest_rate, price, yield, trade_amount, trade_type, when_issued_ind, brokers_broker_ind, weighted_price_ind, lopt_ind, ats_ind, ntbc_ind, calc_type, calc_date_param, calc_price_param, unable_to_validate_flag",
-                RowKit.R("security_id", "037833100", "maturity_date", RowKit.D(2030, 6, 1), "interest_rate", 5.25m, "price", 101.5m, "trade_amount", 25000m, "trade_type", "S", "calc_price_param", 100m)));
-            db.Answer(Package + "sp_get_last_trade_date", Database.Table("last_trade_date", new object[] { RowKit.D(2024, 2, 2) }));
-            db.Answer(Package + "sp_get_issuer_os_nc_v2", Database.Table("issue_id, file_id, dated_date, issue_desc, min_maturity_date, max_maturity_date, file_posting_date", new object[] { "E1", "F1", null, null, null, null, RowKit.D(2020, 1, 2) }));
+                new object[] { "E1", Kit.D(2020, 1, 1), "Bonds", "N", Kit.D(2021, 1, 1), null }));
+            db.Answer(Package + "sp_get_trades_v1", Kit.Named("issue_desc, security_id, trade_date_time, maturity_date, interest_rate, price, yield, trade_amount, trade_type, when_issued_ind, brokers_broker_ind, weighted_price_ind, lopt_ind, ats_ind, ntbc_ind, calc_type, calc_date_param, calc_price_param, unable_to_validate_flag",
+                Kit.R("security_id", "037833100", "maturity_date", Kit.D(2030, 6, 1), "interest_rate", 5.25m, "price", 101.5m, "trade_amount", 25000m, "trade_type", "S", "calc_price_param", 100m)));
+            db.Answer(Package + "sp_get_last_trade_date", Database.Table("last_trade_date", new object[] { Kit.D(2024, 2, 2) }));
+            db.Answer(Package + "sp_get_issuer_os_nc_v2", Database.Table("issue_id, file_id, dated_date, issue_desc, min_maturity_date, max_maturity_date, file_posting_date", new object[] { "E1", "F1", null, null, null, null, Kit.D(2020, 1, 2) }));
             db.Answer(Package + "sp_get_issuer_refundings", Database.Table("issue_id, issue_desc, file_id, file_posting_date", new object[] { "E2", "Refunding", "F2", null }));
-            db.Answer(Package + "sp_get_issuer_presale", Database.Table("submission_id, issue_desc, posting_date_time, dated_date", new object[] { "PS1", "Notes", RowKit.D(2024, 3, 3), null }));
+            db.Answer(Package + "sp_get_issuer_presale", Database.Table("submission_id, issue_desc, posting_date_time, dated_date", new object[] { "PS1", "Notes", Kit.D(2024, 3, 3), null }));
             var dao = new IssuerHomePageDAO();
 
             var issue = dao.GetIssues("I1", "ORG").Single();
-            Assert.Equal(new object[] { "E1", "Bonds", "N", RowKit.D(2021, 1, 1), null }, new object[] { issue.IssueId, issue.IssueDesc, issue.IssueMaturedInd, issue.MinMaturityDate, issue.MaxMaturityDate });
+            Assert.Equal(new object[] { "E1", "Bonds", "N", Kit.D(2021, 1, 1), null }, new object[] { issue.IssueId, issue.IssueDesc, issue.IssueMaturedInd, issue.MinMaturityDate, issue.MaxMaturityDate });
             var issuesSent = db.SentTo(Package + "sp_get_issuer_issues_nc_v2")[0];
             Assert.Equal(new object[] { "I1", "ORG" }, new[] { issuesSent["p_id"], issuesSent["p_type"] });
 
-            var trade = dao.GetTrades("I1", "ORG", RowKit.D(2024, 1, 1), RowKit.D(2024, 1, 31)).Single();
+            var trade = dao.GetTrades("I1", "ORG", Kit.D(2024, 1, 1), Kit.D(2024, 1, 31)).Single();
             Assert.Equal(new double?[] { 5.25, 101.5, null, 25000 }, new[] { trade.InterestRate, trade.Price, trade.Yield, trade.TradeAmount });
             Assert.Equal(new[] { "06/01/2030", "5.25%", "S" }, new[] { trade.MaturityDateText, trade.InterestRateText, trade.TradeType });
             Assert.Equal(100m, trade.CalcPrice);
-            Assert.Equal(RowKit.D(2024, 1, 31), db.SentTo(Package + "sp_get_trades_v1")[0]["p_to_date"]);
+            Assert.Equal(Kit.D(2024, 1, 31), db.SentTo(Package + "sp_get_trades_v1")[0]["p_to_date"]);
 
-            Assert.Equal(RowKit.D(2024, 2, 2), dao.GetIssuerLastTradeDate("I1", "ORG"));
+            Assert.Equal(Kit.D(2024, 2, 2), dao.GetIssuerLastTradeDate("I1", "ORG"));
             Assert.Equal(new[] { "F1", "" }, new[] { dao.GetIssuerOS("I1", "ORG").Single().FileId, dao.GetIssuerOS("I1", "ORG").Single().IssueDesc });
             Assert.Equal("F2", dao.GetIssuerRefundings("I1", "ORG").Single().FileId);
-            Assert.Equal(RowKit.D(2024, 3, 3), dao.GetPS("T1").Single().FilePostingDate);
+            Assert.Equal(Kit.D(2024, 3, 3), dao.GetPS("T1").Single().FilePostingDate);
         }
 
         [Theory]
@@ -83,19 +83,19 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            var row = RowKit.Named(CdColumns, RowKit.R("file_id", "F1", "file_posting_date", RowKit.D(2024, 5, 5), "submission_id", "S1", "doc_categories", "ANNUAL",
-                "last_submission_date", RowKit.D(2024, 5, 6), "orig_posting_date", RowKit.D(2023, 1, 1)));
+            var row = Kit.Named(CdColumns, Kit.R("file_id", "F1", "file_posting_date", Kit.D(2024, 5, 5), "submission_id", "S1", "doc_categories", "ANNUAL",
+                "last_submission_date", Kit.D(2024, 5, 6), "orig_posting_date", Kit.D(2023, 1, 1)));
             foreach (var procedure in new[] { "sp_get_issuer_cd_fin_nc_v2", "sp_get_isur_cdevt_undis_nc_v2", "sp_get_issuer_cd_abs_nc" })
             {
                 db.Answer(Package + procedure, row);
             }
-            var dao = new IssuerHomePageDAO(() => Database.Instance.ReadConnection, cdAudit ? new SwitchesOn("CDAudit") : new SwitchesOn());
+            var dao = new IssuerHomePageDAO(() => Database.Instance.ReadConnection, cdAudit ? new FeaturesOn("CDAudit") : new FeaturesOn());
 
             var documents = dao.GetIssuerCDsFinancial("I1", "ORG", 30m).Concat(dao.GetIssuerCDsEvent("I1", "ORG", 30m)).Concat(dao.GetIssuerCDsABS("I1", "ORG", 30m)).ToList();
 
             Assert.Equal(3, documents.Count);
-            Assert.All(documents, d => Assert.Equal(cdAudit ? RowKit.D(2023, 1, 1) : RowKit.D(2024, 5, 5), d.FilePostingDate));
-            Assert.All(documents, d => Assert.Equal(cdAudit ? RowKit.D(2024, 5, 6) : (DateTime?)null, d.LastModifiedDate));
+            Assert.All(documents, d => Assert.Equal(cdAudit ? Kit.D(2023, 1, 1) : Kit.D(2024, 5, 5), d.FilePostingDate));
+            Assert.All(documents, d => Assert.Equal(cdAudit ? Kit.D(2024, 5, 6) : (DateTime?)null, d.LastModifiedDate));
             Assert.Equal(new object[] { "S1", "ANNUAL" }, new object[] { documents[0].SubmissionId, documents[0].DocCategories });
             Assert.Equal(30m, db.SentTo(Package + "sp_get_issuer_cd_abs_nc")[0]["p_num_days"]);
         }
@@ -148,16 +148,16 @@ namespace NorroRen.Tests.DataAccess
             var db = Database.Instance;
             db.Reset();
             db.Answer("emma.pkg_dsa_queries.sp_get_ihome_issuer_issues", Database.Table("issue_id, dated_date, issue_desc, max_maturity_date, min_maturity_date, issue_type",
-                new object[] { "E1", RowKit.D(2020, 1, 1), "Bonds", null, null, "GO" }));
+                new object[] { "E1", Kit.D(2020, 1, 1), "Bonds", null, null, "GO" }));
             db.Answer("emma.pkg_dsa_queries.sp_get_security_info", Database.Table("issue_desc, secondary_issue_desc, issue_type, state, compl_call_date",
-                new object[] { "Bonds", null, "GO", "NY", RowKit.D(2026, 1, 1) }));
+                new object[] { "Bonds", null, "GO", "NY", Kit.D(2026, 1, 1) }));
             var dao = new DsaSearchPpDao();
 
             var issue = dao.GetIssuerIssues("I1", "ORG").Single();
             var info = dao.GetDsaDescForSecurity("037833100");
 
-            Assert.Equal(new object[] { "E1", "Bonds", "GO", RowKit.D(2020, 1, 1) }, new object[] { issue.IssueId, issue.IssueDesc, issue.IssueType, issue.DatedDate });
-            Assert.Equal(new object[] { "Bonds", null, "NY", RowKit.D(2026, 1, 1) }, new object[] { info.IssueDesc, info.SecondaryIssueDesc, info.State, info.CompletelyCalledDate });
+            Assert.Equal(new object[] { "E1", "Bonds", "GO", Kit.D(2020, 1, 1) }, new object[] { issue.IssueId, issue.IssueDesc, issue.IssueType, issue.DatedDate });
+            Assert.Equal(new object[] { "Bonds", null, "NY", Kit.D(2026, 1, 1) }, new object[] { info.IssueDesc, info.SecondaryIssueDesc, info.State, info.CompletelyCalledDate });
             Assert.Equal("037833100", db.SentTo("emma.pkg_dsa_queries.sp_get_security_info")[0]["p_security_id"]);
         }
 
@@ -168,7 +168,7 @@ namespace NorroRen.Tests.DataAccess
         [InlineData("text")]
         public void NumericColumnsReadAsDoubleWhateverTheirType(string kind)
         {
-            RowKit.EnUs();
+            Kit.EnUs();
             var values = new Dictionary<string, object> { { "float", 2.5f }, { "double", 2.5d }, { "decimal", 2.5m }, { "text", "2.5" } };
             using (var reader = Database.Table("n, empty", new[] { values[kind], null }).CreateDataReader())
             {

@@ -86,12 +86,12 @@ namespace NorroRen.Tests.DataAccess
             var db = Database.Instance;
             db.Reset();
             db.Answer("emma.pkg_jumbotron.sp_get_jumbotron_config", Database.Table("COOKIE_NAME, COOKIE_VALUE, COOKIE_START_DATE, COOKIE_END_DATE",
-                new object[] { "banner", "on", RowKit.D(2024, 1, 1), null }));
+                new object[] { "banner", "on", Kit.D(2024, 1, 1), null }));
 
             var cookie = new HomeControllerDao().GetJumbotronValues().Single();
 
             Assert.Equal("banner=on", cookie.CookieName + "=" + cookie.CookieValue);
-            Assert.Equal(RowKit.D(2024, 1, 1), cookie.CookieStartDate);
+            Assert.Equal(Kit.D(2024, 1, 1), cookie.CookieStartDate);
             Assert.Null(cookie.CookieEndDate);
         }
     }

@@ -16,11 +16,11 @@ namespace NorroRen.Tests.DataAccess
         [Fact]
         public void OneRecordIsReadWithItsRatingsOrIsNull()
         {
-            RowKit.EnUs();
+            Kit.EnUs();
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_SECURITY_C9.sp_GetDataPK", RowKit.Named(BaseColumns + ", FINLRPT_DAYS_AFTER_FISCAL_YE, SNP_LT_RATING, SNP_LT_RATING_CODE, FITCH_LT_RATING, FITCH_LT_RATING_CODE",
-                RowKit.R("security_id", "037833100", "ISSUE_ID", "E1", "MATURITY_DATE", RowKit.D(2030, 6, 1), "INTEREST_RATE", 4.25m, "PRINCIPAL_AMOUNT", 1500000m,
+            db.Answer("pkg_SECURITY_C9.sp_GetDataPK", Kit.Named(BaseColumns + ", FINLRPT_DAYS_AFTER_FISCAL_YE, SNP_LT_RATING, SNP_LT_RATING_CODE, FITCH_LT_RATING, FITCH_LT_RATING_CODE",
+                Kit.R("security_id", "037833100", "ISSUE_ID", "E1", "MATURITY_DATE", Kit.D(2030, 6, 1), "INTEREST_RATE", 4.25m, "PRINCIPAL_AMOUNT", 1500000m,
                     "PRINCIPAL_AMOUNT_SRC", 2m, "STATE", "NY", "ISSUE_HASH", SecurityDaoTests.Hash, "FINLRPT_DAYS_AFTER_FISCAL_YE", 180m, "SNP_LT_RATING", "AA", "SNP_LT_RATING_CODE", 3m)));
             db.Answer("pkg_SECURITY_C9.sp_GetDataPK", Database.Table(BaseColumns));
             var dao = new SecurityC9DAO();
@@ -30,7 +30,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(new object[] { "037833100", "E1", "NY", SecurityDaoTests.Hash, "AA", "" }, new object[] { c9.SecurityId, c9.IssueId, c9.State, c9.IssueHash, c9.SnpLTRating, c9.FitchLTRating });
             Assert.Equal(new double?[] { 4.25, 1500000 }, new[] { c9.InterestRate, c9.PrincipalAmount });
             Assert.Equal(new int?[] { 2, 180, 3, null }, new[] { c9.PrincipalAmountSrc, c9.FinlrptDaysAfterFiscalYear, c9.SnpLTRatingCode, c9.FitchLTRatingCode });
-            Assert.Equal(RowKit.D(2030, 6, 1), c9.MaturityDate);
+            Assert.Equal(Kit.D(2030, 6, 1), c9.MaturityDate);
             Assert.Equal("037833100", db.SentTo("pkg_SECURITY_C9.sp_GetDataPK")[0]["p_SECURITY_ID"]);
             Assert.Null(dao.GetSecurityC9("594918104"));
         }
@@ -61,7 +61,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer(procedure, RowKit.Named(BaseColumns, RowKit.R("security_id", "S2"), RowKit.R("security_id", "S1")));
+            db.Answer(procedure, Kit.Named(BaseColumns, Kit.R("security_id", "S2"), Kit.R("security_id", "S1")));
             var dao = new SecurityC9DAO();
             var calls = new Dictionary<string, Func<List<string>, List<SecurityC9>>>
             {
@@ -84,14 +84,14 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_security_C9.sp_GetDataAll", RowKit.Named(BaseColumns, RowKit.R("security_id", "S1", "CUSIP6", "037833")));
-            db.Answer("emma.pkg_dsa_queries_c9.sp_get_security_c9s_by_cusip6", RowKit.Named("security_id, issue_id, issuer_name, issue_desc, dated_date, interest_rate, maturity_date, compl_call_date, issue_type",
-                RowKit.R("security_id", "037833100", "issue_id", "E1", "interest_rate", 4.25m, "compl_call_date", RowKit.D(2025, 1, 1))));
+            db.Answer("pkg_security_C9.sp_GetDataAll", Kit.Named(BaseColumns, Kit.R("security_id", "S1", "CUSIP6", "037833")));
+            db.Answer("emma.pkg_dsa_queries_c9.sp_get_security_c9s_by_cusip6", Kit.Named("security_id, issue_id, issuer_name, issue_desc, dated_date, interest_rate, maturity_date, compl_call_date, issue_type",
+                Kit.R("security_id", "037833100", "issue_id", "E1", "interest_rate", 4.25m, "compl_call_date", Kit.D(2025, 1, 1))));
 
             Assert.Equal("037833", new SecurityC9DAO().GetAllSecurityC9().Single().Cusip6);
             var c9 = new DsaSearchPpDao().GetSecurityC9sByCusip6(new List<string> { "037833", "594918" }, true, false).Single();
 
-            Assert.Equal(new object[] { "037833100", "E1", 4.25m, RowKit.D(2025, 1, 1) }, new object[] { c9.SecurityId, c9.IssueId, c9.InterestRate, c9.CompletelyCalledDate });
+            Assert.Equal(new object[] { "037833100", "E1", 4.25m, Kit.D(2025, 1, 1) }, new object[] { c9.SecurityId, c9.IssueId, c9.InterestRate, c9.CompletelyCalledDate });
             var sent = db.SentTo("emma.pkg_dsa_queries_c9.sp_get_security_c9s_by_cusip6")[0];
             Assert.Equal(new object[] { "037833|594918", "Y", "N" }, new[] { sent["p_cusip6s"], sent["p_excl_matured"], sent["p_excl_compl_called"] });
         }

@@ -21,24 +21,24 @@ namespace NorroRen.Tests.DataAccess
 
         internal static object[] FullDetailRow(params object[] more)
         {
-            return RowKit.R("cusip_issuer", "037833", "cusip_issue", "10", "security_type", "CUSIP9", "issue_id", "E1", "issue_hash", Hash,
-                "maturity_date_csb", RowKit.D(2030, 6, 1), "coupon_csb", 5m, "principal_amt", 1000000m, "reoffering_yield", 4.1m, "state_user", "CA",
-                "issuer_name_csb", "City of X", "rollup_issue_desc", "GO Bonds", "security_desc_csb", "2030", "dated_date_sm_issue", RowKit.D(2020, 1, 1),
+            return Kit.R("cusip_issuer", "037833", "cusip_issue", "10", "security_type", "CUSIP9", "issue_id", "E1", "issue_hash", Hash,
+                "maturity_date_csb", Kit.D(2030, 6, 1), "coupon_csb", 5m, "principal_amt", 1000000m, "reoffering_yield", 4.1m, "state_user", "CA",
+                "issuer_name_csb", "City of X", "rollup_issue_desc", "GO Bonds", "security_desc_csb", "2030", "dated_date_sm_issue", Kit.D(2020, 1, 1),
                 "underwritten_status", "UW", "transaction_id", "TR1", "submission_id", "S1", "issue_type", "NEWISSUE").Concat(more).ToArray();
         }
 
         [Fact]
         public void ASecurityIsReadFromTheJoinedDetailAndMergedWithItsMasterValues()
         {
-            RowKit.EnUs();
+            Kit.EnUs();
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_cusip.sp_get_full_cusip_detail", RowKit.Named(FullDetailColumns, FullDetailRow("maturity_date_kbs", RowKit.D(2030, 7, 1), "coupon_kbs", 5.5m, "maturity_principal_amt", 250000m)));
+            db.Answer("pkg_cusip.sp_get_full_cusip_detail", Kit.Named(FullDetailColumns, FullDetailRow("maturity_date_kbs", Kit.D(2030, 7, 1), "coupon_kbs", 5.5m, "maturity_principal_amt", 250000m)));
 
             var security = new SecurityDAO().GetSecurity("037833100");
 
             Assert.Equal(new object[] { "037833100", "037833", "10", "0", "2030" }, new object[] { security.Cusip9, security.Cusip6, security.CusipIssueCode, security.CusipCheckDigit, security.MaturityDescription });
-            Assert.Equal(RowKit.D(2030, 7, 1), security.MaturityDate);
+            Assert.Equal(Kit.D(2030, 7, 1), security.MaturityDate);
             Assert.Equal(5.5, security.InterestRate);
             Assert.Equal(250000m, security.MaturityPrincipalAmount);
             Assert.Equal(4.1, security.InitialOfferingPrice);
@@ -46,7 +46,7 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal("UW", security.UnderwrittenStatus);
             var issue = security.Issue;
             Assert.Equal(new object[] { "E1", Hash, "CA", "City of X", "GO Bonds", "TR1", "NEWISSUE" }, new object[] { issue.IssueId, issue.IssueHashId, issue.State, issue.IssuerName, issue.IssueName, issue.TransactionId, issue.IssueType });
-            Assert.Equal(RowKit.D(2020, 1, 1), issue.DatedDate);
+            Assert.Equal(Kit.D(2020, 1, 1), issue.DatedDate);
             Assert.Equal("037833100", db.SentTo("pkg_cusip.sp_get_full_cusip_detail")[0]["p_cusip"]);
         }
 
@@ -57,8 +57,8 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer(procedure, RowKit.Named(MasterColumns, RowKit.R("cusip", "037833100", "cusip_issuer", "037833", "interest_type", "Z", "fitch_rating_lt", "AA", "fitch_rating_value", "3", "maturity_principal_amt", "500")));
-            var dao = csmRatings ? new SecurityDAO(new SwitchesOn("CsmIssueDetailRating")) : new SecurityDAO();
+            db.Answer(procedure, Kit.Named(MasterColumns, Kit.R("cusip", "037833100", "cusip_issuer", "037833", "interest_type", "Z", "fitch_rating_lt", "AA", "fitch_rating_value", "3", "maturity_principal_amt", "500")));
+            var dao = csmRatings ? new SecurityDAO(new FeaturesOn("CsmIssueDetailRating")) : new SecurityDAO();
 
             List<Security> securities;
             var submitted = dao.GetSubmitterSecuritiesByIssueHashId(Hash, out securities).Single();
@@ -75,8 +75,8 @@ namespace NorroRen.Tests.DataAccess
             var db = Database.Instance;
             db.Reset();
             const string columns = "cusip9, maturity_date, initial_offering_price_percent, initial_offering_yield, formal_award_date_time, first_trade_exec_date_time";
-            db.Answer("pkg_niids.sp_get_niids_cusips_norollup", RowKit.Named(columns, RowKit.R("cusip9", "C3", "initial_offering_price_percent", 99.5m)));
-            db.Answer("pkg_niids.sp_get_niids_cusips_norollup", RowKit.Named(columns, RowKit.R("cusip9", "C1", "initial_offering_yield", 3.2m)));
+            db.Answer("pkg_niids.sp_get_niids_cusips_norollup", Kit.Named(columns, Kit.R("cusip9", "C3", "initial_offering_price_percent", 99.5m)));
+            db.Answer("pkg_niids.sp_get_niids_cusips_norollup", Kit.Named(columns, Kit.R("cusip9", "C1", "initial_offering_yield", 3.2m)));
 
             var rows = new SecurityDAO().GetNiidsSecuritiesWithoutNiidsRollup(new List<string> { "C1", "C2", "C3" }, 2);
 
@@ -174,8 +174,8 @@ namespace NorroRen.Tests.DataAccess
             const string columns = "cusip9, maturity_date, initial_offering_price_percent, initial_offering_yield, formal_award_date_time, first_trade_exec_date_time";
             var award = new DateTime(2024, 4, 1, 10, 0, 0);
             db.Answer("pkg_niids.sp_get_niids_cusips_norollup", Database.Table(columns,
-                new object[] { "037833100", RowKit.D(2030, 1, 1), 99.5m, null, award.AddDays(-1), null },
-                new object[] { "594918104", RowKit.D(2035, 1, 1), null, 3.25m, award, award.AddHours(1) }));
+                new object[] { "037833100", Kit.D(2030, 1, 1), 99.5m, null, award.AddDays(-1), null },
+                new object[] { "594918104", Kit.D(2035, 1, 1), null, 3.25m, award, award.AddHours(1) }));
             db.Answer("pkg_niids.sp_get_niids_cusips_norollup", Database.Table(columns, new object[] { "594918104", null, null, 3.25m, null, null }));
             db.Answer("pkg_issue.sp_get_niids_data", Database.Table("issue_id, formal_award_date_time, first_trade_exec_date_time", new object[] { "E2", award, null }));
             var plain = new Security("037833100") { InitialOfferingPrice = 101 };

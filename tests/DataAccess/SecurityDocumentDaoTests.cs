@@ -19,13 +19,13 @@ namespace NorroRen.Tests.DataAccess
 
         internal static object[] Doc(string documentId, string fileId, string type = "OS", params object[] more)
         {
-            return RowKit.R("document_id", documentId, "transaction_id", "T-" + documentId, "document_type", type, "file_id", fileId, "file_order", 2m, "image_t", 1m)
+            return Kit.R("document_id", documentId, "transaction_id", "T-" + documentId, "document_type", type, "file_id", fileId, "file_order", 2m, "image_t", 1m)
                 .Concat(more).ToArray();
         }
 
         internal static DataTable Docs(params object[][] rows)
         {
-            return RowKit.Named(DocColumns + ", short_document_type, status", rows);
+            return Kit.Named(DocColumns + ", short_document_type, status", rows);
         }
 
         [Fact]
@@ -43,7 +43,7 @@ namespace NorroRen.Tests.DataAccess
                 Docs(Doc("A1", "F10")),
                 Docs(Doc("A2", "F11", "ARD")),
                 Docs(Doc("A3", "F12", "CDD", "cusip_type", "CD"), Doc("A4", "F13", "OS")));
-            db.Answer("pkg_submission.sp_get_document_files", RowKit.Named(DocumentFileColumns, RowKit.R("file_id", "PF1", "document_id", "P1", "file_order", 1m)));
+            db.Answer("pkg_submission.sp_get_document_files", Kit.Named(DocumentFileColumns, Kit.R("file_id", "PF1", "document_id", "P1", "file_order", 1m)));
 
             var documents = new DocumentBuilder().GetAllDocumentsByCusip(Cusip);
 
@@ -73,13 +73,13 @@ namespace NorroRen.Tests.DataAccess
             var db = Database.Instance;
             db.Reset();
             Func<string, string, string, int, string, object[]> cd = (id, transaction, type, day, categories) =>
-                RowKit.R("document_id", id, "transaction_id", transaction, "document_type", "CDD", "cusip_type", "CD", "continuing_disclosure_type", type,
-                    "disclosure_category_list", categories, "file_id", "F" + id, "file_posting_date_time", RowKit.D(2024, 1, day), "updated_flag", "Y");
+                Kit.R("document_id", id, "transaction_id", transaction, "document_type", "CDD", "cusip_type", "CD", "continuing_disclosure_type", type,
+                    "disclosure_category_list", categories, "file_id", "F" + id, "file_posting_date_time", Kit.D(2024, 1, day), "updated_flag", "Y");
             db.Answer(Wrapper, Docs(), Docs(), Docs(), Docs(
                 cd("A", "T1", "FINANCIAL", 5, "ANNUAL"), cd("B", "T2", "FINANCIAL", 3, "ANNUAL"), cd("C", "T1", "FINANCIAL", 1, "AUDITED"),
                 cd("D", "T3", "FINANCIAL", 9, "BUDGET"), cd("E", "T4", "EVENT", 2, "BOND_CALL"), cd("F", "T5", "EVENT", 4, "BOND_CALL")));
 
-            var documents = new SecurityDocumentDAO(new SwitchesOn("AFD", "CDAudit")).GetAllDocumentsByCusip(Cusip);
+            var documents = new SecurityDocumentDAO(new FeaturesOn("AFD", "CDAudit")).GetAllDocumentsByCusip(Cusip);
 
             Assert.Equal(new[] { "A", "C" }, documents.ActiveCdFinancialDocuments.Select(d => d.DocumentId));
             Assert.Equal(new[] { "F" }, documents.ActiveCdEventDocuments.Select(d => d.DocumentId));

@@ -18,19 +18,19 @@ namespace NorroRen.Tests.DataAccess
             var db = Database.Instance;
             db.Reset();
             db.Answer("pkg_subscription.sp_request_document_by_file_id", Database.Table("file_id, file_name, file_path, file_order, file_type, file_posting_date_time, file_status, submission_type",
-                new object[] { "F1", "os.pdf", "/a/os.pdf", null, "PDF", RowKit.D(2024, 1, 1), "CURRENT", "PM" }));
+                new object[] { "F1", "os.pdf", "/a/os.pdf", null, "PDF", Kit.D(2024, 1, 1), "CURRENT", "PM" }));
             db.Answer("pkg_subscription.sp_request_file_id_information", Database.Table("file_id, file_name, file_path", new object[] { "F1", "os.pdf", "/a/os.pdf" }));
             db.Answer("pkg_subscription.sp_get_doc_info_by_file_id", Database.Table("file_id, file_name, file_path, submission_type"));
-            db.Answer("pkg_subscription.sp_get_latest_transaction_date", Database.Table("latest_transaction_date", new object[] { RowKit.D(2024, 2, 2) }));
+            db.Answer("pkg_subscription.sp_get_latest_transaction_date", Database.Table("latest_transaction_date", new object[] { Kit.D(2024, 2, 2) }));
 
             string type;
             var file = SubmissionFileDAO.GetFilesByFileId("F1", out type);
-            Assert.Equal(new object[] { "F1", "/a/os.pdf", 1, "PM", RowKit.D(2024, 1, 1) }, new object[] { file.FileId, file.FilePath, file.FileOrder, type, file.PostingDate });
+            Assert.Equal(new object[] { "F1", "/a/os.pdf", 1, "PM", Kit.D(2024, 1, 1) }, new object[] { file.FileId, file.FilePath, file.FileOrder, type, file.PostingDate });
             Assert.Equal("F1", db.SentTo("pkg_subscription.sp_request_document_by_file_id")[0]["p_file_id"]);
             Assert.Equal("/a/os.pdf", SubmissionFileDAO.GetFilesByFileId_NoJoin("F1").FilePath);
             Assert.Null(SubmissionFileDAO.GetFilesByFileId_WithSubmissionType("F1", out type));
             Assert.Equal("", type);
-            Assert.Equal(RowKit.D(2024, 2, 2), SubmissionFileDAO.GetLatestTransactionDateForFileId("F1"));
+            Assert.Equal(Kit.D(2024, 2, 2), SubmissionFileDAO.GetLatestTransactionDateForFileId("F1"));
         }
 
         [Fact]
@@ -38,11 +38,11 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_submission.sp_get_document_files", RowKit.Named(SecurityDocumentDaoTests.DocumentFileColumns,
-                RowKit.R("transaction_id", "T1", "document_id", "D1", "file_id", "F1", "file_order", 3m, "file_size", 2048m, "IMAGE_F", 1m, "file_posting_date_time", RowKit.D(2024, 1, 1), "issuer_voluntary_flag", "Y", "source_file", "src.pdf"),
-                RowKit.R("file_id", "F2", "file_status", "NOTCURRENT")));
-            db.Answer("pkg_submission.sp_get_all_document_files", RowKit.Named("transaction_id, file_id, document_id, file_name, file_path, file_order, file_size, IMAGE_T, IMAGE_F, received_from_issuer_date, update_user, file_desc, file_status, file_posting_date_time, source_file",
-                RowKit.R("file_id", "F3", "file_status", "REMOVED")));
+            db.Answer("pkg_submission.sp_get_document_files", Kit.Named(SecurityDocumentDaoTests.DocumentFileColumns,
+                Kit.R("transaction_id", "T1", "document_id", "D1", "file_id", "F1", "file_order", 3m, "file_size", 2048m, "IMAGE_F", 1m, "file_posting_date_time", Kit.D(2024, 1, 1), "issuer_voluntary_flag", "Y", "source_file", "src.pdf"),
+                Kit.R("file_id", "F2", "file_status", "NOTCURRENT")));
+            db.Answer("pkg_submission.sp_get_all_document_files", Kit.Named("transaction_id, file_id, document_id, file_name, file_path, file_order, file_size, IMAGE_T, IMAGE_F, received_from_issuer_date, update_user, file_desc, file_status, file_posting_date_time, source_file",
+                Kit.R("file_id", "F3", "file_status", "REMOVED")));
 
             var files = SubmissionFileDAO.GetCurrentAndArchivedFilesByDocumentIdAndTransactionId("D1", "T1");
 
@@ -64,20 +64,20 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            db.Answer("pkg_issue.sp_get_issue_cd_doc_categories", RowKit.Named(CdFileColumns,
-                RowKit.R("document_id", "D1", "transaction_id", "T1", "file_id", "F1", "file_posting_date_time", RowKit.D(2024, 4, 4), "period_desc", "YEAR_END", "PERIOD_TO_DATE", RowKit.D(2023, 12, 31),
+            db.Answer("pkg_issue.sp_get_issue_cd_doc_categories", Kit.Named(CdFileColumns,
+                Kit.R("document_id", "D1", "transaction_id", "T1", "file_id", "F1", "file_posting_date_time", Kit.D(2024, 4, 4), "period_desc", "YEAR_END", "PERIOD_TO_DATE", Kit.D(2023, 12, 31),
                     "DISCLOSURE_CATEGORY", "AUDITED", "disclosure_category_short", "Audited", "continuing_disclosure_type", "FINANCIAL", "user_torroto_id", "U1",
-                    "last_submission_date", RowKit.D(2024, 4, 5), "orig_posting_date", RowKit.D(2024, 3, 3)),
-                RowKit.R("document_id", "D1", "transaction_id", "T1", "file_id", "F2", "DISCLOSURE_CATEGORY", "BUDGET", "orig_posting_date", RowKit.D(2024, 3, 3))));
-            var dao = cdAudit ? new SubmissionFileDAO(new SwitchesOn("CDAudit")) : new SubmissionFileDAO();
+                    "last_submission_date", Kit.D(2024, 4, 5), "orig_posting_date", Kit.D(2024, 3, 3)),
+                Kit.R("document_id", "D1", "transaction_id", "T1", "file_id", "F2", "DISCLOSURE_CATEGORY", "BUDGET", "orig_posting_date", Kit.D(2024, 3, 3))));
+            var dao = cdAudit ? new SubmissionFileDAO(new FeaturesOn("CDAudit")) : new SubmissionFileDAO();
 
             var files = dao.GetCDSubmissionFileDTOListByIssue("E1");
 
             var first = files[0];
-            Assert.Equal(new object[] { ContinuingDisclosureType.Annual, "U1", "F1", ContinuingDisclosureSubType.Audited, ContinuingDisclosurePeriodType.yearEnded, RowKit.D(2023, 12, 31), "Audited" },
+            Assert.Equal(new object[] { ContinuingDisclosureType.Annual, "U1", "F1", ContinuingDisclosureSubType.Audited, ContinuingDisclosurePeriodType.yearEnded, Kit.D(2023, 12, 31), "Audited" },
                 new object[] { first.DisclosureType, first.TorrotoId, first.SubmissionFile.FileId, first.DisclosureData.DisclosureSubType, first.DisclosureData.PeriodType, first.DisclosureData.EndDate, first.DisclosureData.DisclosureSubTypeShortText });
-            Assert.Equal(cdAudit ? RowKit.D(2024, 3, 3) : RowKit.D(2024, 4, 4), first.SubmissionFile.PostingDate);
-            Assert.Equal(cdAudit ? RowKit.D(2024, 4, 5) : (DateTime?)null, first.LastModifiedDate);
+            Assert.Equal(cdAudit ? Kit.D(2024, 3, 3) : Kit.D(2024, 4, 4), first.SubmissionFile.PostingDate);
+            Assert.Equal(cdAudit ? Kit.D(2024, 4, 5) : (DateTime?)null, first.LastModifiedDate);
             Assert.Same(first.SubmissionFile.Parent, files[1].SubmissionFile.Parent);
             Assert.Equal(2, ((Document)first.SubmissionFile.Parent).SubmissionFiles.Count);
             var sent = db.SentTo("pkg_issue.sp_get_issue_cd_doc_categories")[0];
@@ -89,7 +89,7 @@ namespace NorroRen.Tests.DataAccess
         {
             var db = Database.Instance;
             db.Reset();
-            var row = RowKit.Named(CdFileColumns, RowKit.R("document_id", "D1", "file_id", "F1", "DISCLOSURE_CATEGORY", "BOND_CALL", "continuing_disclosure_type", "EVENT"));
+            var row = Kit.Named(CdFileColumns, Kit.R("document_id", "D1", "file_id", "F1", "DISCLOSURE_CATEGORY", "BOND_CALL", "continuing_disclosure_type", "EVENT"));
             db.Answer("pkg_issue.sp_get_issue_cd_doc_categories", row);
             db.Answer("pkg_cusip.sp_get_cusip_cd_doc_categories", row);
             db.Answer("pkg_issue.sp_get_issue_cd_docs_nocusip", row);
