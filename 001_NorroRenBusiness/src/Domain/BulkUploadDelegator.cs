@@ -30,8 +30,7 @@ namespace NorroRen.Business.Domain
 
         public void ProcessSearchString(string searchString, bool allowCusip6, int stopProcessingAtRecord = 0)
         {
-            // Results from any earlier call are discarded first, but the exceeded flag is not
-            // reset here.
+            // Results from any earlier call, the exceeded flag included, are discarded first.
             Clear();
             var cusips = searchString.Split(_stringDelimiters, StringSplitOptions.RemoveEmptyEntries);
 
@@ -108,6 +107,7 @@ namespace NorroRen.Business.Domain
             _issuerWithSecuritiesList.Clear();
             _submitterSecuritiesDictionary.Clear();
             _errorDictionary.Clear();
+            _maxRecordsExceeded = false;
         }
 
         public Dictionary<String, String> ErrorDictionary { get { return _errorDictionary; } }
