@@ -34,8 +34,8 @@ namespace NorroRen.Business.Domain.Formatter
                 if (!string.IsNullOrEmpty(_recentCDInformation.DocumentId) && !string.IsNullOrEmpty(_recentCDInformation.TransactionId))
                 {
                     // A throwaway SubmissionFile is used only to derive LogicalFileName for file
-                    // order 1, which is the first file of the submission.
-                    var submissionFile = new SubmissionFile {DocumentId = _recentCDInformation.DocumentId, TransactionId = _recentCDInformation.TransactionId, FileOrder = 1};
+                    // 1, which is the first file of the submission; the name's file part is FileId.
+                    var submissionFile = new SubmissionFile {DocumentId = _recentCDInformation.DocumentId, TransactionId = _recentCDInformation.TransactionId, FileId = "1"};
                     return string.Format(NavigationPathMap.FileUrl, submissionFile.LogicalFileName);
                 }
                 
