@@ -67,18 +67,23 @@ namespace NorroRen.Tests.Business
             Assert.Equal("T1", Sent("pkg_cd_submission.sp_get_cd_submission_cusips")["p_transaction_id"]);
         }
 
-        [Fact]
-        public void TheSubmittersPathBuildsTheIssuerTreeFromTheStoredCusipsWithAnUnknownIssueBucket()
+        private static void IssuerAndItsIssues(Database db)
         {
-            var db = Submission();
-            db.Answer("pkg_submission.sp_get_cusips_by_submission_id", Database.Table("cusip, cusip_issuer, maturity_date_kbs, maturity_date_csb",
-                new object[] { "037833100", "037833", null, null }, new object[] { "037833ZZ9", "037833", null, null }));
             db.Answer("pkg_issuer.sp_get_submission_issuer_info", Database.Table("cusip6, issuer_name, sm_issuer_name, legal_issuer_name, state"));
             db.Answer("pkg_issuer.sp_get_sm_issuer_detail", Database.Table("cusip6, issuer_name, state", new object[] { "037833", "X", "NY" }));
             db.Answer("pkg_issuer.sp_get_issuer_cusips", Named(IssuerCusipColumns,
                 R("cusip_issuer", "037833", "cusip_issue", "10", "cusip_check_digit", "0", "issue_id", "E1"),
                 R("cusip_issuer", "037833", "cusip_issue", "20", "cusip_check_digit", "9", "issue_id", "E1"),
                 R("cusip_issuer", "037833", "cusip_issue", "30", "cusip_check_digit", "8", "issue_id", "E2")));
+        }
+
+        [Fact]
+        public void TheSubmittersPathBuildsTheIssuerTreeFromTheStoredCusipsWithAnUnknownIssueBucket()
+        {
+            var db = Submission();
+            db.Answer("pkg_submission.sp_get_cusips_by_submission_id", Database.Table("cusip, cusip_issuer, maturity_date_kbs, maturity_date_csb",
+                new object[] { "037833100", "037833", null, null }, new object[] { "037833ZZ9", "037833", null, null }));
+            IssuerAndItsIssues(db);
 
             var submission = new ContinuingDisclosureSubmissionBuilder().GetSubmissionBySubmissionId("S1");
 
@@ -92,6 +97,43 @@ namespace NorroRen.Tests.Business
             Assert.Equal("037833", Sent("pkg_issuer.sp_get_issuer_cusips")["p_cusip6"]);
         }
     
+        [Fact]
+        public void AGroupKeepsOnlyItsSelectedSecuritiesWhereChosenSecuritiesKeepTheirWholeIssue()
+        {
+            var db = Fresh();
+            IssuerAndItsIssues(db);
+            db.Answer("pkg_cd_submission.sp_get_group_cusips", Database.Table("cusip", new object[] { "037833100" }));
+            var builder = new ContinuingDisclosureSubmissionBuilder();
+
+            var group = ContinuingDisclosureSubmissionBuilder.GetIssuesByCusip6ForGroup("037833", "G1").Single();
+            var issuer = builder.BuildIssuers(new[] { "037833" }, new List<SubmitterSecurity> { Ss("037833209") }, true).Single();
+            var withoutIssues = builder.GetIssuersFromSecurityList(new List<SubmitterSecurity> { Ss("037833209") }).Single();
+
+            Assert.Equal(new[] { "037833100" }, group.SubmitterSecurities.Select(s => s.Security.Cusip9));
+            Assert.Empty(group.Securities);
+            Assert.Equal(new object[] { "X", "E1" }, new object[] { issuer.IssuerName, issuer.IssueList.Single().IssueId });
+            Assert.Equal(new[] { false, true }, issuer.IssueList[0].SubmitterSecurities.Select(s => s.SelectedForContinuingDisclosure));
+            Assert.Equal(new object[] { "037833", 0 }, new object[] { withoutIssues.Cusip6, withoutIssues.IssueList.Count });
+            Assert.Empty(builder.GetIssuersFromSecurityList(null));
+            Assert.Equal("G1", Sent("pkg_cd_submission.sp_get_group_cusips")["p_group_id"]);
+        }
+
+        [Fact]
+        public void TheCategoriesMapsComeFromTheCatalogueProcedures()
+        {
+            var db = Fresh();
+            var rows = Database.Table("disclosure_category_code, disclosure_category_text, disclosure_category_short, disclosure_type, rule_15c2_12_indicator, display_order",
+                new object[] { "BOND_CALL", "Bond call", "Call", "EVENT", "Y", 3m }, new object[] { "BUDGET", "Budget", "Budget", "FINANCIAL", "N", 7m });
+            db.Answer("pkg_cd_submission.sp_all_disclosure_cats_v2", rows);
+            db.Answer("pkg_cd_submission.sp_get_disclosure_categories", rows);
+
+            foreach (var map in new[] { new ContinuingDisclosureSubmissionBuilder().GetAllDisclosureCategories(), ContinuingDisclosureSubmissionBuilder.GetAvailableDisclosureCategories() })
+            {
+                Assert.Equal("BOND_CALL", map["EVENT"]["Call"]);
+                Assert.Equal("BUDGET", map["FINANCIAL"]["Budget"]);
+            }
+        }
+
         private static SubmitterSecurity Ss(string cusip9, bool selected = true)
         {
             return new SubmitterSecurity(new Security(cusip9)) { SelectedForContinuingDisclosure = selected };
