@@ -33,8 +33,8 @@ namespace NorroRen.Business.Domain.Formatter
             {
                 if (!string.IsNullOrEmpty(_recentCDInformation.DocumentId) && !string.IsNullOrEmpty(_recentCDInformation.TransactionId))
                 {
-                    // A throwaway SubmissionFile is used only to derive LogicalFileName for file
-                    // 1, which is the first file of the submission; the name's file part is FileId.
+                    // A throwaway SubmissionFile is used only to derive LogicalFileName for the
+                    // submission's first file, whose number 1 goes in the name's FileId part.
                     var submissionFile = new SubmissionFile {DocumentId = _recentCDInformation.DocumentId, TransactionId = _recentCDInformation.TransactionId, FileId = "1"};
                     return string.Format(NavigationPathMap.FileUrl, submissionFile.LogicalFileName);
                 }
