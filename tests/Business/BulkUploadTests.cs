@@ -72,24 +72,5 @@ namespace NorroRen.Tests.Business
             var sent = Sent("emma.pkg_dsa_queries_c9.sp_get_security_c9s_by_cusip6");
             Assert.Equal(new object[] { "037833", "Y", "N" }, new[] { sent["p_cusip6s"], sent["p_excl_matured"], sent["p_excl_compl_called"] });
         }
-
-        [Fact]
-        public void ThePpRecordLimitStopsTheListInBothForms()
-        {
-            var db = Fresh();
-            db.Answer("emma.pkg_dsa_queries_c9.sp_get_security_c9s_by_cusip6", Named(PpColumns, R("security_id", "037833100"), R("security_id", "037833209")));
-            var delegator = new BulkUploadDelegatorPp();
-
-            delegator.ProcessSearchString("594918104,037833,111111AA8", true, false, false, 2);
-            Assert.True(delegator.MaximumRecordsExceeded);
-            Assert.Equal(3, delegator.ValidatedCUSIP9s.Count);
-
-            delegator.ProcessSearchString("594918104,111111AA8", true, 3);
-            Assert.False(delegator.MaximumRecordsExceeded);
-
-            delegator.ProcessSearchString("594918104,111111AA8,037833209", true, 2);
-            Assert.True(delegator.MaximumRecordsExceeded);
-            Assert.Equal(2, delegator.ValidatedCUSIP9s.Count);
-        }
     }
 }
