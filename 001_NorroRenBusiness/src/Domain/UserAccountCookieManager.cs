@@ -122,6 +122,8 @@ namespace NorroRen.Business.Domain
 
             //encrypt users account id and store it
             sess_cookie.Value = _encryptor.Encrypt(userAccountId);
+            // The request's cookie was just expired by ExpireSessionCookie: clear that expiry.
+            sess_cookie.Expires = DateTime.MinValue;
             SetDomainName(sess_cookie, HttpContext.Current.Request.Url);
 
             LogManager.GetLogger("Exception").DebugFormat("UserAccountCookieManager.SetSessionCookie for userAccountId: {0}, cookie details: {1}", userAccountId, "domain: " + sess_cookie.Domain + " ; Name: " + sess_cookie.Name + " ; Expires: " + sess_cookie.Expires);
