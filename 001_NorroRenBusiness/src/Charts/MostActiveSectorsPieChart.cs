@@ -41,7 +41,7 @@ namespace NorroRen.Business.Charts
         private const string UNASSIGNED_NAME = "Unassigned";
         /// <summary>
         /// Each lookup of an unknown sector takes the next Unassigned slot, even when the same name
-        /// repeats. A second read of Colors therefore continues from slot 8 and gets grey.
+        /// repeats. Each read of Colors starts again from the first slot.
         /// </summary>
         private int _unassignedSectorIdx = 1;
 
@@ -73,6 +73,7 @@ namespace NorroRen.Business.Charts
             get
             {
                 var colors = new List<Color>();
+                _unassignedSectorIdx = 1;
                 foreach (Statistic stat in DataSource)
                 {
                     List<Statistic.SubCategoryDescriptionItem> subCatDescItems = stat.GetSubCategoryDescriptionItems();

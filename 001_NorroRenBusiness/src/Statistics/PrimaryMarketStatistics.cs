@@ -42,8 +42,8 @@ namespace NorroRen.Business.Statistics
             // average is millions per issue.
             List<AggregatedPMStatistics> aggregatedPm = result.GroupBy(i => i.ClosingDate.ToString("MMMM")).Select(g => new AggregatedPMStatistics { Month = g.Key, NoOfIssues = g.Count(), ParValue = g.Sum(i=>i.ParValue) / 1000000, AvgSizeofIssues = (g.Sum(i=>i.ParValue) / 1000000) / g.Count() }).ToList();
 
-			// The totals add to whatever the properties already hold, so a second call on the same
-			// instance adds on top of the first call's totals.
+			// The totals are those of this call's rows.
+			TotalIssues = TotalParValue = 0;
 			aggregatedPm.ForEach(d =>
 			{
 				TotalIssues += d.NoOfIssues;
