@@ -13,7 +13,9 @@ namespace NorroRen.Tests.Business
     {
         /// <summary>
         /// A new request for the URL carrying the given cookies, with an empty session. The program's
-        /// configuration is kept first (Mono's System.Web swaps it once).
+        /// configuration is kept first (Mono's System.Web swaps it once), and the application is given a
+        /// virtual path: under Mono, System.Web's own settings (read by new HttpCookie, for one) are
+        /// found only for an application that has one.
         /// </summary>
         public static HttpContext Start(string url = "http://emma.example.org/", params HttpCookie[] cookies)
         {
