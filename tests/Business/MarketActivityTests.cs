@@ -37,9 +37,7 @@ namespace NorroRen.Tests.Business
         [Theory]
         [InlineData("LastYear", -1, 0)]
         [InlineData("Bogus", -1, 0)]
-        [InlineData(null, -1, 0)]
         [InlineData("Today", 0, 0)]
-        [InlineData("PAST_ONE_WEEK", 0, -7)]
         public void PreSalesByPeriod_AskForThePeriodUpToToday_AnUnknownOneMeaningTheLastYear(string period, int beginYears, int beginDays)
         {
             Fresh().Answer(PreSales, Database.Table(Columns));

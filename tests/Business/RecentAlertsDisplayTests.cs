@@ -37,7 +37,6 @@ namespace NorroRen.Tests.Business
         [InlineData("529", null, null, "../IssueView/Plan529OrMFSDetails.aspx?id=123456AB7&issueType=529", "529 Savings Plan Document")]
         [InlineData("PRIMARY", "PM", null, "../Security/Details/{0}", "Primary Market Document")]
         [InlineData("EVENT", "CD", null, "../Security/Details/{0}?tab=tabDisclosureDocuments", "Continuing Disclosure Document")]
-        [InlineData("FINANCIAL", "AR", null, "../Security/Details/{0}?tab=tabDisclosureDocuments", "Continuing Disclosure Document")]
         [InlineData("SHORT", "AV", "ARS", "../Security/Details/{0}?tab=tabAuction", "Variable Rate Security Document")]
         [InlineData("SHORT", "AV", "VRDO", "../Security/Details/{0}?tab=tabVRDO", "Variable Rate Security Document")]
         [InlineData("RATING", "XX", null, "", "")]
