@@ -18,11 +18,14 @@ namespace NorroRen.Business.Validation
         
         /// <summary>
         /// Every check runs and adds its own message, so one call can report several errors at
-        /// once; _isValid only ever goes from true to false.
+        /// once. Each call starts valid with no messages; within it _isValid only goes from true
+        /// to false.
         /// </summary>
         public bool ValidateCD(CDSearchCriteriaForm criteriaForm)
         {
             _criteriaForm = criteriaForm;
+            _isValid = true;
+            ValidationMessages = new List<string>();
             
             ValidateCusip();
             ValidateDates();
