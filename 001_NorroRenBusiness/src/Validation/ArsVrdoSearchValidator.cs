@@ -138,7 +138,7 @@ namespace NorroRen.Business.Validation {
             }
 
             datesValid &= ValidateDateRange(criteria.MaturityDateBegin, "maturityDateBeginTextBox", criteria.MaturityDateEnd, "maturityDateEndTextBox");
-            datesValid &= ValidateDateRange(criteria.RateEffectiveDateBegin, "rateEffectiveDateBeginTextBox", criteria.RateEffectiveDateEnd, "rateEffectiveDateBeginTextBox");
+            datesValid &= ValidateDateRange(criteria.RateEffectiveDateBegin, "rateEffectiveDateBeginTextBox", criteria.RateEffectiveDateEnd, "rateEffectiveDateEndTextBox");
             datesValid &= ValidateDateRange(criteria.LiquidityFacilityExpirationDateBegin, "liquidityFacilityExpirationDateBegin", criteria.LiquidityFacilityExpirationDateEnd, "liquidityFacilityExpirationDateEnd");
 
             return datesValid;

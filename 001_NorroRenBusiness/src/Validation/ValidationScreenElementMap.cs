@@ -30,6 +30,10 @@ namespace NorroRen.Business.Validation
             nameMap.Add("minimumRateEndTextBox", "Minimum Rate End");
             nameMap.Add("maximumRateBeginTextBox", "Maximum Rate Begin");
             nameMap.Add("maximumRateEndTextBox", "Maximum Rate End");
+            nameMap.Add("rateEffectiveDateBeginTextBox", "Rate Effective Date From");
+            nameMap.Add("rateEffectiveDateEndTextBox", "Rate Effective Date To");
+            nameMap.Add("liquidityFacilityExpirationDateBegin", "Liquidity Facility Expiration Date From");
+            nameMap.Add("liquidityFacilityExpirationDateEnd", "Liquidity Facility Expiration Date To");
 
             nameMap.Add("periodBeginTextBox", "From Date");
             nameMap.Add("periodEndTextBox", "To Date");
