@@ -13,9 +13,10 @@ namespace NorroRen.Business.Domain
     {
         public string Serialize()
         {
-            // Null fields are removed from the list itself, so serializing also changes the row
-            // and shifts the positions of later fields.
-            RemoveAll(s => s == null);
+            // Null fields are written as empty ones, so later fields keep their columns.
+            for (var i = 0; i < Count; i++)
+                if (this[i] == null)
+                    this[i] = string.Empty;
             var sb = new StringBuilder();
             for (var i = 0; i < Count; i++)
             {
