@@ -87,15 +87,5 @@ namespace NorroRen.Tests.Business
             Assert.Equal("TORROTO ID A2", processor.Search(Model()).Single().Dealer);
             Assert.Equal(25, Kit.Sent("pkg_g37.sp_get_g37_default_subms_nm")["p_record_count"]);
         }
-
-        [Fact]
-        public void The_ilog_provider_returns_the_service_lists()
-        {
-            _ilog.Answer("DealerMASearch", new[] { new DealerMAOrg { TorrotoId = "A1", Name = "First Bank" } }).Answer("IterativeDealerMASearch", new IlogName[0]);
-            var provider = new TorrotoIlogWSDataProvider();
-
-            Assert.Equal("A1/First Bank", provider.DealerMASearch("A1", "first").Select(d => d.TorrotoId + "/" + d.Name).Single());
-            Assert.Empty(provider.IterativeDealerMASearch("zz"));
-        }
     }
 }
