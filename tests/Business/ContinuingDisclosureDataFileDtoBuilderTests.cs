@@ -53,7 +53,7 @@ namespace NorroRen.Tests.Business
         public void Submission_files_of_a_cusip_come_newest_first_with_their_confirmation()
         {
             Files(File("F1", "2024-01-05", "BUDGET", "FINANCIAL", "U1"), File("F2", "2024-02-05", "BOND_CALL", "EVENT", "U1"));
-            _gateway.Answer("GetMultipleOrgConfirmationStatuses", new Exception("gateway down"));
+            _gateway.Answer("GetMultipleOrgConfirmationStatuses", new[] { new OrgConfirmationStatus { TorrotoId = "U1", ConfirmationStatus = true } });
 
             var files = _builder.GetCDSubmissionFileDTOsByCusip("037833100");
 

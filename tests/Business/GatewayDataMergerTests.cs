@@ -78,18 +78,18 @@ namespace NorroRen.Tests.Business
         }
 
         [Fact]
-        public void One_status_is_the_gateway_status_and_a_failed_look_up_counts_as_confirmed_like_a_file_without_submitter()
+        public void One_status_is_the_gateway_status_and_a_failed_look_up_confirms_nothing()
         {
             _gateway.Answer("GetMultipleOrgConfirmationStatuses", new[] { new OrgConfirmationStatus { TorrotoId = "A1", ConfirmationStatus = true } })
                 .Answer("GetMultipleOrgConfirmationStatuses", new OrgConfirmationStatus[0]).Answer("GetMultipleOrgConfirmationStatuses", new Exception("gateway down"));
             var rows = Rows("A1", "A2");
             var merger = new GatewayDataMerger();
 
-            Assert.Equal(new[] { true, false, true, false },
+            Assert.Equal(new[] { true, false, false, false },
                 new[] { merger.GetConfirmationStatus("A1"), merger.GetConfirmationStatus("A9"), merger.GetConfirmationStatus("A1"), merger.GetConfirmationStatus("") });
             merger.MergeConfirmationStatus(rows, r => r.Id, (r, b) => r.Confirmed = b);
 
-            Assert.Equal(new[] { true, true }, rows.Select(r => r.Confirmed));
+            Assert.Equal(new[] { false, false }, rows.Select(r => r.Confirmed));
             Assert.Equal(4, _gateway.SentTo("GetMultipleOrgConfirmationStatuses").Count);
         }
     }

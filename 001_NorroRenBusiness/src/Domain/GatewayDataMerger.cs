@@ -138,9 +138,8 @@ namespace NorroRen.Business.Domain
             {
                 LogManager.GetLogger("Exception").Error("GatewayDataMerger.GetConfirmationStatus", ex);
 
-                // A failed lookup returns true, which is the opposite of the default for unknown
-                // IDs. Callers cannot tell a failed lookup from a confirmed one.
-                return true;
+                // A failed lookup confirms nothing, as for unknown IDs.
+                return false;
             }
         }
 
@@ -176,9 +175,8 @@ namespace NorroRen.Business.Domain
             {
                 LogManager.GetLogger("Exception").Error("GatewayDataMerger.MergeConfirmationStatus", ex);
 
-                // As in GetConfirmationStatus, a failure marks every item as confirmed rather than
-                // unconfirmed.
-                data.ForEach(item => setOrgConfirmationStatus(item, true));
+                // As in GetConfirmationStatus, a failure marks every item as unconfirmed.
+                data.ForEach(item => setOrgConfirmationStatus(item, false));
             }
         }
     }
