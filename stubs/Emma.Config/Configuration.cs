@@ -45,13 +45,6 @@ namespace Emma.Config
             get
             {
                 var value = ConfigurationManager.AppSettings[key];
-                if (value == null)
-                {
-                    // Under Mono, System.Web (HtmlEncode, HttpContext) swaps in the web configuration
-                    // system, which outside a web host no longer sees the program's own .config file.
-                    var setting = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key];
-                    value = setting == null ? null : setting.Value;
-                }
                 if (value == null && required)
                 {
                     throw new ConfigurationErrorsException("Required configuration key '" + key + "' is missing.");
