@@ -1,10 +1,8 @@
-// The web host's part for the Business tests that read the session: a real HttpContext with an
-// in-process session, made after the program's configuration was kept, and dropped again on Dispose.
+// The web host's part for the Business tests that read the session: WebHostKit's HttpContext, with
+// an account in its session when one is given, dropped again on Dispose.
 using System;
-using System.IO;
 using System.Web;
 using System.Web.SessionState;
-using Emma.Config;
 using GatewayContracts.EmmaAccountWS.Model;
 
 namespace NorroRen.Tests.Business
@@ -13,10 +11,7 @@ namespace NorroRen.Tests.Business
     {
         public SessionKit(EmmaAccount account = null)
         {
-            var unused = Configuration.Instance;
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s1",
-                new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            WebHostKit.Start("http://127.0.0.1/");
             if (account != null)
             {
                 Session["emmaAccount"] = account;
@@ -27,7 +22,7 @@ namespace NorroRen.Tests.Business
 
         public void Dispose()
         {
-            HttpContext.Current = null;
+            WebHostKit.Reset();
         }
     }
 }

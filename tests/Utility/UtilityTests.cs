@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Web;
-using System.Web.SessionState;
 using NorroRen.Business.Utility;
+using NorroRen.Tests.Business;
 using Xunit;
 
 namespace NorroRen.Tests.Utility
@@ -197,19 +196,20 @@ namespace NorroRen.Tests.Utility
             AssertCache(new MemoryCache());
         }
 
-        // The session is handed over directly: under Mono, setting HttpContext.Current switches
-        // ConfigurationManager to the web configuration for the rest of the process.
         [Fact]
         public void SessionCacheKeepsValuesInTheSession()
         {
-            var context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s1",
-                new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-
-            AssertCache(new SessionCache(context.Session));
-            new SessionCache(context.Session).Set("kept", "yes");
-            Assert.Equal("yes", context.Session["kept"]);
+            var context = WebHostKit.Start();
+            try
+            {
+                AssertCache(new SessionCache());
+                new SessionCache().Set("kept", "yes");
+                Assert.Equal("yes", context.Session["kept"]);
+            }
+            finally
+            {
+                WebHostKit.Reset();
+            }
         }
 
         private static void AssertCache(ICache cache)
