@@ -203,8 +203,7 @@ namespace NorroRen.Business.Utility
             var day = now.Day;
             // E.g. the 15th minus 14 days is the 1st at midnight.
             range.BeginDate = now.Date.Subtract(new TimeSpan(day - 1, 0, 0, 0));
-            // Ends at the passed time, not the end of the day, unlike the other ranges.
-            range.EndDate = now;
+            range.EndDate = now.Date.AddDays(1);
             return range;
         }
 
@@ -226,7 +225,7 @@ namespace NorroRen.Business.Utility
 
         public static DateRange GetLastMonthDateRange(DateTime now)
         {
-            return new DateRange { BeginDate = GetFirstDayOfLastMonth(now), EndDate = GetLastDayOfLastMonth(now) };
+            return new DateRange { BeginDate = GetFirstDayOfLastMonth(now), EndDate = GetLastDayOfLastMonth(now).AddDays(1) };
         }
 
         public static DateRange GetDateRangeLastMonthUntilTomorrow(DateTime now)
@@ -248,8 +247,7 @@ namespace NorroRen.Business.Utility
         public static DateTime GetLastDayOfLastMonth(DateTime now)
         {
             var monthStartDay = new DateTime(now.Year, now.Month, 1);
-            // One day before the first of this month, at midnight, so that last day's times after
-            // midnight fall outside the range.
+            // One day before the first of this month, at midnight.
             var monthEndDay = monthStartDay.Date.Subtract(new TimeSpan(1, 0, 0, 0));
             return monthEndDay;
         }

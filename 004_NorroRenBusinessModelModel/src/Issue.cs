@@ -619,15 +619,15 @@ namespace NorroRen.BusinessModel.Model
         }
 
         /// <summary>
-        /// Mixes all three identity keys, while Equals looks at only one of them. Two issues that
-        /// are equal by IssueId but have different guids give different hashes.
+        /// Hashes the key that Equals compares: IssueId, else IssueHashId, else IssueGuid.
         /// </summary>
         public override int GetHashCode()
         {
-            int result = (IssueId != null ? IssueId.GetHashCode() : 0);
-            result = 29 * result + (IssueGuid != null ? IssueGuid.GetHashCode() : 0);
-            result = 29 * result + (IssueHashId != null ? IssueHashId.GetHashCode() : 0);
-            return result;
+            if (!String.IsNullOrEmpty(IssueId))
+                return IssueId.GetHashCode();
+            if (!String.IsNullOrEmpty(IssueHashId))
+                return IssueHashId.GetHashCode();
+            return (IssueGuid != null ? IssueGuid.GetHashCode() : 0);
         }
 
         /// <summary>

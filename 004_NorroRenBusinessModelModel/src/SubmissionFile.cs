@@ -401,15 +401,14 @@ namespace NorroRen.BusinessModel.Model
         }
 
         /// <summary>
-        /// Uses only the stored date and does not fall back to the parent. It may be empty until
-        /// PostingDate has been read once. Output looks like "posted 03/05/2024", and the separator
-        /// follows the current culture.
+        /// Formats PostingDate, falling back to the parent's date as it does. Output looks like
+        /// "posted 03/05/2024", and the separator follows the current culture.
         /// </summary>
         public string FormattedPostingDate
         {
             get
             {
-                return _postingDate == null ? String.Empty : string.Format("{0} {1}", "posted", _postingDate.Value.ToString("MM/dd/yyyy"));
+                return PostingDate == null ? String.Empty : string.Format("{0} {1}", "posted", PostingDate.Value.ToString("MM/dd/yyyy"));
             }
         }
         public string FormattedReceivedFromIssuerDate

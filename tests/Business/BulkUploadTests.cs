@@ -71,6 +71,12 @@ namespace NorroRen.Tests.Business
             Assert.Equal(new[] { "BAD" }, delegator.ErrorDictionary.Keys);
             var sent = Sent("emma.pkg_dsa_queries_c9.sp_get_security_c9s_by_cusip6");
             Assert.Equal(new object[] { "037833", "Y", "N" }, new[] { sent["p_cusip6s"], sent["p_excl_matured"], sent["p_excl_compl_called"] });
+
+            delegator.ProcessSearchString("037833100,594918104,38259P508", false, 1);
+            Assert.True(delegator.MaximumRecordsExceeded);
+            Assert.Equal(new[] { "037833100" }, delegator.ValidatedCUSIP9s);
+            delegator.ProcessSearchString("037833100,594918104", false);
+            Assert.False(delegator.MaximumRecordsExceeded);
         }
     }
 }

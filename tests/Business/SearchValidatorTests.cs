@@ -179,6 +179,7 @@ namespace NorroRen.Tests.Business
         public void Glossary_terms_are_three_plain_characters_or_more_without_sql_words(string term, string[] messages)
         {
             var validator = new GlossaryKeywordValidator();
+            validator.Validate("ab");
 
             validator.Validate(term);
 

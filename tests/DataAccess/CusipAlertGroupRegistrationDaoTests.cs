@@ -78,22 +78,25 @@ namespace NorroRen.Tests.DataAccess
         }
 
         [Theory]
-        [InlineData("", 3, true)]
-        [InlineData("", 2, false)]
-        [InlineData("GROUPED DOMAIN", 1, true)]
-        public void SavingWithSubtypesHonoursTheCusipLimit(string reason, int limit, bool within)
+        [InlineData("", 3, "594918104", "594918104", true)]
+        [InlineData("", 2, "594918104", "594918104", false)]
+        [InlineData("", -1, "594918104", "594918104", true)]   // -1: the limit is not enforced
+        [InlineData("GROUPED DOMAIN", 1, "594918104", "594918104", true)]
+        // The kept 037833100 is in the domain's group but not added, so it lowers nothing: 2 grouped + 2 added > 3.
+        [InlineData("GROUPED DOMAIN", 3, "037833100,38259P508", "594918104,023135106", false)]
+        public void SavingWithSubtypesHonoursTheCusipLimit(string reason, int limit, string grouped, string adding, bool within)
         {
             var db = Database.Instance;
             db.Reset();
             Kit.HistoryAnswered();
             db.Answer("pkg_alert.sp_get_alerts_v2", Kit.Named(CusipAlertRegistrationDaoTests.AlertColumns, OldAlert("037833100", "G1"), OldAlert("38259P508", "G2")));
-            db.Answer("pkg_alert.sp_get_user_cusip_limit", Database.Table("l_cusip_limit", new object[] { "594918104" }))
+            db.Answer("pkg_alert.sp_get_user_cusip_limit", Database.Table("l_cusip_limit", grouped.Split(',').Select(c => new object[] { c }).ToArray()))
                 .WithOutput("p_user_cusip_limit", (decimal)limit).WithOutput("p_user_cusip_count", 0m).WithOutput("p_user_cusip_limit_reason", reason).WithOutput("p_db_result", 0m);
             db.Answer("pkg_alert.sp_add_cusip_alert_v2", Database.Table("unique_row_id", new object[] { "V1" })).WithOutput("p_db_result", 0);
-            var added = NewAlert("594918104");
-            added.SubscribedEventSubcategories.Add(3);
+            var added = adding.Split(',').Select(c => NewAlert(c)).ToList();
+            added[0].SubscribedEventSubcategories.Add(3);
 
-            var result = new CusipAlertGroupRegistrationDAO().SaveAlertGroupWithSubtypes(new List<AlertRegistration> { NewAlert("037833100"), added }, "G1", "Mine", User);
+            var result = new CusipAlertGroupRegistrationDAO().SaveAlertGroupWithSubtypes(added.Prepend(NewAlert("037833100")).ToList(), "G1", "Mine", User);
 
             Assert.Equal(within, result);
             Assert.Equal(within ? 1 : 0, db.SentTo("pkg_alert.sp_add_cusip_alert_v2").Count);

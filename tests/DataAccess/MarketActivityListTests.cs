@@ -52,7 +52,7 @@ namespace NorroRen.Tests.DataAccess
 
             var a = issues[0];
             Assert.Equal(new[] { "SM desc", "SM issuer", "Iowa", "030370", "H1" }, new[] { a.IssueName, a.IssuerName, a.StateName, a.Cusip6, a.IssueHashId });
-            Assert.Null(a.DatedDate);
+            Assert.Equal(new DateTime(2020, 1, 1), a.DatedDate);   // sm_dated_date is null, so dated_date
             Assert.Equal(new DateTime(2024, 6, 1), a.ExpectedClosingDate);
             Assert.Equal(5000000m, a.ParValue);
             Assert.Equal(new object[] { 2, 3, false, true, true, false },

@@ -102,7 +102,7 @@ namespace NorroRen.Tests.DataAccess
             var db = Fresh();
             db.Answer(procedure, Database.Table("reset_date_time, cusip, maturity_desc, maturity_date_kbs, maturity_date_csb, interest_rate, max_rate, min_rate, min_denom, reset_period, rate_type, approx_total, issuer_name, state, dated_date_kbs, dated_date_csb, par_amount_auc, ars_bid_to_cover_ratio, notification_period, dealer_name, int_rate_eff_date",
                 R(null, "030370AB1", "2030", null, null, 1.5m, null, null, null, 7m, "AUCTION", 4m, "Ames", "IA", null, null, 100m, 2m, 7m, "Agent", null)));
-            var criteria = new ArsVrdoSearchCriteriaForm { SearchType = type, PageNum = 2, InterestRateEnd = "1.5", AuctionParticipantDealer = true, LiquidityFacilityLetterOfCredit = true };
+            var criteria = new ArsVrdoSearchCriteriaForm { SearchType = type, PageNum = 2, InterestRateEnd = "1.5", ResetPeriodBegin = "12.5", AuctionParticipantDealer = true, LiquidityFacilityLetterOfCredit = true };
 
             var row = RateResetDAO.ArsVrdoSearch(criteria).Single();
 
@@ -112,6 +112,8 @@ namespace NorroRen.Tests.DataAccess
             var sent = Sent(procedure);
             Assert.Equal(new object[] { 1.5m, 1.5m, criteria.MinRowNum, criteria.MaxRowNum, "Y" },
                 new[] { sent["p_interest_rate_low"], sent["p_interest_rate_high"], sent["p_row_min"], sent["p_row_max"], sent[checkbox] });
+            // Rate and period bounds carry decimals and are bound as ArsVrdoDao binds them; row bounds stay integers.
+            Assert.Equal(new[] { ODT.Float, ODT.Float, ODT.Int32 }, new[] { "p_interest_rate_low", "p_reset_period_high", "p_row_min" }.Select(n => sent.Parameters.Single(p => p.Name == n).Type).ToArray());
         }
     }
 }

@@ -49,6 +49,8 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(rc, new SecurityC9DAO().InsertSecurityC9(c9));
             var sent = db.SentTo("pkg_SECURITY_C9.sp_InsertData")[0];
             Assert.Equal(new object[] { "037833100", "E1", 4.25, 3, SecurityDaoTests.Hash }, new[] { sent["p_SECURITY_ID"], sent["p_ISSUE_ID"], sent["p_INTEREST_RATE"], sent["P_SNP_LT_RATING_CODE"], sent["p_ISSUE_HASH"] });
+            // The rate, amount and price carry decimals, so none is bound as an integer.
+            Assert.Equal(new[] { ODT.Decimal, ODT.Decimal, ODT.Decimal }, new[] { "p_INTEREST_RATE", "p_PRINCIPAL_AMOUNT", "p_INITIAL_OFFERING_PRICE" }.Select(n => sent.Parameters.Single(p => p.Name == n).Type).ToArray());
             Assert.Throws<DAOException>(() => new SecurityC9DAO().InsertSecurityC9(c9));
         }
 

@@ -140,7 +140,10 @@ namespace NorroRen.Tests.DataAccess
             var db = Fresh();
             db.Answer("emma.pkg_submission.sp_get_submission_cusips_v2", Named(CusipColumns, CusipRow()));
 
-            var subs = new SubmitterSecurityDAO(new FeaturesOn("CsmIssueDetailRating")).GetSubmitterSecuritiesByTransactionIdAndIssueId("T7", "I1", out _);
+            var dao = new SubmitterSecurityDAO(new FeaturesOn("CsmIssueDetailRating"));
+            new SubmitterSecurityDAO();   // another instance, with the configured switch (off), leaves this one's alone
+
+            var subs = dao.GetSubmitterSecuritiesByTransactionIdAndIssueId("T7", "I1", out _);
 
             Assert.Null(subs.Single().Security.FitchRating);
         }

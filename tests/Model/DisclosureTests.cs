@@ -18,6 +18,8 @@ namespace NorroRen.Tests.Model
             Assert.False(new BasicG37SearchModel().Valid);
             Assert.False(new BasicG37SearchModel { SelectedDealerTorrotoId = "" }.Valid);
             Assert.True(new BasicG37SearchModel { SelectedDealerTorrotoId = "A1" }.Valid);
+            Assert.False(new BasicG37SearchModel().HasDealerName);   // the "-1" no-dealer sentinel
+            Assert.True(new BasicG37SearchModel { SelectedDealerTorrotoId = "A1" }.HasDealerName);
 
             Assert.False(new AdvancedG37SearchModel().Valid);
             Assert.False(new AdvancedG37SearchModel { FormType1 = G37SearchModel.NoFormTypeSelected }.Valid);

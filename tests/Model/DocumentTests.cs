@@ -57,6 +57,7 @@ namespace NorroRen.Tests.Model
             document.AddSubmissionFile(first, true);
             document.AddSubmissionFile(second, true);
 
+            Assert.Equal("posted 01/02/2024", first.FormattedPostingDate);   // the document's date, before PostingDate is read
             Assert.Equal(D.T("2024-01-02"), first.PostingDate);
             Assert.Equal("posted 02/03/2024", second.FormattedPostingDate);
             Assert.Equal("Received From Issuer 01/31/2024", second.FormattedReceivedFromIssuerDate);

@@ -127,6 +127,9 @@ namespace NorroRen.Tests.Model
             var issue = new Issue();
             Assert.True(issue.Equals(new Issue { IssueGuid = issue.IssueGuid }));
             Assert.False(issue.Equals(null));
+            // Equal issues hash alike, so Distinct keeps one.
+            Assert.Single(new[] { new Issue { IssueId = "I1" }, new Issue { IssueId = "I1", IssueHashId = "H2" } }.Distinct());
+            Assert.Single(new[] { new Issue { IssueHashId = "H1" }, new Issue { IssueHashId = "H1" } }.Distinct());
 
             var newIssues = Issue.GetNewIssueList(new List<Issue> { new Issue { IssueType = "NEWISSUE" }, new Issue { IssueType = "REMARKETING" } });
             Assert.Equal("NEWISSUE", newIssues.Single().IssueType);

@@ -66,6 +66,7 @@ namespace NorroRen.Tests.Model
         // M2: quoted phrases stay whole; punctuation and ampersands split words.
         [Theory]
         [InlineData("\"new york\" bonds & water-sewer 2020", "new york|bonds|water|sewer|2020")]
+        [InlineData("\u201cnew york\u201d bonds", "new york|bonds")]
         [InlineData("gen.oblig a.b. c", "gen.oblig|a.b|c")]
         [InlineData("  ", "")]
         public void SearchTerms(string expression, string terms)

@@ -70,11 +70,11 @@ namespace NorroRen.Tests.Utility
 
             var thisMonth = TimePeriodUtil.GetThisMonthDateRange(now);
             Assert.Equal(D.T("2024-03-01"), thisMonth.BeginDate);
-            Assert.Equal(now, thisMonth.EndDate);
+            Assert.Equal(D.T("2024-03-16"), thisMonth.EndDate);
 
             var lastMonth = TimePeriodUtil.GetLastMonthDateRange(now);
             Assert.Equal(D.T("2024-02-01"), lastMonth.BeginDate);
-            Assert.Equal(D.T("2024-02-29"), lastMonth.EndDate);
+            Assert.Equal(D.T("2024-03-01"), lastMonth.EndDate);
 
             var lastYear = TimePeriodUtil.GetLastYearDateRange(now);
             Assert.Equal(D.T("2023-03-15"), lastYear.BeginDate);
@@ -110,8 +110,8 @@ namespace NorroRen.Tests.Utility
             AssertRange(TimePeriod.NewIssueSettleDate, today.AddDays(-25), today.AddDays(90));
             AssertRange(TimePeriod.LastYear, today.AddYears(-1), today.AddDays(1));
             AssertRange(TimePeriod.LastMonthUntillTomorrow, TimePeriodUtil.GetFirstDayOfLastMonth(today), today.AddDays(1));
-            AssertRange(TimePeriod.LastMonth, TimePeriodUtil.GetFirstDayOfLastMonth(today), TimePeriodUtil.GetLastDayOfLastMonth(today));
-            Assert.Equal(new DateTime(today.Year, today.Month, 1), TimePeriodUtil.GetRangeForTimePeriod(TimePeriod.ThisMonth).BeginDate);
+            AssertRange(TimePeriod.LastMonth, TimePeriodUtil.GetFirstDayOfLastMonth(today), new DateTime(today.Year, today.Month, 1));
+            AssertRange(TimePeriod.ThisMonth, new DateTime(today.Year, today.Month, 1), today.AddDays(1));
             Assert.Equal("Invalid Time Period", Assert.Throws<Exception>(() => TimePeriodUtil.GetRangeForTimePeriod((TimePeriod)99)).Message);
         }
 

@@ -27,9 +27,8 @@ namespace NorroRen.Business.Domain
 
         public void ProcessSearchString(string searchString, bool allowCusip6, int stopProcessingAtRecord = 0)
         {
-            // The overload without filters includes matured and called securities; the record
-            // limit passed in is not forwarded, so no limit applies.
-            ProcessSearchString(searchString, allowCusip6, false, false);
+            // The overload without filters includes matured and called securities.
+            ProcessSearchString(searchString, allowCusip6, false, false, stopProcessingAtRecord);
         }
         public void ProcessSearchString(string searchString, bool allowCusip6, bool excludeMatured, bool excludeCompletelyCalled, int stopProcessingAtRecord = 0)
         {
@@ -70,6 +69,13 @@ namespace NorroRen.Business.Domain
                 {
                     _errorDictionary[cusip.Trim()] = "Invalid CUSIP";
                 }
+
+                // Zero or a negative limit means no limit.
+                if (stopProcessingAtRecord > 0 && _submitterSecuritiesDictionary.Count >= stopProcessingAtRecord)
+                {
+                    _maxRecordsExceeded = true;
+                    break;
+                }
             }
         }
 
@@ -105,6 +111,7 @@ namespace NorroRen.Business.Domain
             _issuerWithSecuritiesList.Clear();
             _submitterSecuritiesDictionary.Clear();
             _errorDictionary.Clear();
+            _maxRecordsExceeded = false;
         }
 
         public Dictionary<String, String> ErrorDictionary { get { return _errorDictionary; } }

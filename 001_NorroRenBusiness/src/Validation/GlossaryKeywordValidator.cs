@@ -4,8 +4,7 @@ using System.Text.RegularExpressions;
 namespace NorroRen.Business.Validation
 {
     /// <summary>
-    /// Checks a free-text search term. Messages are never cleared, so reusing an instance adds to
-    /// the messages of earlier calls.
+    /// Checks a free-text search term; each call starts with no messages.
     /// </summary>
     public class GlossaryKeywordValidator
     {
@@ -35,6 +34,7 @@ namespace NorroRen.Business.Validation
             // Starts invalid and becomes valid only if no message exists at the end. A null term
             // throws on the Length check.
             _isValid = false;
+            _validationMessages.Clear();
             if (validationTarget.Length < 3)
             {
                 _validationMessages.Add("Search Term must have at least 3 characters.");

@@ -106,21 +106,21 @@ namespace NorroRen.Business.DataAccess.DAO
             // checks below.
             CusipAlertLimit cusipLimit = _cusipDao.GetCusipAlertLimit(userId);
             int cusipLimitCount = 0;
-            // A missing limit or a negative limit leaves cusipLimitCount at 0. The non-grouped
-            // check below then passes only when the resulting CUSIP count is 0 or less.
-            if (cusipLimit != null && cusipLimit.CusipLimit > -1)
+            // A missing limit or a limit of -1 means the limit is not enforced.
+            bool isLimitEnforced = cusipLimit != null && cusipLimit.CusipLimit > -1;
+            if (isLimitEnforced)
             {
                 cusipLimitCount = cusipLimit.CusipLimit;                
             }
 
             //Handle the Grouped Domain Scenario
-            if (cusipLimit != null && cusipLimit.Reason == "GROUPED DOMAIN" && cusipLimit.GroupedCusips.Count>0)
+            if (isLimitEnforced && cusipLimit.Reason == "GROUPED DOMAIN" && cusipLimit.GroupedCusips.Count>0)
             {
                 //find if new cusips new is not in the grouped cusips
                 var isGroupOneOfForCusipsEnteredNew = newRegistrations.Select(x => x.Cusip9).Except(cusipLimit.GroupedCusips).Any();
-                // These are the new entries that are already part of the user's grouped CUSIPs.
+                // These are the added entries that are already part of the user's grouped CUSIPs.
                 // They are subtracted below so they are not counted twice.
-                var newListCusipsOnly = newRegistrations.Select(y => y.Cusip9).ToList().Intersect(cusipLimit.GroupedCusips.ToList()).ToList();
+                var newListCusipsOnly = addedAlerts.Select(y => y.Cusip9).ToList().Intersect(cusipLimit.GroupedCusips.ToList()).ToList();
 
                 // When every entered CUSIP is already in the grouped set, the check passes without
                 // any arithmetic.
@@ -138,7 +138,7 @@ namespace NorroRen.Business.DataAccess.DAO
                         <= cusipLimit.CusipLimit;
                 }
             }
-            else
+            else if (isLimitEnforced)
             {
                 //Total No Of Alerts entered should not exceed the CUSIP Limit
                 isNewListOverCusipLimit = (allDistinctCUSIPs.Count - removedAlerts.Count) <= cusipLimitCount;

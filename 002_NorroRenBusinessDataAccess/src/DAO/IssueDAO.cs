@@ -350,9 +350,8 @@ namespace NorroRen.Business.DataAccess.DAO
 
         private static void SetDatedDate(IDataRecord reader, Issue issue)
         {
-            // The column is chosen by whether it exists, not by its value. If sm_dated_date is in
-            // the cursor but null, dated_date is never consulted. NONCUSIP and CUSIP6 issues only
-            // ever read dated_date_user.
+            // sm_dated_date is preferred; when it is missing or null, dated_date is used. NONCUSIP
+            // and CUSIP6 issues only ever read dated_date_user.
             switch (issue.SecurityType)
             {
                 case "NONCUSIP":
@@ -368,7 +367,7 @@ namespace NorroRen.Business.DataAccess.DAO
                     {
                         issue.DatedDate = ValueParser.ParseDate(reader["sm_dated_date"].ToString());
                     }
-                    else if (reader.ReaderContainsFieldName("dated_date"))
+                    if (issue.DatedDate == null && reader.ReaderContainsFieldName("dated_date"))
                     {
                         issue.DatedDate = ValueParser.ParseDate(reader["dated_date"].ToString());
                     }

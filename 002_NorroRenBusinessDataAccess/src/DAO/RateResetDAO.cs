@@ -301,19 +301,17 @@ namespace NorroRen.Business.DataAccess.DAO
                     cmd.AddParameter("p_maturity_date_low", ODT.Date, AsDateTime(FirstOrSecond(criteria.MaturityDateBegin, criteria.MaturityDateEnd)));
                     cmd.AddParameter("p_maturity_date_high", ODT.Date, AsDateTime(FirstOrSecond(criteria.MaturityDateEnd, criteria.MaturityDateBegin)));
 
-                    // These rate and period bounds are typed as Int32 but carry decimal values.
-                    // The value sent is the parsed decimal.
-                    cmd.AddParameter("p_interest_rate_low", ODT.Int32, AsDecimal(FirstOrSecond(criteria.InterestRateBegin, criteria.InterestRateEnd)));
-                    cmd.AddParameter("p_interest_rate_high", ODT.Int32, AsDecimal(FirstOrSecond(criteria.InterestRateEnd, criteria.InterestRateBegin)));
+                    cmd.AddParameter("p_interest_rate_low", ODT.Float, AsDecimal(FirstOrSecond(criteria.InterestRateBegin, criteria.InterestRateEnd)));
+                    cmd.AddParameter("p_interest_rate_high", ODT.Float, AsDecimal(FirstOrSecond(criteria.InterestRateEnd, criteria.InterestRateBegin)));
 
-                    cmd.AddParameter("p_minimum_rate_low", ODT.Int32, AsDecimal(FirstOrSecond(criteria.MinimumRateBegin, criteria.MinimumRateEnd)));
-                    cmd.AddParameter("p_minimum_rate_high", ODT.Int32, AsDecimal(FirstOrSecond(criteria.MinimumRateEnd, criteria.MinimumRateBegin)));
+                    cmd.AddParameter("p_minimum_rate_low", ODT.Float, AsDecimal(FirstOrSecond(criteria.MinimumRateBegin, criteria.MinimumRateEnd)));
+                    cmd.AddParameter("p_minimum_rate_high", ODT.Float, AsDecimal(FirstOrSecond(criteria.MinimumRateEnd, criteria.MinimumRateBegin)));
 
-                    cmd.AddParameter("p_maximum_rate_low", ODT.Int32, AsDecimal(FirstOrSecond(criteria.MaximumRateBegin, criteria.MaximumRateEnd)));
-                    cmd.AddParameter("p_maximum_rate_high", ODT.Int32, AsDecimal(FirstOrSecond(criteria.MaximumRateEnd, criteria.MaximumRateBegin)));
+                    cmd.AddParameter("p_maximum_rate_low", ODT.Float, AsDecimal(FirstOrSecond(criteria.MaximumRateBegin, criteria.MaximumRateEnd)));
+                    cmd.AddParameter("p_maximum_rate_high", ODT.Float, AsDecimal(FirstOrSecond(criteria.MaximumRateEnd, criteria.MaximumRateBegin)));
 
-                    cmd.AddParameter("p_reset_period_low", ODT.Int32, AsDecimal(FirstOrSecond(criteria.ResetPeriodBegin, criteria.ResetPeriodEnd)));
-                    cmd.AddParameter("p_reset_period_high", ODT.Int32, AsDecimal(FirstOrSecond(criteria.ResetPeriodEnd, criteria.ResetPeriodBegin)));
+                    cmd.AddParameter("p_reset_period_low", ODT.Float, AsDecimal(FirstOrSecond(criteria.ResetPeriodBegin, criteria.ResetPeriodEnd)));
+                    cmd.AddParameter("p_reset_period_high", ODT.Float, AsDecimal(FirstOrSecond(criteria.ResetPeriodEnd, criteria.ResetPeriodBegin)));
                     
 
 

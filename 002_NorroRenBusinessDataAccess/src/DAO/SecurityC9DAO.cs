@@ -105,11 +105,9 @@ namespace NorroRen.Business.DataAccess.DAO
                     dataCommand.AddParameter("p_SECURITY_ID", ODT.NVARCHAR, securityC9.SecurityId);
                     dataCommand.AddParameter("p_ISSUE_ID", ODT.NVARCHAR, securityC9.IssueId);
                     dataCommand.AddParameter("p_MATURITY_DATE", ODT.DATETIME, securityC9.MaturityDate);
-                    // InterestRate, PrincipalAmount and InitialOfferingPrice are doubles here but
-                    // are bound as ODT.INT.
-                    dataCommand.AddParameter("p_INTEREST_RATE", ODT.INT, securityC9.InterestRate);
-                    dataCommand.AddParameter("p_PRINCIPAL_AMOUNT", ODT.INT, securityC9.PrincipalAmount);
-                    dataCommand.AddParameter("p_INITIAL_OFFERING_PRICE", ODT.INT, securityC9.InitialOfferingPrice);
+                    dataCommand.AddParameter("p_INTEREST_RATE", ODT.Decimal, securityC9.InterestRate);
+                    dataCommand.AddParameter("p_PRINCIPAL_AMOUNT", ODT.Decimal, securityC9.PrincipalAmount);
+                    dataCommand.AddParameter("p_INITIAL_OFFERING_PRICE", ODT.Decimal, securityC9.InitialOfferingPrice);
                     dataCommand.AddParameter("p_ISSUE_DESC", ODT.NVARCHAR, securityC9.IssueDesc);
                     dataCommand.AddParameter("p_STATE", ODT.NVARCHAR, securityC9.State);
                     dataCommand.AddParameter("p_CUSIP6", ODT.NVARCHAR, securityC9.Cusip6);

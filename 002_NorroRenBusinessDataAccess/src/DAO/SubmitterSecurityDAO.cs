@@ -16,11 +16,7 @@ namespace NorroRen.Business.DataAccess.DAO
     /// </summary>
     public class SubmitterSecurityDAO : ISubmitterSecurityDAO
     {
-        /// <summary>
-        /// Static, so every instance shares one switch and the most recently constructed instance
-        /// decides which procedure and rating columns all instances use.
-        /// </summary>
-        private static IFeatureSetSwitch _featureSetSwitch;
+        private readonly IFeatureSetSwitch _featureSetSwitch;
 
         public SubmitterSecurityDAO(IFeatureSetSwitch featureSetSwitch)
         {

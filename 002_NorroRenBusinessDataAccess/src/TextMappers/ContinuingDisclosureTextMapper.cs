@@ -482,7 +482,7 @@ namespace NorroRen.Business.DataAccess.TextMappers
 
         /// <summary>
         /// The lookup table is built on first use. Codes must match exactly and are case-sensitive.
-        /// An unknown code returns UNDISCLOSED. A null code makes ContainsKey throw
+        /// An unknown code returns CategoryUnreported. A null code makes ContainsKey throw
         /// ArgumentNullException.
         /// </summary>
         public static ContinuingDisclosureSubType MapDatabaseTextToDisclosureSubType(string subTypeText)

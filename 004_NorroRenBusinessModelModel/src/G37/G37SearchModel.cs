@@ -11,8 +11,7 @@ namespace NorroRen.BusinessModel.Model.G37
     public abstract class G37SearchModel
     {
         /// <summary>
-        /// Sentinel for "no dealer chosen"; a non-empty value, so HasDealerName is true even when
-        /// no dealer is selected.
+        /// Sentinel for "no dealer chosen".
         /// </summary>
         public const string NoDealerSelectedSearchCriteria = "-1";
         public const string NoFormTypeSelected = "-1";
@@ -49,7 +48,7 @@ namespace NorroRen.BusinessModel.Model.G37
 
         public bool HasDealerName
         {
-            get { return !String.IsNullOrEmpty(SelectedDealerTorrotoId); }
+            get { return !String.IsNullOrEmpty(SelectedDealerTorrotoId) && SelectedDealerTorrotoId != NoDealerSelectedSearchCriteria; }
         }
 
         public class ReportingPeriod

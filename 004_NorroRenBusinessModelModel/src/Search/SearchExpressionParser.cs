@@ -34,7 +34,7 @@ namespace NorroRen.BusinessModel.Model.Search
             {
                 foreach (Capture c in match.Captures)
                 {
-                    terms.Add(c.Value.Replace("\"", string.Empty));
+                    terms.Add(Regex.Replace(c.Value, @"[\p{Pi}\p{Pf}""]", string.Empty));
                 }
             }
 
