@@ -105,13 +105,8 @@ namespace NorroRen.Business.DataAccess.DAO
             // The limit is read per user. A null result is handled as "no limit record" by the
             // checks below.
             CusipAlertLimit cusipLimit = _cusipDao.GetCusipAlertLimit(userId);
-            int cusipLimitCount = 0;
             // A missing limit or a limit of -1 means the limit is not enforced.
             bool isLimitEnforced = cusipLimit != null && cusipLimit.CusipLimit > -1;
-            if (isLimitEnforced)
-            {
-                cusipLimitCount = cusipLimit.CusipLimit;                
-            }
 
             //Handle the Grouped Domain Scenario
             if (isLimitEnforced && cusipLimit.Reason == "GROUPED DOMAIN" && cusipLimit.GroupedCusips.Count>0)
@@ -141,7 +136,7 @@ namespace NorroRen.Business.DataAccess.DAO
             else if (isLimitEnforced)
             {
                 //Total No Of Alerts entered should not exceed the CUSIP Limit
-                isNewListOverCusipLimit = (allDistinctCUSIPs.Count - removedAlerts.Count) <= cusipLimitCount;
+                isNewListOverCusipLimit = (allDistinctCUSIPs.Count - removedAlerts.Count) <= cusipLimit.CusipLimit;
             }
             //ALERTCUSIPLIMITS implementation ends
 
