@@ -22,10 +22,10 @@ namespace NorroRen.Tests.Business
         private readonly Database _db = Kit.Fresh();
         private readonly IContinuingDisclosureDataFileDTOBuilder _builder = new ContinuingDisclosureDataFileDTOBuilder();
 
-        private static object[] File(string fileId, string posted, string category, string type, string submitter, string period = null, string periodEnd = null)
+        private static object[] File(string fileId, string posted, string category, string type, string submitter, string period = null, string periodEnd = null, DateTime? activeTo = null)
         {
             return Kit.R("document_id", "D" + fileId, "transaction_id", "T" + fileId, "file_id", fileId, "file_posting_date_time", D.T(posted), "DISCLOSURE_CATEGORY", category,
-                "disclosure_category_short", category.ToLowerInvariant(), "continuing_disclosure_type", type, "user_torroto_id", submitter, "period_desc", period, "PERIOD_TO_DATE", D.N(periodEnd));
+                "disclosure_category_short", category.ToLowerInvariant(), "continuing_disclosure_type", type, "user_torroto_id", submitter, "period_desc", period, "PERIOD_TO_DATE", D.N(periodEnd), "active_to_date", activeTo);
         }
 
         private void Files(params object[][] rows)
@@ -47,6 +47,17 @@ namespace NorroRen.Tests.Business
             Assert.Equal(new[] { true, false, true, true }, groups.SelectMany(g => g.CDFileDTOList).OrderBy(f => f.SubmissionFile.FileId).Select(f => f.ConfirmationFlag));
             Assert.Equal(new[] { "U1", "U2" }, _gateway.SentTo("GetMultipleOrgConfirmationStatuses").Select(c => ((string[])c.Args[0]).Single()));
             Assert.Equal("037833100", Kit.Sent(Procedure)["p_cusip"]);
+        }
+
+        [Fact]
+        public void A_subtype_group_whose_category_ended_is_expired_unless_it_is_a_bank_loan()
+        {
+            Files(File("F1", "2024-01-05", "BUDGET", "FINANCIAL", "", activeTo: D.T("2019-02-27")), File("F2", "2024-01-06", "BANK_LOAN_PRE", "FINANCIAL", "", activeTo: D.T("2019-02-27")),
+                File("F3", "2024-01-07", "ANNUAL", "FINANCIAL", "", activeTo: DateTime.Now.AddYears(5)), File("F4", "2024-01-08", "BOND_CALL", "EVENT", ""));
+
+            var groups = _builder.GetCDSubTypeFileDTOByCusip9("037833100");
+
+            Assert.Equal(new[] { "annual:False", "bank_loan_pre:False", "budget:True", "bond_call:False" }, groups.Select(g => g.DisclosureSubTypeShortText + ":" + g.IsExpiredAndNotBankLoan()));
         }
 
         [Fact]

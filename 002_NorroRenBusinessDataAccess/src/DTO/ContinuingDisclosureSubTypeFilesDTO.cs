@@ -16,7 +16,7 @@ namespace NorroRen.Business.DataAccess.DTO
         }
 
         public ContinuingDisclosureSubType DisclosureSubType { get; set; }
-        public bool Expired { get; set; }
+        public bool Expired { get { return CategoryActiveToDate.HasValue && CategoryActiveToDate < DateTime.Now; } }
         public ContinuingDisclosureType DisclosureType { get; set; }
         public string OtherText { get; set; }
         public string DisclosureSubTypeShortText { get; set; }
