@@ -41,6 +41,17 @@ namespace NorroRen.Tests.Business
         }
 
         [Fact]
+        public void ASentReminderWithoutReminderDaysKeepsItsNextDate()
+        {
+            var reminder = Reminder("2024-06-30", lastSent: "2024-06-20", next: "2024-06-20");
+            reminder.ReminderDays = null;
+
+            new CDReminderDateCalculator().CalcNextEmailSendDate(reminder, D.T("2024-06-21"));
+
+            Assert.Equal(D.T("2024-06-20"), reminder.NextEmailSendDate);
+        }
+
+        [Fact]
         public void AnUnchangedReminderKeepsItsStoredDateAndAChangedOneStartsOver()
         {
             var calculator = new CDReminderDateCalculator();

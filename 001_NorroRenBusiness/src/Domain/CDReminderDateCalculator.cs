@@ -41,7 +41,7 @@ namespace NorroRen.Business.Domain
                 }
             }
 
-            if (reminder.LastEmailSentDate != null)
+            if (reminder.LastEmailSentDate != null && reminder.ReminderDays.HasValue)
             {
                 // Only after an e-mail went out on or after the planned date is the next one
                 // scheduled; otherwise the current date stands.
