@@ -145,6 +145,7 @@ namespace NorroRen.Tests.Business
             Assert.Equal("037833100,\"Water, Sewer \"\"A\"\"\",,,,101.5%,,\"$25,000\",Customer bought,,Y,,,", lines[1]);
             Assert.Equal(new[] { "" }, lines.Skip(2));
             Assert.Equal(new[] { "a", "b,c", "" }, new CsvElement("a,\"b,c\","));
+            Assert.Equal("Water, Sewer \"A\"", new CsvElement(lines[1])[1]);
         }
     }
 }

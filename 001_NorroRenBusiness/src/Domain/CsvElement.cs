@@ -36,7 +36,8 @@ namespace NorroRen.Business.Domain
         }
 
         /// <summary>
-        /// A quote only toggles whether commas split fields, and the quote itself is not kept. An
+        /// A quote toggles whether commas split fields, and the quote itself is not kept, except
+        /// that a doubled quote inside a quoted field yields one quote character. An
         /// empty string yields no fields, and "a," yields "a" and "".
         /// </summary>
         public CsvElement(string csv)
@@ -49,7 +50,13 @@ namespace NorroRen.Business.Domain
                 var c = chars[i];
                 if (c == '"')
                 {
-                    hold = !hold;
+                    if (hold && i + 1 < chars.Length && chars[i + 1] == '"')
+                    {
+                        sb.Append('"');
+                        i++;
+                    }
+                    else
+                        hold = !hold;
                 }
                 else if (c == ',' && !hold)
                 {
