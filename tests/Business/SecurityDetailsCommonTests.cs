@@ -53,6 +53,7 @@ namespace NorroRen.Tests.Business
         [InlineData(10, "INDVIDUAL", "a,b,c,d,e,f,g,h,i,j", Exceeded)]
         [InlineData(10, "INDVIDUAL", "a,b,c,d,e,f,g,h,i," + Cusip, "You are already signed up for alerts on CUSIP 037833100")]
         [InlineData(3, "GROUPED DOMAIN", "a", Exceeded)]
+        [InlineData(5, "GROUPED DOMAIN", "a,b", Exceeded)]
         public void An_alert_over_the_limit_or_already_there_is_refused_with_a_message(int limit, string reason, string alerted, string message)
         {
             _myEmma.Answer("GetCusipAlerts", Alerts(alerted.Split(',')))

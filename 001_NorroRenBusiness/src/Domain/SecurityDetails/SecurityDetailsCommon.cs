@@ -117,12 +117,12 @@ namespace NorroRen.Business.Domain.SecurityDetails
                 //handle grouped domains scenario
                 if (userCusipAlertLimit.Reason == GROUPED_DOMAIN_REASON)
                 {
-                    // The two steps cancel out, so the value compared below equals
-                    // GroupedCusips.Count. For example, 5 grouped and 3 registered gives 2 outside
-                    // and 5 in total.
-                    var outsideOfGroupedCusipCount = userCusipAlertLimit.GroupedCusips.Count - cusipCountFromAlertReg;
+                    // The value compared below counts the grouped CUSIPs plus each distinct
+                    // registered CUSIP outside the group. For example, 5 grouped and 3 registered
+                    // outside the group gives 3 outside and 8 in total.
+                    var outsideOfGroupedCusipCount = alerts.Select(a => a.Cusip9).Distinct().Count(c => !userCusipAlertLimit.GroupedCusips.Contains(c));
                     var groupedAlertContainsCusip = userCusipAlertLimit.GroupedCusips.Contains(cusip9);
-                    var outsideOfGroupedCusipCountIncludingCusip = outsideOfGroupedCusipCount + cusipCountFromAlertReg;
+                    var outsideOfGroupedCusipCountIncludingCusip = outsideOfGroupedCusipCount + userCusipAlertLimit.GroupedCusips.Count;
 
                     //check if the alert is not already a part of the grouped alert, then check if it exceeds the limit
                     if (!groupedAlertContainsCusip && outsideOfGroupedCusipCountIncludingCusip >= cusipLimit)
