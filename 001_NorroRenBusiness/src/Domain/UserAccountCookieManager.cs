@@ -113,7 +113,7 @@ namespace NorroRen.Business.Domain
         }
 
         /// <summary>
-        /// No Expires is set, so the browser keeps this cookie only until it closes.
+        /// Expires is cleared, so the browser keeps this cookie only until it closes.
         /// </summary>
         private void SetSessionCookie(string userAccountId)
         {
