@@ -133,7 +133,7 @@ namespace NorroRen.Tests.DataAccess
         [InlineData("FR", "pkg_table_subscription.sp_get_fnclrpt_transaction", "pkg_table_subscription.sp_get_fr_trans_date_range")]
         [InlineData("PS", "pkg_table_subscription.sp_get_presale_transaction", "pkg_table_subscription.sp_get_ps_trans_date_range")]
         [InlineData("AV", "pkg_table_subscription.sp_get_short_transaction", "pkg_table_subscription.sp_get_av_trans_date_range")]
-        public void TransactionId_TriesTheExactPostingTime_ThenTheWholeSecond(string product, string exact, string range)
+        public void TransactionId_TriesTheExactPostingTime_ThenAWindowAroundIt(string product, string exact, string range)
         {
             var db = Fresh();
             db.Answer(exact, Database.Table("transaction_id", R("T-EXACT")));
@@ -149,7 +149,9 @@ namespace NorroRen.Tests.DataAccess
 
             Assert.Equal(posted, db.SentTo(exact)[1]["p_update_date_time"]);
             var sent = Sent(range);
-            Assert.Equal(new object[] { "S1", new DateTime(2024, 5, 1, 10, 15, 30), new DateTime(2024, 5, 1, 10, 15, 31) },
+            // FR allows a second or two of clock skew; PS and AV only make up for the lost milliseconds.
+            var skew = product == "FR" ? 2 : 0;
+            Assert.Equal(new object[] { "S1", new DateTime(2024, 5, 1, 10, 15, 30 - skew), new DateTime(2024, 5, 1, 10, 15, 31 + skew) },
                 new[] { sent["p_submission_id"], sent["p_update_date_time_from"], sent["p_update_date_time_to"] });
         }
 

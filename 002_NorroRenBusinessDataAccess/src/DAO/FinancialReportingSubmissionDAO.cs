@@ -192,13 +192,13 @@ namespace NorroRen.Business.DataAccess.DAO
             //   of the two applications. Perhaps even also major time differences if RIDS is not properly configured (business owner's responsibility)
             if (transactionId == null)
             {
-                // Drops the milliseconds. For example, 10:15:30.742 gives a window from
-                // 10:15:30.000 to 10:15:31.000, so small skew inside the same second still
-                // matches.
-                DateTime beginDateTime = new DateTime(postingDate.Year, postingDate.Month, postingDate.Day, postingDate.Hour, postingDate.Minute, postingDate.Second, 0);
-                DateTime endDateTime = beginDateTime.AddSeconds(1);
-                // Bounds that reach across a second boundary, or differ by more than a second,
-                // still return null.
+                // Drops the milliseconds and widens by two seconds on each side. For example,
+                // 10:15:30.742 gives a window from 10:15:28.000 to 10:15:33.000, so skew of a
+                // second or two, across a second boundary, still matches.
+                DateTime postingSecond = new DateTime(postingDate.Year, postingDate.Month, postingDate.Day, postingDate.Hour, postingDate.Minute, postingDate.Second, 0);
+                DateTime beginDateTime = postingSecond.AddSeconds(-2);
+                DateTime endDateTime = postingSecond.AddSeconds(3);
+                // Bounds that differ by more than about two seconds still return null.
                 transactionId = GetTransactionIdByPostingDateTimeRange(submissionId, beginDateTime, endDateTime);
             }
 
