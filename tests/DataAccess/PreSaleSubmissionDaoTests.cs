@@ -80,6 +80,21 @@ namespace NorroRen.Tests.DataAccess
         }
 
         [Fact]
+        public void DocumentsByCusip_SharingADocumentId_EachGetTheFilesOfTheirOwnTransaction()
+        {
+            var db = Fresh();
+            db.Answer("pkg_presale.sp_get_presale_docs_by_cusip", Database.Table(DocumentColumns,
+                R("PS", "ACTIVE", "PS1", new DateTime(2024, 5, 1), "D1", "T1", 1m, null),
+                R("PS", "ACTIVE", "PS2", new DateTime(2024, 5, 2), "D1", "T2", 1m, null)));
+            db.Answer("pkg_submission.sp_get_document_files", Database.Table(FileColumns, FileRow("F1", "D1")));
+            db.Answer("pkg_submission.sp_get_document_files", Database.Table(FileColumns, FileRow("F2", "D1")));
+
+            var docs = new PreSaleSubmissionDAO().GetPreSaleDocumentsByCusip("030370AB1");
+
+            Assert.Equal(new[] { "T1:F1.pdf", "T2:F2.pdf" }, docs.Select(d => d.TransactionId + ":" + string.Join("+", d.SubmissionFiles.Select(f => f.FileName))));
+        }
+
+        [Fact]
         public void Flow_PagesThePostingDateRange()
         {
             var db = Fresh();

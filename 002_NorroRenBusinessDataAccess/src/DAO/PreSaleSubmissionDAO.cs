@@ -855,12 +855,11 @@ namespace NorroRen.Business.DataAccess.DAO
         {
             var documentIds = documents.Select(d => d.DocumentId).ToList();
 
-            foreach (var id in documentIds)
+            for (var i = 0; i < documentIds.Count; i++)
             {
-                // When several documents share a DocumentId, First always returns the earliest
-                // one. The later duplicates get no files, and the earliest gets files once per
-                // duplicate.
-                var doc = documents.First(d => d.DocumentId == id);
+                // Each row's document is used directly, so documents that share a DocumentId
+                // each get the files of their own transaction.
+                var doc = documents[i];
 
                 var files = SubmissionFileDAO.GetCurrentAndArchivedFilesByDocumentIdAndTransactionId(doc.DocumentId, doc.TransactionId);
 
