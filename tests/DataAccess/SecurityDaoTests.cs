@@ -177,7 +177,7 @@ namespace NorroRen.Tests.DataAccess
                 new object[] { "037833100", Kit.D(2030, 1, 1), 99.5m, null, award.AddDays(-1), null },
                 new object[] { "594918104", Kit.D(2035, 1, 1), null, 3.25m, award, award.AddHours(1) }));
             db.Answer("pkg_niids.sp_get_niids_cusips_norollup", Database.Table(columns, new object[] { "594918104", null, null, 3.25m, null, null }));
-            db.Answer("pkg_issue.sp_get_niids_data", Database.Table("issue_id, formal_award_date_time, first_trade_exec_date_time", new object[] { "E2", award, null }));
+            db.Answer("pkg_issue.sp_get_niids_data", Database.Table("issue_id, formal_award_date_time, first_trade_exec_date_time", new object[] { "E2", award, null }, new object[] { "E4", null, award }));
             var plain = new Security("037833100") { InitialOfferingPrice = 101 };
             var submitted = new Security("594918104") { InSubmission = true, InitialOfferingPrice = 100, InitialOfferingPriceFromSub = true };
             var issue = new Issue { Securities = new List<Security> { plain, submitted } };
@@ -192,10 +192,11 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(100, submitted.InitialOfferingPrice);
             Assert.Null(submitted.NiidsInitialOfferingYield);
 
-            var issues = new List<Issue> { new Issue { IssueId = "E1", FormalAwardDateTime = award, FirstExecutionDateTime = award }, new Issue { IssueId = "E2" }, new Issue { IssueId = "E3" } };
+            var issues = new List<Issue> { new Issue { IssueId = "E1", FormalAwardDateTime = award, FirstExecutionDateTime = award }, new Issue { IssueId = "E2" }, new Issue { IssueId = "E3" }, new Issue { IssueId = "E4", FormalAwardDateTime = award.AddDays(2) } };
             merger.Merge(issues);
-            Assert.Equal("E2|E3", db.SentTo("pkg_issue.sp_get_niids_data")[0]["p_issue_ids"]);
-            Assert.Equal(new DateTime?[] { award, award, null }, issues.Select(i => i.FormalAwardDateTime));
+            Assert.Equal("E2|E3|E4", db.SentTo("pkg_issue.sp_get_niids_data")[0]["p_issue_ids"]);
+            Assert.Equal(new DateTime?[] { award, award, null, award.AddDays(2) }, issues.Select(i => i.FormalAwardDateTime));
+            Assert.Equal(award, issues[3].FirstExecutionDateTime);
 
             var single = new Security("594918104");
             merger.Merge(single);

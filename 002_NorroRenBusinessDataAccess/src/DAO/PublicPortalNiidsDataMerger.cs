@@ -78,8 +78,8 @@ namespace NorroRen.Business.DataAccess.DAO
                     NiidsIssueData niidsIssueData = niidIssueData.FirstOrDefault(ni => ni.IssueId == i.IssueId);
                     if (niidsIssueData != null)
                     {
-                        i.FormalAwardDateTime = niidsIssueData.FormalAwardDateTime;
-                        i.FirstExecutionDateTime = niidsIssueData.FirstTradeExecDateTime;
+                        i.FormalAwardDateTime = i.FormalAwardDateTime ?? niidsIssueData.FormalAwardDateTime;
+                        i.FirstExecutionDateTime = i.FirstExecutionDateTime ?? niidsIssueData.FirstTradeExecDateTime;
                     }
                 });
         }
