@@ -20,7 +20,7 @@ namespace NorroRen.Business.Utility
         {
             if (!string.IsNullOrEmpty(emailAddress))
             {
-                var pattern = @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
+                var pattern = @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$";
 
                 var compare = new Regex(pattern, RegexOptions.IgnoreCase);
 

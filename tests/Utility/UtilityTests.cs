@@ -137,6 +137,7 @@ namespace NorroRen.Tests.Utility
         [InlineData("john.doe@example.com", true)]
         [InlineData("o'brien+tag@mail.example.co.uk", true)]
         [InlineData("not an email", false)]
+        [InlineData("mail john.doe@example.com", false)]
         [InlineData("john@localhost", false)]
         [InlineData("", false)]
         [InlineData(null, false)]
