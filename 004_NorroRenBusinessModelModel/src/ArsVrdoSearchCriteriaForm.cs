@@ -144,9 +144,8 @@ namespace NorroRen.BusinessModel.Model
         {
             if (!string.IsNullOrEmpty(beginValue) || !string.IsNullOrEmpty(endValue))
             {
-                // The label is wrapped in <strong>. Values are inserted as given, without HTML
-                // encoding.
-                values.Add(string.Format("<strong>{0}:</strong> {1}", prefix, GetRangeValue(beginValue, endValue)));
+                // The label is wrapped in <strong>, and the values are HTML-encoded.
+                values.Add(string.Format("<strong>{0}:</strong> {1}", prefix, System.Net.WebUtility.HtmlEncode(GetRangeValue(beginValue, endValue))));
             }
         }
 
@@ -154,7 +153,7 @@ namespace NorroRen.BusinessModel.Model
         {
             if (!string.IsNullOrEmpty(criteria))
             {
-                values.Add(string.Format("<strong>{0}:</strong> {1}", prefix, value));
+                values.Add(string.Format("<strong>{0}:</strong> {1}", prefix, System.Net.WebUtility.HtmlEncode(value)));
             }
         }
 
