@@ -255,10 +255,9 @@ namespace NorroRen.BusinessModel.Model.Search
         /// </summary>
         private void AddPostingDateCriteria(StringBuilder resultsStringBuilder)
         {
-            if (PeriodDateBegin != null)
+            if (PeriodDateBegin != null && PeriodDateEnd != null)
             {
-                // PeriodDateEnd is read with .Value on the assumption that it has a value whenever
-                // PeriodDateBegin does, because each falls back on the other's string.
+                // Both dates are read with .Value only once each has parsed to a value.
                 if (PeriodDateBegin.Value == PeriodDateEnd.Value)
                 {
                     resultsStringBuilder.Append(string.Format("<strong>Period Date</strong>: {0} <br/>",
@@ -271,9 +270,8 @@ namespace NorroRen.BusinessModel.Model.Search
                 }
             }
 
-            // The test is on the raw strings, so a string that is present but fails to parse would
-            // reach .Value on a null.
-            if (!string.IsNullOrEmpty(PostingDateBeginString) || !string.IsNullOrEmpty(PostingDateEndString))
+            // The test is on the parsed dates, so a string that fails to parse is not shown.
+            if (PostingDateBegin != null && PostingDateEnd != null)
             {
                 if (PostingDateBegin.Value == PostingDateEnd.Value)
                 {
