@@ -185,7 +185,7 @@ namespace NorroRen.BusinessModel.Model.Search
 
         private void AddPostingDateCriteria(System.Text.StringBuilder resultsStringBuilder)
         {
-            if (PostingDateBegin != null)
+            if (PostingDateBegin != null && PostingDateEnd != null)
             {
                 if (PostingDateBegin.Value == PostingDateEnd.Value)
                 {
@@ -197,7 +197,7 @@ namespace NorroRen.BusinessModel.Model.Search
                 }
             }
 
-            if (DatedDateBegin != null)
+            if (DatedDateBegin != null && DatedDateEnd != null)
             {
                 if (DatedDateBegin.Value == DatedDateEnd.Value)
                 {
@@ -209,7 +209,7 @@ namespace NorroRen.BusinessModel.Model.Search
                 }
             }
 
-            if (POSDateBegin != null)
+            if (POSDateBegin != null && POSDateEnd != null)
             {
                 if (POSDateBegin.Value == POSDateEnd.Value)
                 {
