@@ -142,6 +142,10 @@ namespace NorroRen.Tests.Model
                     DisclosureTypeDisplayValue = "Any", State = "NY", IssuerName = "City", IssueDescription = "Water",
                     PeriodDateEndString = "03/31/2024"
                 }.GetStringValues());
+
+            // A date that does not parse leaves its line out.
+            Assert.Equal("<strong>Disclosure Type</strong>: <br/>", new CDSearchCriteriaForm { PeriodDateBeginString = "01/01/2023", PeriodDateEndString = "later" }.GetStringValues());
+            Assert.Equal("<strong>Disclosure Type</strong>: <br/>", new CDSearchCriteriaForm { PostingDateBeginString = "soon" }.GetStringValues());
         }
 
         [Theory]
@@ -203,6 +207,7 @@ namespace NorroRen.Tests.Model
                 }.ToString());
 
             Assert.Equal("<strong>Dated Date:</strong> 06/01/2024", new PreSaleSearchCriteriaForm { DatedDateEndString = "06/01/2024" }.ToString());
+            Assert.Equal("", new PreSaleSearchCriteriaForm { DatedDateBeginString = "06/01/2024", DatedDateEndString = "later" }.GetStringValues());
         }
 
         // M5
@@ -233,6 +238,7 @@ namespace NorroRen.Tests.Model
                 }.ToString());
 
             Assert.Equal("", new ArsVrdoSearchCriteriaForm().ToString());
+            Assert.Equal("<strong>State:</strong> A&amp;B", new ArsVrdoSearchCriteriaForm { State = "A&B" }.ToString());
         }
     }
 
