@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J21: 529-plan alerts over the MyEmma data stand-in service, with their e-mails in the pickup folder.
+    // 529-plan alerts over the MyEmma data stand-in service, with their e-mails in the pickup folder.
     public class Alert529SubscriptionProcessorTests
     {
         private readonly MyEmmaDataStandIn _data = StandInHost.Start<MyEmmaDataStandIn>();

@@ -6,7 +6,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.Business
 {
-    // J28: bulk CUSIP upload (pasted lists split into securities, issuer expansions and errors).
+    // Bulk CUSIP upload (pasted lists split into securities, issuer expansions and errors).
     public class BulkUploadTests
     {
         private const string PpColumns = "security_id, issue_id, issuer_name, issue_desc, dated_date, interest_rate, maturity_date, compl_call_date, issue_type";

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J6: the CD advanced search (CDAdvancedSearchFacade over RecentCDDAO, the category catalogue and the gateway) and its validators.
+    // The CD advanced search (CDAdvancedSearchFacade over RecentCDDAO, the category catalogue and the gateway) and its validators.
     [EnUs]
     public class CdAdvancedSearchTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J25: when the next CD filing-reminder e-mail goes out (today passed explicitly).
+    // When the next CD filing-reminder e-mail goes out (today passed explicitly).
     public class CdReminderDateCalculatorTests
     {
         private static CDReminder Reminder(string due, string frequency = "NOREPEAT", string lastSent = null, string next = null)

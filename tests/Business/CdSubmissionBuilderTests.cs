@@ -11,7 +11,7 @@ using Docs = NorroRen.Tests.DataAccess.SecurityDocumentDaoTests;
 
 namespace NorroRen.Tests.Business
 {
-    // J23: continuing-disclosure submission building and loading.
+    // Continuing-disclosure submission building and loading.
     public class CdSubmissionBuilderTests
     {
         private const string SubmissionColumns = "transaction_id, submission_type, submission_status, transaction_method, continuing_disclosure_type, principal_torroto_id, update_date_time, cd_associated_security_type, cp_message_override_flag, cusip9_workflow_path, user_torroto_id, orig_submission_date, updated_flag";

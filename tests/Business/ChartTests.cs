@@ -12,7 +12,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.Business
 {
-    // J13: trade-statistics charts: pie-chart sources, line graphs (DataFilter), trade summaries and
+    // Trade-statistics charts: pie-chart sources, line graphs (DataFilter), trade summaries and
     // most-active lists, over statistics rows as the statistics DAO reads them.
     [EnUs]
     public class ChartTests

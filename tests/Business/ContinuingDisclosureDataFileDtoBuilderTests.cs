@@ -12,7 +12,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J5: a security's CD documents (ContinuingDisclosureDataFileDTOBuilder), grouped by subtype, with the AFD summary.
+    // A security's CD documents (ContinuingDisclosureDataFileDTOBuilder), grouped by subtype, with the AFD summary.
     public class ContinuingDisclosureDataFileDtoBuilderTests
     {
         private const string Procedure = "pkg_cusip.sp_get_cusip_cd_doc_categories";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J17: the MyEmma account cookies (UserAccountCookieManager) on a real request and response, and the
+    // The MyEmma account cookies (UserAccountCookieManager) on a real request and response, and the
     // disclaimer cookie settings.
     public class CookieManagerTests : IDisposable
     {

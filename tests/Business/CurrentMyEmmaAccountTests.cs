@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J16: the signed-in account, the gateway user, the authorised systems and the gateway user data,
+    // The signed-in account, the gateway user, the authorised systems and the gateway user data,
     // kept in the session of a real request.
     public class CurrentMyEmmaAccountTests : IDisposable
     {

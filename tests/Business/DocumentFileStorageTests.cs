@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J27: document file storage on the file system, in a temporary folder each test creates and removes.
+    // Document file storage on the file system, in a temporary folder each test creates and removes.
     public class DocumentFileStorageTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "NorroRenStorage" + Guid.NewGuid().ToString("N"));

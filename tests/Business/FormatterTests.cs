@@ -12,7 +12,7 @@ using Images = NorroRen.Tests.Business.SubmissionImageTests;
 
 namespace NorroRen.Tests.Business
 {
-    // J30: formatting, links and messages (NorroRenUrl is http://127.0.0.1:18080 in the shipped settings).
+    // Formatting, links and messages (NorroRenUrl is http://127.0.0.1:18080 in the shipped settings).
     [EnUs]
     public class FormatterTests
     {

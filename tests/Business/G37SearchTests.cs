@@ -12,7 +12,7 @@ using IlogName = NorroRen.Business.DataAccess.TorrotoIlogWSProxy.OrgName;
 
 namespace NorroRen.Tests.Business
 {
-    // J9: the G-37 search (G37SearchProcessor over G37SearchDAO, the TORROTO Ilog service and gateway names).
+    // The G-37 search (G37SearchProcessor over G37SearchDAO, the TORROTO Ilog service and gateway names).
     [EnUs]
     public class G37SearchTests
     {

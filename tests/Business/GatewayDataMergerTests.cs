@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J3: organisation names and confirmation statuses merged in from the gateway (GatewayDataMerger over GatewayWS2).
+    // Organisation names and confirmation statuses merged in from the gateway (GatewayDataMerger over GatewayWS2).
     public class GatewayDataMergerTests
     {
         private sealed class Row

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J18: one-use sign-in GUIDs through GatewayAuthenticator; J19: the gateway/MyEmma account merge
+    // One-use sign-in GUIDs through GatewayAuthenticator; the gateway/MyEmma account merge
     // through GatewayMyEmmaMerge, both over their web API clients' stand-ins.
     public class GatewaySignInTests
     {

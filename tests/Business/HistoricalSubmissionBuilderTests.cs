@@ -9,7 +9,7 @@ using Cd = NorroRen.Tests.Business.CdSubmissionBuilderTests;
 
 namespace NorroRen.Tests.Business
 {
-    // J26: historical data products: archived CD and primary-market submissions by transaction id.
+    // Historical data products: archived CD and primary-market submissions by transaction id.
     public class HistoricalSubmissionBuilderTests
     {
         private const string SubmissionCusipColumns = "underwritten_status, rollup_flag, cusip_id, transaction_id, cusip, cusip_issuer, cusip_issue, cusip_check_digit, maturity_date_kbs, maturity_date_user, initial_offering_price, maturity_principal_amt, security_desc, first_execution_date_time, first_execution_time_zone, coupon_kbs, dated_date_kbs, dated_date_user, interest_type, principal_amt, principal_amt_ind, putable_flag, settlement_date, formal_award_date_time, formal_award_time_zone, refunded_original_cusip, refunded_new_cusip, unrefunded_new_cusip, par_value_underwritten, interest_rate, niids_initial_offering_price, niids_initial_offering_yield, retail_order_period_ind, serial_term_type, security_status, original_issuing_price, original_issuing_price_yield, fitch_rating_lt, fitch_rating_value, snp_rating_lt, snp_rating_value, kroll_lt_rating, kroll_lt_rating_code, moodys_lt_rating, moodys_lt_rating_code";

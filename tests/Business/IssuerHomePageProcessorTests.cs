@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J2: the issuer home page, through IssuerHomePageProcessor over the stand-in database and gateway.
+    // The issuer home page, through IssuerHomePageProcessor over the stand-in database and gateway.
     public class IssuerHomePageProcessorTests
     {
         private const string Package = "pkg_issuer_home_page.";

@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.Business
 {
-    // J12: pre-sale listings and the state picker (MarketActivityProcessor) over the stand-in database.
+    // Pre-sale listings and the state picker (MarketActivityProcessor) over the stand-in database.
     [EnUs]
     public class MarketActivityTests
     {

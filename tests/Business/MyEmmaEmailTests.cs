@@ -26,7 +26,7 @@ namespace NorroRen.Tests.Business
         public static int Count => Directory.Exists(Folder) ? Directory.GetFiles(Folder).Length : 0;
     }
 
-    // J20: the MyEmma e-mails, each filled from its template and delivered to the pickup folder.
+    // The MyEmma e-mails, each filled from its template and delivered to the pickup folder.
     public class MyEmmaEmailTests
     {
         public MyEmmaEmailTests()

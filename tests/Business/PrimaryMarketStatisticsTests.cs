@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.Business
 {
-    // J14: primary-market statistics (PrimaryMarketStatisticsProvider) over the stand-in database.
+    // Primary-market statistics (PrimaryMarketStatisticsProvider) over the stand-in database.
     [EnUs]
     public class PrimaryMarketStatisticsTests
     {

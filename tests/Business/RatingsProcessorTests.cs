@@ -12,7 +12,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J1: security ratings, through AggregateRatingsProcessor over the four hosted rating services.
+    // Security ratings, through AggregateRatingsProcessor over the four hosted rating services.
     public class RatingsProcessorTests
     {
         private const string Cusip = "037833100";

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J22: a user's recent alerts from the MyEmma data stand-in service, formatted for display
+    // A user's recent alerts from the MyEmma data stand-in service, formatted for display
     // (RecentAlertsDisplay, RecentAlertNotificationFormatter).
     [EnUs]
     public class RecentAlertsDisplayTests

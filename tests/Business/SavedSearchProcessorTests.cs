@@ -12,7 +12,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J8: saved searches, alert groups for a search and the trade export (SavedSearchProcessor) for the account in the session.
+    // Saved searches, alert groups for a search and the trade export (SavedSearchProcessor) for the account in the session.
     public class SavedSearchProcessorTests : IDisposable
     {
         private const string Failed = "\"An internal error has occured\"";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J7 quick-search keywords, J10 ARS/VRDO search validation, J11 pre-sale and free-text search validation.
+    // Quick-search keywords, ARS/VRDO search validation, pre-sale and free-text search validation.
     [EnUs]
     public class SearchValidatorTests
     {

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J4: the security details page (SecurityDetailsCommon, SecuritySessionManager) with the account in a real session.
+    // The security details page (SecurityDetailsCommon, SecuritySessionManager) with the account in a real session.
     public class SecurityDetailsCommonTests : IDisposable
     {
         private const string Cusip = "037833100";

@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.Business
 {
-    // J24: short (ARS/VRDO) submission loading, with the submitter's organisation name from the gateway.
+    // Short (ARS/VRDO) submission loading, with the submitter's organisation name from the gateway.
     public class ShortSubmissionBuilderTests
     {
         private readonly GatewayWS2StandIn _gateway = StandInHost.Start<GatewayWS2StandIn>();

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NorroRen.Tests.Business
 {
-    // J31: grid sorting through comparison methods looked up by field name.
+    // Grid sorting through comparison methods looked up by field name.
     public class SorterTests
     {
         private static List<Issue> Issues()

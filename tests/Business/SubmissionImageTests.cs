@@ -5,7 +5,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.Business
 {
-    // J29: preview images of pre-sale and official-statement documents.
+    // Preview images of pre-sale and official-statement documents.
     public class SubmissionImageTests
     {
         internal const string FileColumns = "transaction_id, file_id, document_id, file_name, file_path, file_order, file_size, IMAGE_T, IMAGE_F, received_from_issuer_date, update_user, file_desc, file_status, file_posting_date_time, source_file";

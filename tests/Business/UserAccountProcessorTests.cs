@@ -15,7 +15,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.Business
 {
-    // J15: the MyEmma account lifecycle through UserAccountProcessor's default constructor: the account,
+    // The MyEmma account lifecycle through UserAccountProcessor's default constructor: the account,
     // MyEmma data and feedback stand-in services, the stand-in database, a real request with its session
     // and cookies, and the e-mail pickup folder.
     [EnUs]

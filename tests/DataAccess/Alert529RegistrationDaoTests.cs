@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J6: 529 plan alerts; J7: recent alert notifications.
+    // 529 plan alerts; recent alert notifications.
     public class Alert529RegistrationDaoTests
     {
         private const string User = CusipAlertRegistrationDaoTests.User;

@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J26: ARS/VRDO market-activity search (ArsVrdoDao).
+    // ARS/VRDO market-activity search (ArsVrdoDao).
     public class ArsVrdoDaoTests
     {
         private const string Columns = "reset_date_time, cusip, maturity_desc, maturity_date_kbs, maturity_date_csb, interest_rate, max_rate, min_rate, min_denom, reset_period, rate_type, approx_total, issuer_name, state, dated_date_kbs, dated_date_csb";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J19: continuing-disclosure submission read for the public portal, and its audit trail.
+    // Continuing-disclosure submission read for the public portal, and its audit trail.
     public class CdSubmissionReadTests
     {
         private const string SubmissionColumns = "transaction_id, submission_type, submission_status, transaction_method, continuing_disclosure_type, principal_torroto_id, update_date_time, cd_associated_security_type, cp_message_override_flag, cusip9_workflow_path, user_torroto_id, orig_submission_date, updated_flag";

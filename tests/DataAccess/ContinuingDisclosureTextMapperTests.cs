@@ -10,7 +10,7 @@ using M = NorroRen.Business.DataAccess.TextMappers.ContinuingDisclosureTextMappe
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J3: the CD category catalogue and the text mapper between database codes, enums and display text.
+    // The CD category catalogue and the text mapper between database codes, enums and display text.
     public class ContinuingDisclosureTextMapperTests
     {
         [Fact]

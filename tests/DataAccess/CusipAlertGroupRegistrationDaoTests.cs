@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J5: CUSIP alert groups (managed CUSIP lists).
+    // CUSIP alert groups (managed CUSIP lists).
     public class CusipAlertGroupRegistrationDaoTests
     {
         private const string User = CusipAlertRegistrationDaoTests.User;

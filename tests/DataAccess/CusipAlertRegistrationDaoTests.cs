@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J4: single-CUSIP alert registrations (CusipAlertRegistrationDAO and the simpler EmmaAccountDao alerts).
+    // Single-CUSIP alert registrations (CusipAlertRegistrationDAO and the simpler EmmaAccountDao alerts).
     public class CusipAlertRegistrationDaoTests
     {
         internal const string User = "0123456789abcdef0123456789abcdef";

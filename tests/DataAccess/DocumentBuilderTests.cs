@@ -10,7 +10,7 @@ using S = NorroRen.Tests.DataAccess.SecurityDocumentDaoTests;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J17: documents by CUSIP, issue and issue type (DocumentBuilder over DocumentDAO).
+    // Documents by CUSIP, issue and issue type (DocumentBuilder over DocumentDAO).
     public class DocumentBuilderTests
     {
         private const string Cusip = "037833100";

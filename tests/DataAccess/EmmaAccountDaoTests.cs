@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J8: MyEmma account data on the DAO side: saved searches, exports and the user profile.
+    // MyEmma account data on the DAO side: saved searches, exports and the user profile.
     public class EmmaAccountDaoTests
     {
         private const string User = CusipAlertRegistrationDaoTests.User;

@@ -10,7 +10,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J23: financial reporting submissions, issues and CUSIPs, and Rule G-32 data (pkg_g32).
+    // Financial reporting submissions, issues and CUSIPs, and Rule G-32 data (pkg_g32).
     public class FinancialReportingDaoTests
     {
         private const string FrColumns = "TRANSACTION_ID, SUBMISSION_ID, SUBMISSION_STATUS, DISCLOSURE_DESCRIPTION, DAYS_AFTER_FISCAL_YEAR_END, FISCAL_YEAR_END_MONTH, FISCAL_YEAR_END_DAY, REPORTING_ADDL_INFORMATION, ORGANIZATION_URL, ORGANIZATION_ADDL_INFORMATION, GAAP_TYPE, GAAP_ADDL_INFORMATION, TORROTO_ID, UPDATE_DATE_TIME, ASSOCIATED_SECURITY_TYPE, update_user, principal_torroto_id, organization_role";

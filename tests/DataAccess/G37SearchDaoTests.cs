@@ -9,7 +9,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J34: Rule G-37 search (G37SearchDAO, pkg_g37).
+    // Rule G-37 search (G37SearchDAO, pkg_g37).
     public class G37SearchDaoTests
     {
         private const string PascalColumns = "DocumentID, MSRBID, ReceivedDate, ReportYear, ReportQuarter, FormType, TransactionID, SubmissionID, File_Id, File_Path, File_Name";

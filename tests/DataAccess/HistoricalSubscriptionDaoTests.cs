@@ -9,7 +9,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J22: historical data products and subscription feeds (pkg_table_subscription, daily transactions,
+    // Historical data products and subscription feeds (pkg_table_subscription, daily transactions,
     // transaction ids by posting time, waiver windows).
     public class HistoricalSubscriptionDaoTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J13: issue details by CUSIP-9, issue id or issue hash (Domain.IssueDetailBuilder).
+    // Issue details by CUSIP-9, issue id or issue hash (Domain.IssueDetailBuilder).
     public class IssueDetailBuilderTests
     {
         private const string Hash = SecurityDaoTests.Hash;

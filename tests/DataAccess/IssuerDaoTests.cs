@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J12: issuer lookup by CUSIP-6.
+    // Issuer lookup by CUSIP-6.
     public class IssuerDaoTests
     {
         private const string SubmissionIssuerColumns = "sm_issuer_name, issuer_name, legal_issuer_name, state, cusip6";

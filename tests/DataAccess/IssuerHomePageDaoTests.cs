@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J11: issuer home page data.
+    // Issuer home page data.
     public class IssuerHomePageDaoTests
     {
         private const string Package = "pkg_issuer_home_page.";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J2: lookup and reference lists.
+    // Lookup and reference lists.
     public class LookupListDaoTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J29: market-activity lists by date (new issues, OS, ARD) through IssueDetailBuilder, and the
+    // Market-activity lists by date (new issues, OS, ARD) through IssueDetailBuilder, and the
     // shared issue mapper IssueDAO.BuildIssue they rest on.
     public class MarketActivityListTests
     {

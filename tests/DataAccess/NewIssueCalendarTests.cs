@@ -10,7 +10,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J28: new-issue calendar (NewIssueCalendarDao and Domain.NewIssueCalendarBuilder).
+    // New-issue calendar (NewIssueCalendarDao and Domain.NewIssueCalendarBuilder).
     public class NewIssueCalendarTests
     {
         private const string G32 = "emma.pkg_nic.sp_get_recently_sold_issues";

@@ -7,7 +7,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J30: 529 and other municipal-fund-security plans by state (IssueDAO).
+    // 529 and other municipal-fund-security plans by state (IssueDAO).
     public class Plan529IssueDaoTests
     {
         private const string Columns = "issuer_name, issue_desc, state, issue_id, closing_date, issuer_voluntary_flag";

@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J24: pre-sale submissions and documents (pkg_presale).
+    // Pre-sale submissions and documents (pkg_presale).
     public class PreSaleSubmissionDaoTests
     {
         internal const string FileColumns = "transaction_id, file_id, document_id, file_name, file_path, file_order, file_type, file_size, IMAGE_T, IMAGE_F, received_from_issuer_date, effective_date, update_user, file_desc, file_status, file_posting_date_time, source_file";

@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J31: quick search and search-ahead (QuickSearchDao).
+    // Quick search and search-ahead (QuickSearchDao).
     public class QuickSearchDaoTests
     {
         private const string SampleLimitSql = "select config_value from emma.configuration where config_key='QuickSearchSampleLimit'";

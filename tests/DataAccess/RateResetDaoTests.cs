@@ -10,7 +10,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J26: ARS/VRDO rate resets, most recent detail and auction orders (RateResetDAO).
+    // ARS/VRDO rate resets, most recent detail and auction orders (RateResetDAO).
     public class RateResetDaoTests
     {
         [Fact]

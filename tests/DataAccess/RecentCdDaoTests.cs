@@ -9,7 +9,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J20: recent continuing-disclosure and financial-reporting search (RecentCDDAO).
+    // Recent continuing-disclosure and financial-reporting search (RecentCDDAO).
     public class RecentCdDaoTests
     {
         private const string CdColumns = "continuing_disclosure_type, posting_date_time, document_id, submission_id, transaction_id, issuer_name, disclosure_categories, user_torroto_id, approx_total, cusip6";

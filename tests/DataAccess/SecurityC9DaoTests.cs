@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J15: the CUSIP-9 search table (SecurityC9DAO, DsaSearchPpDao.GetSecurityC9sByCusip6).
+    // The CUSIP-9 search table (SecurityC9DAO, DsaSearchPpDao.GetSecurityC9sByCusip6).
     public class SecurityC9DaoTests
     {
         private const string BaseColumns = "security_id, ISSUE_ID, MATURITY_DATE, MATURITY_MMYY, INTEREST_RATE, PRINCIPAL_AMOUNT, PRINCIPAL_AMOUNT_SRC, INITIAL_OFFERING_PRICE, INITIAL_OFFERING_PRICE_SRC, ISSUE_DESC, ISSUE_DESC_LEGAL, ISSUER_NAME_LEGAL, ISSUER_NAME, STATE, CUSIP6, PROCEEDS_PURPOSE, SECURED_BY, INTEREST_TYPE, INSURED, CLOSING_DATE, CLOSING_DATE_SRC, DATED_DATE, ISSUE_HASH";

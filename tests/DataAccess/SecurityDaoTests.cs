@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J14: security details and the NIIDS merge (SecurityDAO, IssueSecurityTreeMapper, PublicPortalNiidsDataMerger).
+    // Security details and the NIIDS merge (SecurityDAO, IssueSecurityTreeMapper, PublicPortalNiidsDataMerger).
     public class SecurityDaoTests
     {
         // Columns of the joined submission and security master cursors (GetSecurityIssueFromReader).

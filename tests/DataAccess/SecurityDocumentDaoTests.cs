@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J16: documents for one CUSIP (the nine cursors of pkg_cusip.sp_security_details_wrapper).
+    // Documents for one CUSIP (the nine cursors of pkg_cusip.sp_security_details_wrapper).
     public class SecurityDocumentDaoTests
     {
         // Document and file columns shared by the document cursors (DocumentDAOHelper).

@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J25: short-term (ARS/VRDO) submissions and documents (pkg_short).
+    // Short-term (ARS/VRDO) submissions and documents (pkg_short).
     public class ShortSubmissionDaoTests
     {
         private const string ListColumns = "submission_id, submission_status, document_type_label, update_date_time";

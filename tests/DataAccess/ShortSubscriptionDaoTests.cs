@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J27: ARS/VRDO (AVTS) data ingest, the write side (ShortSubscriptionDAO).
+    // ARS/VRDO (AVTS) data ingest, the write side (ShortSubscriptionDAO).
     public class ShortSubscriptionDaoTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J1: state lists.
+    // State lists.
     public class StateDaoTests
     {
         [Fact]

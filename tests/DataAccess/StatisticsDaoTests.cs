@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J33: CD statistics (CdStatisticsDao), factbook counts (FactbookDataDao) and primary-market
+    // CD statistics (CdStatisticsDao), factbook counts (FactbookDataDao) and primary-market
     // statistics (PrimaryMarketStatisticsDAO).
     public class StatisticsDaoTests
     {

@@ -9,7 +9,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J21: primary-market submission read (SubmissionDAO, SubmitterSecurityDAO, SubmissionContactDAO,
+    // Primary-market submission read (SubmissionDAO, SubmitterSecurityDAO, SubmissionContactDAO,
     // HistoricalSubmissionDAO's issue and G-32 reads).
     public class SubmissionDaoTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J18: submission files and file lookup.
+    // Submission files and file lookup.
     public class SubmissionFileDaoTests
     {
         private const string CdFileColumns = "document_id, transaction_id, submission_id, document_type, document_status, parent_document_id, document_order, document_desc, file_posting_date_time, file_id, file_name, file_path, file_size, file_order, file_type, update_user, update_date, image_t, image_f, file_status, received_from_issuer_date, period_desc, PERIOD_AS_OF_DATE, PERIOD_FROM_DATE, PERIOD_TO_DATE, DOCUMENT_DATED_DATE, OTHER_DESC, DISCLOSURE_CATEGORY, disclosure_category_short, active_to_date, continuing_disclosure_type, user_torroto_id, last_submission_date, orig_posting_date";

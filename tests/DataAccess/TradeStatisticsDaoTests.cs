@@ -8,7 +8,7 @@ using static NorroRen.Tests.DataAccess.Kit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J32 (database side): trade statistics (TradeStatisticsDAO) and the market-statistics codes
+    // Trade statistics (TradeStatisticsDAO) and the market-statistics codes
     // (MarketStatisticsConstantsParser).
     public class TradeStatisticsDaoTests
     {

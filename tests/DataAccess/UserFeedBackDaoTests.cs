@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorroRen.Tests.DataAccess
 {
-    // J10: user feedback.
+    // User feedback.
     public class UserFeedBackDaoTests
     {
         [Fact]

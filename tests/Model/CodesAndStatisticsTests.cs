@@ -12,7 +12,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class CodeLookupTests
     {
-        // M19
         [Theory]
         [InlineData("partuw", false, "Partially Underwritten")]
         [InlineData("UW", false, "Underwritten")]
@@ -87,7 +86,6 @@ namespace NorroRen.Tests.Model
             };
         }
 
-        // M20
         [Fact]
         public void DescriptionItemsAndSortOrder()
         {
@@ -128,7 +126,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class TradeDisplayTests
     {
-        // M21
         [Fact]
         public void TradeRowTexts()
         {
@@ -189,7 +186,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class TextComposerTests
     {
-        // M22
         [Fact]
         public void PhoneNumbers()
         {

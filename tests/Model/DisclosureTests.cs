@@ -11,7 +11,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class G37Tests
     {
-        // M7
         [Fact]
         public void SearchCriteriaValidity()
         {
@@ -30,7 +29,7 @@ namespace NorroRen.Tests.Model
             Assert.True(new AdvancedG37SearchModel { ReportingPeriodStart = new G37SearchModel.ReportingPeriod("1", "2020") }.Valid);
         }
 
-        // M7 and U5: periods are year then quarter; the default end is the clock's current quarter.
+        // Periods are year then quarter; the default end is the clock's current quarter.
         [Fact]
         public void ReportingPeriods()
         {
@@ -67,7 +66,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class ContinuingDisclosureTests
     {
-        // M8
         [Theory]
         [InlineData(ContinuingDisclosureSubType.Budget, true, false, false)]
         [InlineData(ContinuingDisclosureSubType.BankLoan, true, false, false)]
@@ -163,7 +161,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class FinancialReportingTests
     {
-        // M9
         [Fact]
         public void SubmissionSummary()
         {

@@ -9,7 +9,7 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class DocumentTests
     {
-        // M15: appended files are numbered after those already there; a file already held is not added twice.
+        // Appended files are numbered after those already there; a file already held is not added twice.
         [Fact]
         public void FilesAreNumberedAndKeptUnique()
         {

@@ -17,7 +17,7 @@ namespace NorroRen.Tests.Model
             public DateTime Today => Now.Date;
         }
 
-        // M10: with the settings' 25 days after and 90 days before closing, both bounds inclusive.
+        // With the settings' 25 days after and 90 days before closing, both bounds inclusive.
         [Theory]
         [InlineData("2024-06-10", true)]
         [InlineData("2024-06-05", true)]
@@ -32,7 +32,7 @@ namespace NorroRen.Tests.Model
             Assert.Equal(isNew, Issue.IsNewIssueClosingDate(new FixedClock { Now = D.T("2024-06-30T12:00") }, D.N(closing)));
         }
 
-        // M10 and U5: the properties ask the system clock.
+        // The properties ask the system clock.
         [Fact]
         public void NewIssuesAgainstTheSystemClock()
         {
@@ -61,7 +61,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class IssueDisplayTests
     {
-        // M11
         [Fact]
         public void IssueNames()
         {
@@ -233,7 +232,6 @@ namespace NorroRen.Tests.Model
             return new SubmitterSecurity(status, true, new Security(cusip) { MaturityPrincipalAmount = principal, ParValueUnderwritten = parUnderwritten });
         }
 
-        // M12
         [Fact]
         public void UnderwrittenParAndCusips()
         {
@@ -360,7 +358,7 @@ namespace NorroRen.Tests.Model
             return new Issue { IssueName = "GO", SubmitterSecurities = securities.ToList() };
         }
 
-        // M13: select-all pushes down; the getter re-reads the leaves.
+        // Select-all pushes down; the getter re-reads the leaves.
         [Fact]
         public void SelectAllForContinuingDisclosure()
         {
@@ -412,7 +410,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class SubmissionTests
     {
-        // M14
         [Fact]
         public void CusipLookups()
         {

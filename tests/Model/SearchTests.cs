@@ -10,7 +10,7 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class CusipValidatorTests
     {
-        // M1: normalised, checked and completed CUSIPs.
+        // Normalised, checked and completed CUSIPs.
         [Theory]
         [InlineData("037833100", true, true, "037833100")]
         [InlineData("03783310", true, true, "037833100")]
@@ -63,7 +63,7 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class SearchFormTests
     {
-        // M2: quoted phrases stay whole; punctuation and ampersands split words.
+        // Quoted phrases stay whole; punctuation and ampersands split words.
         [Theory]
         [InlineData("\"new york\" bonds & water-sewer 2020", "new york|bonds|water|sewer|2020")]
         [InlineData("\u201cnew york\u201d bonds", "new york|bonds")]
@@ -74,7 +74,6 @@ namespace NorroRen.Tests.Model
             Assert.Equal(terms, string.Join("|", SearchTermParser.ParseTerms(expression)));
         }
 
-        // M3
         [Fact]
         public void CdFormDerivesCusipsTermsAndRowWindow()
         {
@@ -161,7 +160,6 @@ namespace NorroRen.Tests.Model
             Assert.Equal(text, CDSearchCriteriaForm.CDSearchSecurityTypeDisplayValue(code));
         }
 
-        // M4
         [Fact]
         public void PreSaleFormCriteriaAndTerms()
         {
@@ -210,7 +208,6 @@ namespace NorroRen.Tests.Model
             Assert.Equal("", new PreSaleSearchCriteriaForm { DatedDateBeginString = "06/01/2024", DatedDateEndString = "later" }.GetStringValues());
         }
 
-        // M5
         [Fact]
         public void ArsVrdoFormSummaries()
         {
@@ -245,7 +242,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class ArsVrdoDisplayTests
     {
-        // M6
         [Theory]
         [InlineData("A", "Set by Auction", "A.png")]
         [InlineData("h", "All Hold Rate", "h.png")]

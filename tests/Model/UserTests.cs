@@ -22,7 +22,7 @@ namespace NorroRen.Tests.Model
             return commaList.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        // M16: rights hold the role names the settings give (config/App.config).
+        // Rights hold the role names the settings give (config/App.config).
         [Theory]
         [InlineData("", "")]
         [InlineData("CD_SUBMITTER", "CanSubmitCD,CanViewCD")]
@@ -109,7 +109,6 @@ namespace NorroRen.Tests.Model
     [EnUs]
     public class ContactAndAlertTests
     {
-        // M17
         [Theory]
         [InlineData(ContactType.Issuer, "ISSUER")]
         [InlineData(ContactType.Obligor, "OBLIGOR")]
@@ -137,7 +136,7 @@ namespace NorroRen.Tests.Model
             Assert.Equal("", ContactTypeMapper.GetStringValueForContactType(null));
         }
 
-        // M18: what counts as a changed alert subscription.
+        // What counts as a changed alert subscription.
         [Fact]
         public void AlertFlagChanges()
         {

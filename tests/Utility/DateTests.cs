@@ -8,7 +8,7 @@ namespace NorroRen.Tests.Utility
     [EnUs]
     public class DateRangeTests
     {
-        // U2: the calendar period around a date.
+        // The calendar period around a date.
         [Theory]
         [InlineData("DAILY", "2024-06-12T15:00", "2024-06-12T15:00", "2024-06-12T15:00")]
         [InlineData("WEEKLY", "2024-06-12", "2024-06-09", "2024-06-15")]
@@ -62,7 +62,7 @@ namespace NorroRen.Tests.Utility
     [EnUs]
     public class TimePeriodUtilTests
     {
-        // U3: ranges from an explicit "now".
+        // Ranges from an explicit "now".
         [Fact]
         public void RangesFromAGivenNow()
         {
@@ -95,7 +95,7 @@ namespace NorroRen.Tests.Utility
             Assert.Equal(D.T(last), TimePeriodUtil.GetLastDayOfLastMonth(D.T(now)));
         }
 
-        // U3: named periods against the clock; the new-issue window comes from the settings.
+        // Named periods against the clock; the new-issue window comes from the settings.
         [Fact]
         public void NamedPeriodsAgainstTheClock()
         {

@@ -12,7 +12,7 @@ namespace NorroRen.Tests.Utility
     [EnUs]
     public class CusipNumberEncryptorTests
     {
-        // U1: a CUSIP in a URL stays readable across runs; anything not made by EncryptCusip passes through.
+        // A CUSIP in a URL stays readable across runs; anything not made by EncryptCusip passes through.
         [Fact]
         public void EncryptCusipRoundTrips()
         {
@@ -55,7 +55,6 @@ namespace NorroRen.Tests.Utility
     [EnUs]
     public class FormattingTests
     {
-        // U6
         [Theory]
         [InlineData("1.25", "1.25 %")]
         [InlineData("100", "100 %")]
@@ -88,7 +87,6 @@ namespace NorroRen.Tests.Utility
             Assert.Equal("", HtmlListFormatter.FormatList(new List<string>(), false));
         }
 
-        // U7
         [Fact]
         public void StringHelpers()
         {
@@ -111,7 +109,7 @@ namespace NorroRen.Tests.Utility
             Assert.Equal(text, string.Concat(chunks));
         }
 
-        // U8: nulls and empty strings sort last both ways; descending callers pass (y, x).
+        // Nulls and empty strings sort last both ways; descending callers pass (y, x).
         [Fact]
         public void SortsWithNullsAtTheBottom()
         {
@@ -132,7 +130,6 @@ namespace NorroRen.Tests.Utility
             Assert.Equal(new DateTime?[] { D.T("2021-01-01"), D.T("2020-01-01"), null }, dates);
         }
 
-        // U9
         [Theory]
         [InlineData("john.doe@example.com", true)]
         [InlineData("o'brien+tag@mail.example.co.uk", true)]
@@ -156,7 +153,6 @@ namespace NorroRen.Tests.Utility
             Assert.False(CustomComparer.IsIssueHashId(null));
         }
 
-        // U13
         [Theory]
         [InlineData(3, 10, true, true, 4)]
         [InlineData(3, 10, true, false, 2)]
@@ -180,7 +176,7 @@ namespace NorroRen.Tests.Utility
     [EnUs]
     public class HostServicesTests
     {
-        // U10: the up-level list comes from the UpLevelBrowsers setting.
+        // The up-level list comes from the UpLevelBrowsers setting.
         [Theory]
         [InlineData("Mozilla/5.0 (X11; Linux x86_64) Chrome/120.0 Safari/537.36", true)]
         [InlineData("Firefox/121.0", true)]
@@ -190,7 +186,6 @@ namespace NorroRen.Tests.Utility
             Assert.Equal(upLevel, new BrowserCheck().UpLevelBrowser(userAgent));
         }
 
-        // U11
         [Fact]
         public void MemoryCacheKeepsValues()
         {
@@ -230,7 +225,6 @@ namespace NorroRen.Tests.Utility
             Assert.False(cache.Contains("k"));
         }
 
-        // U12
         [Fact]
         public void NamedLoggers()
         {
@@ -241,7 +235,6 @@ namespace NorroRen.Tests.Utility
             Assert.Equal("Audit", new Log4NetLogManager().GetLogger("Audit").Logger.Name);
         }
 
-        // U14
         [Fact]
         public void MoveToOverwritesTheTargetAndRemovesTheSource()
         {
