@@ -853,9 +853,7 @@ namespace NorroRen.Business.DataAccess.DAO
         /// </summary>
         private static void MapSubmissionFiles(List<Document> documents)
         {
-            var documentIds = documents.Select(d => d.DocumentId).ToList();
-
-            for (var i = 0; i < documentIds.Count; i++)
+            for (var i = 0; i < documents.Count; i++)
             {
                 // Each row's document is used directly, so documents that share a DocumentId
                 // each get the files of their own transaction.

@@ -101,9 +101,6 @@ namespace NorroRen.Business.Domain.SecurityDetails
             // get alerts from web service
             List<AlertRegistration> alerts = _myEmmaDataWs.GetCusipAlerts(account.AccountId);
 
-            // count the number of distinct CUSIP (in case multi-security alert existing)
-            int cusipCountFromAlertReg = alerts.Select(a => a.Cusip9).Distinct().Count();
-
             // get the maximum security count the user can have
             CusipAlertLimit userCusipAlertLimit = _myEmmaDataWs.GetUserCusipAlertLimit(account.AccountId);
 
