@@ -440,9 +440,8 @@ namespace NorroRen.Business.DataAccess.DAO
 
             foreach (var kv in keyValues)
             {
-                // The initial "" key means that a first row with an empty control number joins a
-                // group that was never created, and myGroup is still null at that point.
-                if (kv.RtrsControlNum != lastGroupId)
+                // The first row always starts a group, even with an empty control number.
+                if (myGroup == null || kv.RtrsControlNum != lastGroupId)
                 {
                     lastGroupId = kv.RtrsControlNum;
                     myGroup = new List<ArsOrderInformation>();

@@ -258,6 +258,12 @@ namespace NorroRen.Tests.Business
             Assert.Equal(new[] { "Audited", "Budget", "Bond Call" }, groups.Select(g => g.DisclosureSubTypeShortText));
             Assert.Equal(2, groups[2].CDFileDTOList.Count);
             Assert.Empty(new ContinuingDisclosureSubmissionFileDtoMapper().GetCdSubTypeFiles(null));
+
+            // An unreported-category file first in the list still gives its group a header.
+            var unreported = Assert.Single(new ContinuingDisclosureSubmissionFileDtoMapper().GetCdSubTypeFiles(
+                new List<ContinuingDisclosureSubmissionFileDTO> { File(ContinuingDisclosureType.Undisclosed, ContinuingDisclosureSubType.CategoryUnreported, "Unreported") }));
+            Assert.Equal((ContinuingDisclosureType.Undisclosed, ContinuingDisclosureSubType.CategoryUnreported, "Unreported"),
+                (unreported.DisclosureType, unreported.DisclosureSubType, unreported.DisclosureSubTypeShortText));
         }
 }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using GatewayContracts.EmmaAccountWS.Model;
 using NorroRen.Business.Domain.Email;
 using Xunit;
@@ -24,6 +26,18 @@ namespace NorroRen.Tests.Business
         }
 
         public static int Count => Directory.Exists(Folder) ? Directory.GetFiles(Folder).Length : 0;
+
+        /// <summary>The text of each message sent since Clear.</summary>
+        public static string[] All()
+        {
+            return Directory.Exists(Folder) ? Directory.GetFiles(Folder).Select(File.ReadAllText).ToArray() : new string[0];
+        }
+
+        /// <summary>The To address of each message sent since Clear, in order.</summary>
+        public static string[] Recipients()
+        {
+            return All().Select(m => Regex.Match(m, "^To: (.*)\r$", RegexOptions.Multiline).Groups[1].Value).OrderBy(t => t).ToArray();
+        }
     }
 
     // The MyEmma e-mails, each filled from its template and delivered to the pickup folder.
@@ -35,7 +49,6 @@ namespace NorroRen.Tests.Business
         }
 
         [Theory]
-        [InlineData("changed", "myemma@localhost", "Your MyEMMA e-mail address has changed", "Your MyEMMA e-mail address is now ann@example.org.")]
         [InlineData("confirm", "myemma@localhost", "Confirm your MyEMMA account", "Confirm your MyEMMA account u-7 by signing in at http://127.0.0.1:18080.")]
         [InlineData("legacy", "myemma@localhost", "Welcome to the new MyEMMA", "Your MyEMMA account u-7 has moved to the new MyEMMA at http://127.0.0.1:18080.")]
         [InlineData("expiry", "myemma@localhost", "Your MyEMMA account will expire", "Your MyEMMA account u-7 will expire unless you sign in at http://127.0.0.1:18080.")]
@@ -49,7 +62,6 @@ namespace NorroRen.Tests.Business
 
             switch (message)
             {
-                case "changed": email.SendEmailAddressChanged(account); break;
                 case "confirm": email.SendConfirmationEmail(account); break;
                 case "legacy": email.SendLegacyWelcome(account); break;
                 case "expiry": email.SendAccountExpirationWarning(account); break;
@@ -65,6 +77,22 @@ namespace NorroRen.Tests.Business
             Assert.Contains(line, eml);
             Assert.Contains("202-555-0100", eml);
             Assert.DoesNotContain("[", eml);
+        }
+
+        [Fact]
+        public void AddressChanged_GoesToTheNewAddress_AndTheOldOne()
+        {
+            new MyEmmaEmailProcessor().SendEmailAddressChanged(new EmmaAccount { AccountId = "u-7", Email = "ann@example.org" }, "ann@old.org");
+
+            Assert.Equal(new[] { "ann@example.org", "ann@old.org" }, Mail.Recipients());
+            Assert.All(Mail.All(), eml =>
+            {
+                Assert.Contains("From: myemma@localhost\r\n", eml);
+                Assert.Contains("Subject: Your MyEMMA e-mail address has changed\r\n", eml);
+                Assert.Contains("Your MyEMMA e-mail address is now ann@example.org.", eml);
+                Assert.Contains("202-555-0100", eml);
+                Assert.DoesNotContain("[", eml);
+            });
         }
     }
 }

@@ -161,7 +161,7 @@ namespace NorroRen.Tests.Business
         }
 
         [Fact]
-        public void SaveEmail_UpdatesTheAccount_TellsTheNewAddress_AndRefreshesTheSession()
+        public void SaveEmail_UpdatesTheAccount_TellsTheNewAndTheOldAddress_AndRefreshesTheSession()
         {
             SignedIn();
             _accounts.Answer("GetUser", new EmmaAccount { AccountId = "u-7", Email = "ann@old.org", AccountRole = "Investor" });
@@ -170,7 +170,7 @@ namespace NorroRen.Tests.Business
 
             var updated = (EmmaAccount)_accounts.SentTo("UpdateUser")[0].Args[0];
             Assert.Equal(new[] { "ann@new.org", "EMMA" }, new[] { updated.Email, updated.UpdateUser });
-            Assert.Contains("To: ann@new.org", Mail.Single());
+            Assert.Equal(new[] { "ann@new.org", "ann@old.org" }, Mail.Recipients());
             Assert.Equal("ann@new.org", new CurrentMyEmmaAccount().EmmaAccount.Email);
             Assert.Equal(new object[] { "u-7", "ann@new.org", "Investor" }, _data.SentTo("UpdateUserDomainDetails")[0].Args);
             Assert.Equal("Email successfully updated.", _ui.Message);

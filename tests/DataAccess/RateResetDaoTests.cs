@@ -92,6 +92,11 @@ namespace NorroRen.Tests.DataAccess
             Assert.Equal(new[] { "BUY/DEALER/2.5/1000/1000", "SELL/ISSUER//500/0" }, orders["R1"].Select(o => o.OrderType + "/" + o.OrderEntity + "/" + o.OrderIntRate + "/" + o.OrderParAmount + "/" + o.OrderFilledPar));
             Assert.Single(orders["R2"]);
             Assert.Equal("030370AB1", Sent("pkg_avts.sp_get_avts_bidding_by_cusip")["p_cusip"]);
+
+            // Older auction-rate orders have no control number; the first row still starts a group.
+            Fresh().Answer("pkg_avts.sp_get_avts_bidding_by_cusip", Database.Table("rtrs_control_num, order_type, order_entity, order_int_rate, order_par_amount, order_filled_par",
+                R(null, "BUY", "DEALER", 2.5m, 1000m, 1000m), R("R1", "SELL", "ISSUER", null, 500m, 0m)));
+            Assert.Equal(new[] { "", "R1" }, new RateResetDAO().GetArsOrderInfo("030370AB1").Keys);
         }
 
         [Theory]

@@ -13,7 +13,8 @@ namespace NorroRen.Business.Domain.Email
         /// Send two emails - one to the old address and one to the new address.
         /// </summary>
         /// <param name="acct"></param>
-        void SendEmailAddressChanged(EmmaAccount acct);
+        /// <param name="oldEmail">The address the account had before the change.</param>
+        void SendEmailAddressChanged(EmmaAccount acct, string oldEmail);
 
         /// <summary>
         /// Send a confirmation email with the confirmation link.

@@ -51,7 +51,7 @@ namespace NorroRen.Business.Domain.Email
         {
         }
 
-        public void SendEmailAddressChanged(EmmaAccount acct)
+        public void SendEmailAddressChanged(EmmaAccount acct, string oldEmail)
         {
             // Each key is a placeholder in the template. MSRBPHONE is read from
             // Configuration.Instance, not from the injected configuration.
@@ -64,6 +64,7 @@ namespace NorroRen.Business.Domain.Email
             };
 
             _templateEmailer.FormatAndSend(_from, acct.Email, "Email Address Changed", substitution, null);
+            _templateEmailer.FormatAndSend(_from, oldEmail, "Email Address Changed", substitution, null);
         }
 
         public void SendConfirmationEmail(EmmaAccount acct)

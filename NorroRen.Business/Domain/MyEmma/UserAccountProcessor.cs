@@ -376,13 +376,14 @@ namespace NorroRen.Business.Domain.MyEmma
 				// stale session data.
 				var emmaAccount = _emmaAccountWs.GetUser(_currentMyEmmaAccount.EmmaAccountUserId);
 
+				var oldEmail = emmaAccount.Email;
 				emmaAccount.Email = email.Trim();
 				emmaAccount.UpdateUser = "EMMA";
 				emmaAccount.UpdateDate = DateTime.Now;
 
 				_emmaAccountWs.UpdateUser(emmaAccount);
 
-				_myEmmaEmailProcessor.SendEmailAddressChanged(emmaAccount);
+				_myEmmaEmailProcessor.SendEmailAddressChanged(emmaAccount, oldEmail);
 
 				_currentMyEmmaAccount.EmmaAccount = emmaAccount;
 

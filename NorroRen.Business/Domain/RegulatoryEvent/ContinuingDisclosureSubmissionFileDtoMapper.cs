@@ -27,10 +27,8 @@ namespace NorroRen.Business.Domain.RegulatoryEvent
             var cdFileDTO = new ContinuingDisclosureSubTypeFilesDTO();
             if (cdFileDtOs != null && cdFileDtOs.Count > 0)
             {
-                // The starting subtype works only as a sentinel for change detection. When the
-                // first item is CategoryUnreported, it goes into the initial DTO without its header
-                // fields being set.
-                var disclosureSubType = ContinuingDisclosureSubType.CategoryUnreported;
+                // No subtype yet, so the first item always starts a group with its header fields.
+                ContinuingDisclosureSubType? disclosureSubType = null;
                 foreach (var item in cdFileDtOs)
                 {
                     // Items are grouped by runs of consecutive equal subtypes, so the input has to
