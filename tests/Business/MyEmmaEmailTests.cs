@@ -22,7 +22,7 @@ namespace NorroRen.Tests.Business
         /// <summary>The text of the one message sent since Clear (fails when there were more or none).</summary>
         public static string Single()
         {
-            return File.ReadAllText(Assert.Single(Directory.Exists(Folder) ? Directory.GetFiles(Folder) : new string[0]));
+            return Assert.Single(All());
         }
 
         public static int Count => Directory.Exists(Folder) ? Directory.GetFiles(Folder).Length : 0;
